@@ -11,6 +11,14 @@ namespace UtilityUI.Common
     {
         private const String c_strProgramDataInfinityPath = @"\ProgramData\SampleVendor\Keyboard\Model 01\SampleSuite";
         /// <summary>
+        /// The empty spreadsheet that OutputToExcel fills: DocumentProperties, Styles and a
+        /// Worksheet whose first child is the Table.
+        /// </summary>
+        private const String c_strExcelTemplate = "<?xml version=\"1.0\"?><?mso-application progid=\"Excel.Sheet\"?>"
+            + "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">"
+            + "<DocumentProperties xmlns=\"urn:schemas-microsoft-com:office:office\"><Author/><LastAuthor/><Created/><LastSaved/><Company/></DocumentProperties>"
+            + "<Styles/><Worksheet ss:Name=\"Sheet1\"><Table/></Worksheet></Workbook>";
+        /// <summary>
         /// Built once at type initialization from the systemdrive variable plus the fixed path. For
         /// example, "C:" gives "C:\ProgramData\...\SampleSuite\Log".
         /// </summary>
@@ -40,6 +48,7 @@ namespace UtilityUI.Common
                 {
                     #region 初始化附属内容
                     XmlDocument xmlDoc = new XmlDocument();
+                    xmlDoc.LoadXml(c_strExcelTemplate);
                     //创建Worksheet根节点集合
                     XmlNode uppernode = xmlDoc.DocumentElement;
                     XmlNodeList nodelist = uppernode.ChildNodes;

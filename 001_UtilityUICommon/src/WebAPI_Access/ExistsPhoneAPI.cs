@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using PELBENOR.AppCommon5;
+using UNI.AppCommon5;
 using RestSharp;
 using RestSharp.Serialization.Json;
 using UtilityUI.DTO;

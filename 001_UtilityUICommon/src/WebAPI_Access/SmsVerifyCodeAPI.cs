@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using PELBENOR.AppCommon5;
+using UNI.AppCommon5;
 using RestSharp;
 using RestSharp.Serialization.Json;
 using UtilityUI.DTO;
@@ -12,7 +12,7 @@ namespace UtilityUI.Common.WebAPI_Access
         /// <summary>
         /// API连接
         /// </summary>
-        public async static Task<VerifyCodeInfo> GetVerifyCode(string strURL, VerifyCodeInfo_Request requestVerifyCodeInfo)
+        public async static Task<VerifyCodeInfo_Response> GetVerifyCode(string strURL, VerifyCodeInfo_Request requestVerifyCodeInfo)
         {
             try
             {
@@ -27,7 +27,7 @@ namespace UtilityUI.Common.WebAPI_Access
 
                 var resultData = await client.ExecuteAsync(request);
                 JsonDeserializer deserial = new JsonDeserializer();
-                VerifyCodeInfo verifyCodeInfo = deserial.Deserialize<VerifyCodeInfo>(resultData);
+                VerifyCodeInfo_Response verifyCodeInfo = deserial.Deserialize<VerifyCodeInfo_Response>(resultData);
                 return verifyCodeInfo;
             }
             catch (Exception ex) { LogProcess.LogOut(ex.Message); }

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using PELBENOR.AppCommon5;
+using UNI.AppCommon5;
 using RestSharp;
 using RestSharp.Serialization.Json;
 using UtilityUI.DTO;

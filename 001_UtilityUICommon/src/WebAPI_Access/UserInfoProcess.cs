@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using UtilityUI.Common;
 using UtilityUI.DTO;
-using PELBENOR.AppCommon5;
+using UNI.AppCommon5;
 using RestSharp;
 using RestSharp.Serialization.Json;
 using System.Windows;
