@@ -24,7 +24,7 @@ namespace MacroUI
     /// <summary>
     /// MacroUI.xaml 的交互逻辑
     /// </summary>
-    public class MacroUI : UserControl, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class MacroUI : UserControl
     {
         public ObservableCollection<MacroData> MacroDataList;
         private MacroHook MyMacroHook;
@@ -41,33 +41,6 @@ namespace MacroUI
         private StackPanel stackPanel;
         private TextBox textBox;
         private TextBox txtConpy;
-
-        internal TextBlock lb_Manger;
-        internal Button btnMacroOutPut;
-        internal Button btnMacroIn;
-        internal Button btnAddMacro;
-        internal ListBox lb_MacroDataList;
-        internal TextBlock lb_Action;
-        internal Button btnListTop;
-        internal Button btnListButtom;
-        internal Button btnMoveTop;
-        internal Button btnMoveButtom;
-        internal Button btnclear;
-        internal ListBox lb_MacroItem;
-        internal StackPanel SpKeyCount;
-        internal TextBlock lb_MacroRunType;
-        internal RadioButton ck1;
-        internal RadioButton ck2;
-        internal RadioButton ckRunCoun;
-        internal TextBox labRunCount;
-        internal StackPanel SpKeyDelay;
-        internal TextBlock lb_Span;
-        internal RadioButton ckCalc;
-        internal RadioButton ckNoCalc;
-        internal RadioButton ckDelay;
-        internal TextBox txtDelay;
-        internal Button btnStartMacro;
-        private bool _contentLoaded;
 
         [DllImport("Kernel32.dll", EntryPoint = "GetSystemTime")]
         public static extern void GetSystemTime(ref MacroAPI.SYSTEMTIME sysTime);
@@ -110,8 +83,8 @@ namespace MacroUI
                         MacroUI.GetSystemTime(ref macroDataEx.Head.stCreate);
                         if (!MacroAPI.MacroApi_Add((StringBuilder)null, macroDataEx))
                             break;
-                        this.lb_MacroDataList.SelectedItem = (object)macroData2;
                         this.MacroDataList.Add(macroData2);
+                        this.lb_MacroDataList.SelectedItem = (object)macroData2;
                         break;
                     }
                 }
@@ -693,8 +666,6 @@ namespace MacroUI
                     macroDataEx.Head.dwVersion = (uint)256;
                     macroDataEx.Head.szMacroID = this.SettingMacroData(macroData1.MacroID.ToString(), 128);
                     macroDataEx.MacroData.Head.chName = this.ConventName(text, 32);
-                    macroDataEx.MacroData.Head.wSize = (ushort)Marshal.SizeOf((object)macroDataEx.MacroData.Head);
-                    macroDataEx.MacroData.Data.cbFlag = (byte)1;
                     MacroUI.GetSystemTime(ref macroDataEx.Head.stCreate);
                     if (MacroAPI.MacroApi_Add((StringBuilder)null, macroDataEx))
                     {
@@ -1000,143 +971,5 @@ namespace MacroUI
         }
 
         private void ckDelay_Checked(object sender, RoutedEventArgs e) => this.MaxCount = 1023;
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-                return;
-            this._contentLoaded = true;
-            Uri resourceLocator = new Uri("/MacroUI;component/macroui.xaml", UriKind.Relative);
-            Application.LoadComponent((object)this, resourceLocator);
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.lb_Manger = (TextBlock)target;
-                    break;
-                case 2:
-                    this.btnMacroOutPut = (Button)target;
-                    break;
-                case 3:
-                    this.btnMacroIn = (Button)target;
-                    break;
-                case 4:
-                    this.btnAddMacro = (Button)target;
-                    break;
-                case 5:
-                    this.lb_MacroDataList = (ListBox)target;
-                    break;
-                case 9:
-                    this.lb_Action = (TextBlock)target;
-                    break;
-                case 10:
-                    this.btnListTop = (Button)target;
-                    break;
-                case 11:
-                    this.btnListButtom = (Button)target;
-                    break;
-                case 12:
-                    this.btnMoveTop = (Button)target;
-                    break;
-                case 13:
-                    this.btnMoveButtom = (Button)target;
-                    break;
-                case 14:
-                    this.btnclear = (Button)target;
-                    break;
-                case 15:
-                    this.lb_MacroItem = (ListBox)target;
-                    break;
-                case 19:
-                    this.SpKeyCount = (StackPanel)target;
-                    break;
-                case 20:
-                    this.lb_MacroRunType = (TextBlock)target;
-                    break;
-                case 21:
-                    this.ck1 = (RadioButton)target;
-                    this.ck1.Click += new RoutedEventHandler(this.ck1_Click);
-                    break;
-                case 22:
-                    this.ck2 = (RadioButton)target;
-                    this.ck2.Click += new RoutedEventHandler(this.ck2_Click);
-                    break;
-                case 23:
-                    this.ckRunCoun = (RadioButton)target;
-                    this.ckRunCoun.Click += new RoutedEventHandler(this.ckRunCoun_Click);
-                    break;
-                case 24:
-                    this.labRunCount = (TextBox)target;
-                    this.labRunCount.PreviewKeyDown += new KeyEventHandler(this.labRunCount_PreviewKeyDown);
-                    this.labRunCount.MouseLeave += new MouseEventHandler(this.labRunCount_MouseLeave);
-                    this.labRunCount.LostFocus += new RoutedEventHandler(this.labRunCount_LostFocus);
-                    break;
-                case 25:
-                    this.SpKeyDelay = (StackPanel)target;
-                    break;
-                case 26:
-                    this.lb_Span = (TextBlock)target;
-                    break;
-                case 27:
-                    this.ckCalc = (RadioButton)target;
-                    this.ckCalc.Checked += new RoutedEventHandler(this.ckCalc_Checked);
-                    break;
-                case 28:
-                    this.ckNoCalc = (RadioButton)target;
-                    this.ckNoCalc.Checked += new RoutedEventHandler(this.ckNoCalc_Checked);
-                    break;
-                case 29:
-                    this.ckDelay = (RadioButton)target;
-                    this.ckDelay.Checked += new RoutedEventHandler(this.ckDelay_Checked);
-                    break;
-                case 30:
-                    this.txtDelay = (TextBox)target;
-                    this.txtDelay.PreviewKeyDown += new KeyEventHandler(this.txtDelay_PreviewKeyDown);
-                    break;
-                case 31:
-                    this.btnStartMacro = (Button)target;
-                    break;
-                default:
-                    this._contentLoaded = true;
-                    break;
-            }
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IStyleConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 6:
-                    ((Button)target).Click += new RoutedEventHandler(this.btnEdit_Click);
-                    break;
-                case 7:
-                    ((Button)target).Click += new RoutedEventHandler(this.btnDel_Click);
-                    break;
-                case 8:
-                    ((TextBox)target).PreviewKeyDown += new KeyEventHandler(this.txteditName_PreviewKeyDown);
-                    break;
-                case 16:
-                    ((Button)target).Click += new RoutedEventHandler(this.btnEdit_Click_1);
-                    break;
-                case 17:
-                    ((Button)target).Click += new RoutedEventHandler(this.btnDel_Click_1);
-                    break;
-                case 18:
-                    ((TextBox)target).PreviewTextInput += new TextCompositionEventHandler(this.txt_PreviewTextInput);
-                    ((TextBox)target).KeyDown += new KeyEventHandler(this.txt_KeyDown);
-                    break;
-            }
-        }
     }
 }
