@@ -6,6 +6,8 @@ using System.Globalization;
 using System.Configuration;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace UtilityUI
 {
@@ -86,8 +88,17 @@ namespace UtilityUI
                 CultureInfo culture = CultureInfo.CurrentUICulture;
                 try
                 {
-                    // The force_cultrue setting overrides the OS UI culture. An unknown name
-                    // throws and falls back to the OS culture.
+                    // The user's choice in the Language window overrides the force_cultrue setting,
+                    // which overrides the OS UI culture. An unknown name throws and falls back to
+                    // the OS culture.
+                    uint size = 256;
+                    StringBuilder sbUserName = new StringBuilder((int)size);
+                    string strLanguageFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Nexora\\Keyboard\\eS HE 70\\ValbeZa\\"
+                        + (GetUserName(sbUserName, ref size) ? sbUserName.ToString() : Environment.UserName) + "\\Language\\Language.json";
+                    if (File.Exists(strLanguageFile))
+                    {
+                        force_cultrue = (string)JObject.Parse(File.ReadAllText(strLanguageFile))["force_cultrue"] ?? force_cultrue;
+                    }
                     if (force_cultrue != null)
                     {
                         culture = CultureInfo.GetCultureInfo(force_cultrue);

@@ -27,6 +27,7 @@ using UtilityUI.DTO;
 using UtilityUI.UserControls;
 using UtilityUI.Views;
 using static UtilityUI.Class.CheckVersion;
+using GalreLin.Class;
 using System.Windows.Threading;
 
 namespace UtilityUI
@@ -163,9 +164,11 @@ namespace UtilityUI
                 m_startUI.Show();
             });
 
-            this.DataContext = this;
-
             DeviceList = new ObservableCollection<DeviceCLS>();
+
+            this.DataContext = this;
+            m_cmcGarlaTorInit.g_wpfMainWindow = this;
+            m_cmcGarlaTorLogin.g_wpfMainWindow = this;
 
             Refresh_devices += new MSG_FOR_InfinityCentral(MainWindow_Refresh_devices);
 
@@ -182,6 +185,11 @@ namespace UtilityUI
                 {
                     btnRestore.Visibility = Visibility.Visible;
                     btnMax.Visibility = Visibility.Collapsed;
+                }
+                else if (WindowState == WindowState.Normal)
+                {
+                    btnRestore.Visibility = Visibility.Collapsed;
+                    btnMax.Visibility = Visibility.Visible;
                 }
             };
 
@@ -425,6 +433,7 @@ namespace UtilityUI
                     {
                         ((IDeviceAction)m_lstBeforeShowDeviceUI[0]).OnShow(false, "隐藏设备UI");
                     }
+                    ctrlContent.Content = m_cmcGarlaTorLogin;
                     m_lstBeforeShowDeviceUI.Clear();
                 }
                 else
@@ -967,18 +976,21 @@ namespace UtilityUI
                         return;
                     }
 
-                    var obj = m_dicDeviceUI.Where(dic => dic.Key == element.DEVICE_ID).Select(dic => dic.Value).First();
+                    // null when the device's UI was never built
+                    var obj = m_dicDeviceUI.Where(dic => dic.Key == element.DEVICE_ID).Select(dic => dic.Value).FirstOrDefault();
 
                     DeviceList.Remove(element);
 
                     IDeviceAction actionComponent = (IDeviceAction)obj;
-                    actionComponent.OnDeviceRemoved(element.DEVICE_WORKSAPCE_PATH);
+                    actionComponent?.OnDeviceRemoved(element.DEVICE_WORKSAPCE_PATH);
 
-                    actionComponent.OnExit();
+                    actionComponent?.OnExit();
 
 
 
                     m_clsDeviceUIFactory.DestroyUIObject(obj, element);
+                    m_lstBeforeShowDeviceUI.Remove(obj);
+                    m_lstCurrentShowDeviceUI.Remove(obj);
 
                     m_lstDeviceID_Key.Remove(element.DEVICE_ID);
                     m_dicDeviceUI.Remove(element.DEVICE_ID);

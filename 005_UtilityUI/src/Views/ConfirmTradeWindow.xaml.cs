@@ -136,7 +136,7 @@ namespace UtilityUI.Views
             try
             {
                 // 使用水印
-                WebAPI_Access.UserInfoProcess.ExchangePrompt(txtReceivePhone, "请输入对方手机号", true);
+                UserInfoProcess.ExchangePrompt(txtReceivePhone, "请输入对方手机号", true);
             }
             catch (Exception ex)
             {
@@ -152,7 +152,7 @@ namespace UtilityUI.Views
             try
             {
                 // 使用水印
-                WebAPI_Access.UserInfoProcess.ExchangePrompt(txtReceivePhone, "请输入对方手机号", false);
+                UserInfoProcess.ExchangePrompt(txtReceivePhone, "请输入对方手机号", false);
             }
             catch (Exception ex)
             {
@@ -184,7 +184,7 @@ namespace UtilityUI.Views
             #region 初步验证
 
             // 水印转换为内容
-            string strPhone = WebAPI_Access.UserInfoProcess.ReplacePrompt(txtReceivePhone, "请输入对方手机号");
+            string strPhone = UserInfoProcess.ReplacePrompt(txtReceivePhone, "请输入对方手机号");
 
             // The trimmed text must be exactly 11 characters. Typed input is already limited to
             // digits.

@@ -72,7 +72,7 @@ namespace UtilityUI.Views
             // 创建一个新的空 JObject
             JObject Json_Info = new JObject();
             // 手动设置键值对
-            Json_Info["force_cultrue"] = "en";
+            Json_Info["force_cultrue"] = CurLanguage;
             // 写入文件 
             System.IO.File.WriteAllText(filePath, Json_Info.ToString());
 
@@ -81,6 +81,7 @@ namespace UtilityUI.Views
 
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
         {
+            CurLanguage = (sender as RadioButton).Tag.ToString();
         }
     }
 }
