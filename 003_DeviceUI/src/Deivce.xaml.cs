@@ -346,6 +346,8 @@ namespace DeviceUI
         {
             // An empty KeyTable leaves the whole macro panel, including the repeat controls, as it
             // was.
+            // The macro shown is the one btnStartMacro_Click writes back with the loop mode.
+            this.MACRO_DATA = MACRO_DATA;
             if (MACRO_DATA.MacroData.Data.KeyTable.Length != 0)
             {
                 unCheck(rbMacro);
@@ -584,7 +586,7 @@ namespace DeviceUI
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 BitmapSource image = (BitmapSource)ii.Source;
                 //復制MAP圖片
-                Bitmap outputImage = new Bitmap(image.PixelWidth, image.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+                System.Drawing.Bitmap outputImage = new System.Drawing.Bitmap(image.PixelWidth, image.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                 BitmapData output_data = outputImage.LockBits(new Rectangle(System.Drawing.Point.Empty, outputImage.Size),
                                    System.Drawing.Imaging.ImageLockMode.WriteOnly,
                                    System.Drawing.Imaging.PixelFormat.Format32bppPArgb);

@@ -305,7 +305,7 @@ namespace DeviceUI
         public void ShowFirmwareVersion()
         {
             String strFWVer = "";
-            GetFirmwareVersion(mDeviceCLS.DEVICE_ID, out strFWVer);
+            DeviceVer = GetFirmwareVersion(mDeviceCLS.DEVICE_ID, ref strFWVer);
             txbDeviceVer.Text = String.Format(Internationalization.FindString("Utility.FW.Version"), strFWVer);
         }
         private void InitProfle()
@@ -416,10 +416,11 @@ namespace DeviceUI
                         break;
                     case 0x9E://设置轮询率
                         {
-                            ReViewInit_All();
-                            // After a full re-read, the device's current profile is selected again
-                            // by name. If the name is not found, the index becomes -1.
-                            var CurrentPro = GetCurrentProfile(mDeviceCLS.DEVICE_ID);
+                            // The device was set anew: its current profile is selected again by
+                            // name, which reloads every view. If the name is not found, the index
+                            // becomes -1.
+                            comPofile.SelectedIndex = -1;
+                            var CurrentPro = FindOnBoard(GetCurrentProfile(mDeviceCLS.DEVICE_ID));
                             comPofile.SelectedIndex = ProfileList.ToList().FindIndex(v => v.Name == CurrentPro);
                         }
                         break;
@@ -612,7 +613,6 @@ namespace DeviceUI
 
                 }
 
-                MessageBox.Show(file);
                 string Argument = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5}", device, device_path, bWired ? "wired" : "wireless", MyXml.int_elapsed_time, "1", pInvoke);
 
                 if (File.Exists(file))
@@ -621,7 +621,7 @@ namespace DeviceUI
                     System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo(file, Argument);
                     p.StartInfo = info;
                     p.StartInfo.UseShellExecute = true;
-                    p.StartInfo.WorkingDirectory = file;
+                    p.StartInfo.WorkingDirectory = Path.GetDirectoryName(file);
                     // The device is closed and the callback detached before the tool starts, so
                     // the tool can open the device itself.
                     OnExit();
@@ -1018,7 +1018,7 @@ namespace DeviceUI
                     {
                     }
                 }
-                else if (i == 42 || i == 44)
+                else if (i == 41 || i == 43)
                 {
                     if (mPROFILE_TYPE.cbSocdstate > 0)
                     {

@@ -15,136 +15,11 @@ namespace DeviceUI {
     public partial class Device : System.Windows.Controls.UserControl, DeviceUILibrary.IDeviceAction, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
         
         
-        #line 71 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem lbi_Media;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 76 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem lb_Light;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 79 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem lbi_KeyBoard;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 83 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem lbi_Mouse;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 94 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem MacroItem;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 157 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem lb_DKS;
-        
-        #line default
-        #line hidden
-
-        #line 165 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem lb_MT;
-
-        #line default
-        #line hidden
-
-        #line 172 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.ListBoxItem lb_TGL;
-
-        #line default
-        #line hidden
-
-        #line 393 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.Slider cbMakeDistance;
-
-        #line default
-        #line hidden
-
-        #line 420 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.CheckBox chk_OnOffRt;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 430 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.StackPanel spl_Rt;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 455 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.CheckBox chk_SwitchRtMode;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 457 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.TabControl tab_Switch_Mode;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 468 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.Slider sld_Trd;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 476 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.Slider sld_Mkd;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 484 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.Slider sld_Bkd;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 502 "..\..\..\..\DevicePage\Device.xaml"
-        internal System.Windows.Controls.CheckBox ckSetting;
-        
-        #line default
-        #line hidden
-
         private DeviceUI.SDK.Device_SDK.PROFILE_TYPE mPROFILE_TYPE;
 
         public DeviceUILibrary.DeviceCLS mDeviceCLS;
 
         private System.Windows.Controls.RadioButton Applybtn;
-
-        public double MakeRtPs;
-
-        /// <summary>
-        /// 可勾選複選的
-        /// </summary>
-        private System.Collections.Generic.List<System.Windows.Controls.CheckBox> KeySettingList;
-
-        private System.Collections.Generic.List<System.Windows.Controls.CheckBox> KeySettingList_Fn;
-
-        public System.Collections.Generic.List<System.Windows.Controls.RadioButton> KeyFunctionList;
 
         private void cbMakeDistance_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
@@ -764,7 +639,7 @@ namespace DeviceUI {
                         {
                             var result = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i,
                                 SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            KeySettingList[i].Tag = result.Data.cbMakePos;
+                            KeySettingList[i].Tag = Math.Round(result.Data.cbMakePos / MakeRtPs, 2).ToString();
                             mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag = result.Data.cbFlag;
                             mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos = result.Data.cbMakePos;
                             mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakPos = result.Data.cbBreakPos;
@@ -778,13 +653,10 @@ namespace DeviceUI {
                                 // and the selected tab.
                                 if (!GetBitInByte(result.Data.cbFlag, 7))
                                 {
-                                    // These assign raw device bytes to the sliders without
-                                    // dividing by MakeRtPs. Elsewhere the sliders hold display
-                                    // units.
-                                    cbMakeDistance.Value = result.Data.cbMakePos;
-                                    sld_Trd.Value = result.Data.cbTriggerDistance;
-                                    sld_Mkd.Value = result.Data.cbMakeDistance;
-                                    sld_Bkd.Value = result.Data.cbBreakDistance;
+                                    cbMakeDistance.Value = result.Data.cbMakePos / MakeRtPs;
+                                    sld_Trd.Value = result.Data.cbTriggerDistance / MakeRtPs;
+                                    sld_Mkd.Value = result.Data.cbMakeDistance / MakeRtPs;
+                                    sld_Bkd.Value = result.Data.cbBreakDistance / MakeRtPs;
                                 }
                                 chk_OnOffRt.IsChecked = GetBitInByte(result.Data.cbFlag, 0);
                                 chk_SwitchRtMode.IsChecked = GetBitInByte(result.Data.cbFlag, 1);

@@ -1,5 +1,4 @@
 using DeviceUI.Control;
-using DeviceUI.Model;
 using DeviceUI.SDK;
 using DeviceUILibrary;
 using MacroUI;
@@ -245,6 +244,21 @@ namespace DeviceUI
                         LightSetting();
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// A double-click on a colour slot opens the colour picker; the picked colour fills the
+        /// slot, which is checked, and the lighting is sent.
+        /// </summary>
+        private void Swatch_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            SettingColor picker = new SettingColor() { Owner = Application.Current.MainWindow };
+            if (picker.ShowDialog() == true && picker.lbRGB.Background is SolidColorBrush brush)
+            {
+                (sender as RadioButton).Background = brush;
+                (sender as RadioButton).IsChecked = true;
+                LightSetting();
             }
         }
 

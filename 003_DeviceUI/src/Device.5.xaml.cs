@@ -1,8 +1,6 @@
 using DeviceUI.Control;
 using DeviceUI.SDK;
-using DeviceUI.util;
 using DeviceUILibrary;
-using MacroUI.Macro;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -182,10 +180,10 @@ namespace DeviceUI
                                     // index.
                                     int index = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
                                     Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO var = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)index, (Byte)Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                                    cbMakeDistance.Value = var.Data.cbMakePos;
-                                    sld_Bkd.Value = var.Data.cbBreakDistance;
-                                    sld_Mkd.Value = var.Data.cbMakeDistance;
-                                    sld_Trd.Value = var.Data.cbTriggerDistance;
+                                    cbMakeDistance.Value = var.Data.cbMakePos / MakeRtPs;
+                                    sld_Bkd.Value = var.Data.cbBreakDistance / MakeRtPs;
+                                    sld_Mkd.Value = var.Data.cbMakeDistance / MakeRtPs;
+                                    sld_Trd.Value = var.Data.cbTriggerDistance / MakeRtPs;
                                     chk_OnOffRt.IsChecked = GetBitInByte(var.Data.cbFlag, 0);
                                     chk_SwitchRtMode.IsChecked = GetBitInByte(var.Data.cbFlag, 1);
                                     // The make position just loaded for this key is kept in its
@@ -208,10 +206,10 @@ namespace DeviceUI
                                         (s as CheckBox).IsChecked = true;
                                         int index = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
                                         Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO var = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)index, (Byte)Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                                        cbMakeDistance.Value = var.Data.cbMakePos;
-                                        sld_Bkd.Value = var.Data.cbBreakDistance;
-                                        sld_Mkd.Value = var.Data.cbMakeDistance;
-                                        sld_Trd.Value = var.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = var.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = var.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = var.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = var.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(var.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(var.Data.cbFlag, 1);
                                         this.KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
@@ -226,10 +224,10 @@ namespace DeviceUI
                                     (s as CheckBox).IsChecked = true;
                                     int index = KeySettingList.FindIndex((CheckBox v) => v == (s as CheckBox));
                                     Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO var = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)index, (Byte)Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                                    cbMakeDistance.Value = var.Data.cbMakePos;
-                                    sld_Bkd.Value = var.Data.cbBreakDistance;
-                                    sld_Mkd.Value = var.Data.cbMakeDistance;
-                                    sld_Trd.Value = var.Data.cbTriggerDistance;
+                                    cbMakeDistance.Value = var.Data.cbMakePos / MakeRtPs;
+                                    sld_Bkd.Value = var.Data.cbBreakDistance / MakeRtPs;
+                                    sld_Mkd.Value = var.Data.cbMakeDistance / MakeRtPs;
+                                    sld_Trd.Value = var.Data.cbTriggerDistance / MakeRtPs;
                                     chk_OnOffRt.IsChecked = GetBitInByte(var.Data.cbFlag, 0);
                                     chk_SwitchRtMode.IsChecked = GetBitInByte(var.Data.cbFlag, 1);
                                     this.KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
@@ -281,10 +279,10 @@ namespace DeviceUI
                                     (s as CheckBox).IsChecked = true;
                                     int index = KeySettingList_Fn.FindIndex((CheckBox v) => v == (s as CheckBox));
                                     Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO var = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)index, 0x01);
-                                    cbMakeDistance.Value = var.Data.cbMakePos;
-                                    sld_Bkd.Value = var.Data.cbBreakDistance;
-                                    sld_Mkd.Value = var.Data.cbMakeDistance;
-                                    sld_Trd.Value = var.Data.cbTriggerDistance;
+                                    cbMakeDistance.Value = var.Data.cbMakePos / MakeRtPs;
+                                    sld_Bkd.Value = var.Data.cbBreakDistance / MakeRtPs;
+                                    sld_Mkd.Value = var.Data.cbMakeDistance / MakeRtPs;
+                                    sld_Trd.Value = var.Data.cbTriggerDistance / MakeRtPs;
                                     chk_OnOffRt.IsChecked = GetBitInByte(var.Data.cbFlag, 0);
                                     chk_SwitchRtMode.IsChecked = GetBitInByte(var.Data.cbFlag, 1);
                                     this.KeySettingList_Fn[index].Tag = cbMakeDistance.Value.ToString();
@@ -303,10 +301,10 @@ namespace DeviceUI
                                         (s as CheckBox).IsChecked = true;
                                         int index = KeySettingList_Fn.FindIndex((CheckBox v) => v == (s as CheckBox));
                                         Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO var = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)index, 0x01);
-                                        cbMakeDistance.Value = var.Data.cbMakePos;
-                                        sld_Bkd.Value = var.Data.cbBreakDistance;
-                                        sld_Mkd.Value = var.Data.cbMakeDistance;
-                                        sld_Trd.Value = var.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = var.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = var.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = var.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = var.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(var.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(var.Data.cbFlag, 1);
                                         this.KeySettingList_Fn[index].Tag = cbMakeDistance.Value.ToString();
@@ -319,10 +317,10 @@ namespace DeviceUI
                                     (s as CheckBox).IsChecked = true;
                                     int index = KeySettingList_Fn.FindIndex((CheckBox v) => v == (s as CheckBox));
                                     Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO var = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)index, 0x01);
-                                    cbMakeDistance.Value = var.Data.cbMakePos;
-                                    sld_Bkd.Value = var.Data.cbBreakDistance;
-                                    sld_Mkd.Value = var.Data.cbMakeDistance;
-                                    sld_Trd.Value = var.Data.cbTriggerDistance;
+                                    cbMakeDistance.Value = var.Data.cbMakePos / MakeRtPs;
+                                    sld_Bkd.Value = var.Data.cbBreakDistance / MakeRtPs;
+                                    sld_Mkd.Value = var.Data.cbMakeDistance / MakeRtPs;
+                                    sld_Trd.Value = var.Data.cbTriggerDistance / MakeRtPs;
                                     chk_OnOffRt.IsChecked = GetBitInByte(var.Data.cbFlag, 0);
                                     chk_SwitchRtMode.IsChecked = GetBitInByte(var.Data.cbFlag, 1);
                                     this.KeySettingList_Fn[index].Tag = cbMakeDistance.Value.ToString();
@@ -391,18 +389,18 @@ namespace DeviceUI
             KEY_MAGNETISM_INFO var = new KEY_MAGNETISM_INFO()
             {
                 cbDKSMode = 0,
-                MT = new KEY_MT_SETTING()
+                MT = new KEY_MAGNETISM_INFO_MT()
                 {
-                    MTKey = new KEY_MT_DATA()
+                    MTKey = new KEY_DKS_MT_KEY_INFO_MT()
                     {
                         cbMakePos = 10,
                         cbBreakPos = 10,
                         wPressTime = Convert.ToUInt16(sl_SpanTime.Value),
-                        cbClickFunData = new ADVANCED_FUN_CLICK_INFO()
+                        cbClickFunData = new BUTTON_FUNCTION_DATA()
                         {
                             cbFunctionIndex = Convert.ToByte(btn_Mt1.Tag)
                         },
-                        cbPressFunData = new ADVANCED_FUN_PRESS_INFO()
+                        cbPressFunData = new BUTTON_FUNCTION_DATA()
                         {
                             cbFunctionIndex = Convert.ToByte(btn_Mt2.Tag)
                         },
@@ -453,14 +451,14 @@ namespace DeviceUI
             KEY_MAGNETISM_INFO var = new KEY_MAGNETISM_INFO()
             {
                 cbDKSMode = 2,
-                TGL = new KEY_TGL_SETTING()
+                TGL = new KEY_MAGNETISM_INFO_TGL()
                 {
-                    TGLKey = new KEY_TGL_DATA()
+                    TGLKey = new KEY_DKS_MT_KEY_INFO_TGL()
                     {
                         cbMakePos = 10,
                         cbBreakPos = 10,
                         wPressTime = Convert.ToUInt16(sl_SpanTime_TGL.Value),
-                        FunData = new ADVANCED_FUN_TGL_INFO()
+                        FunData = new BUTTON_FUNCTION_DATA()
                         {
                             cbFunctionIndex = Convert.ToByte(btn_TGL.Tag)
                         },
@@ -609,8 +607,10 @@ namespace DeviceUI
             if (changePorfile.ShowDialog() == true)
             {
                 // A Profile_Index of 0 or less means nothing was picked, and no device call is
-                // made. The button's Tag supplies the last CoverProfile argument and must be set.
-                if (changePorfile.Profile_Index > 0 && Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + changePorfile.Profile_Index.ToString(), tbl.Tag.ToString()))
+                // made. The button's Tag supplies the source profile, the onboard one under the
+                // daemon's name.
+                string source = tbl.Tag.ToString() == Internationalization.FindString("Utility.Profile.Onboard") ? "板载配置" : tbl.Tag.ToString();
+                if (changePorfile.Profile_Index > 0 && Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + changePorfile.Profile_Index.ToString(), source))
                 {
                     // check if exporting the selected profile
                     int tmpIdx = this.comPofile.SelectedIndex;

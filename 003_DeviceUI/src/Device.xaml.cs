@@ -1,8 +1,5 @@
 using DeviceUI.Control;
-using DeviceUI.Model;
-using DeviceUI.ProjectDevice;
 using DeviceUI.SDK;
-using DeviceUI.Structure;
 using DeviceUILibrary;
 using System;
 using System.Collections.Generic;
@@ -62,7 +59,6 @@ namespace DeviceUI
         List<CheckBox> radiosSpeed = new List<CheckBox>();
         List<CheckBox> radiosBrightness = new List<CheckBox>();
         int rdFocusMode = -1;
-        int SldType = 1;
 
         public Device()
         {

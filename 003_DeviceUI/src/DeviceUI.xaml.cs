@@ -1,10 +1,7 @@
 #nullable disable
 #pragma warning restore
-using DeviceLib;
 using DeviceUI.SDK;
 using DeviceUILibrary;
-using LightSpeed.Core.Event;
-using LightSpeed.Core.Structure;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.IO;
@@ -14,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using static DeviceLib.Function_Handler;
 using static System.Windows.Forms.LinkLabel;
 using CheckBox = System.Windows.Controls.CheckBox;
 using MessageBox = System.Windows.MessageBox;

@@ -37,6 +37,7 @@ namespace DeviceUI
             for (int i = 0; i < KeySettingList.Count; i++)
             {
                 var TempReTable = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, Device_SDK.KEYBOARD_ADVANCED_LAYER);
+                mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = TempReTable.Data;
                 // The reference value is the first key whose rounded value is non-zero. Keys read
                 // while it is still 0 are counted against 0, and any key after it is counted
                 // against that first non-zero value.

@@ -27,9 +27,14 @@ namespace DeviceUI
         {
             this.Close();
         }
+
+        private void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
         
         /// <summary>
-        /// Creates a 32bpp premultiplied-ARGB bitmap with the same pixel size as the grid image.
+        /// Copies the grid image into a 32bpp premultiplied-ARGB bitmap of the same pixel size.
         /// Clicks read their colour from this bitmap.
         /// </summary>
         public void GetMap()
@@ -37,6 +42,9 @@ namespace DeviceUI
             var bitmapSource = (BitmapSource)imgColorGrid.Source;
 
             Map = new System.Drawing.Bitmap(bitmapSource.PixelWidth, bitmapSource.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            var data = Map.LockBits(new System.Drawing.Rectangle(0, 0, Map.Width, Map.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, Map.PixelFormat);
+            bitmapSource.CopyPixels(Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
+            Map.UnlockBits(data);
         }
 
         private void imgColorGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -38,6 +38,7 @@ typedef struct daemon_store {
     wchar16 *path;
     MACRO_DATA_EX *macros;
     int macro_count;
+    struct device_kb *kb;  /* device.c: the keyboard behind this path */
     struct daemon_store *next;
 } daemon_store;
 

@@ -20,7 +20,7 @@ namespace DeviceUI.Control
 
         private void btnNG_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
+            DialogResult = false;
             Close();
         }
 

@@ -65,8 +65,8 @@ namespace DeviceUI.Control
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            // Also reports true, but KeyCode and KeyStr are left unchanged.
-            this.DialogResult = true;
+            // Closing picks nothing: the button keeps its key.
+            this.DialogResult = false;
             this.Close();
         }
     }

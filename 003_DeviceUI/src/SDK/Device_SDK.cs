@@ -335,7 +335,7 @@ namespace DeviceUI.SDK
         /// </summary>
         /// <param name="DEVID"></param>
         /// <param name="FwVerson"></param>
-        public static byte GetFirmwareVersion(string DEVID, ref string FwVerson)
+        public static ushort GetFirmwareVersion(string DEVID, ref string FwVerson)
         {
             // The daemon returns the version packed into a 16-bit value, which is shown as hex
             // digits.
@@ -360,8 +360,8 @@ namespace DeviceUI.SDK
             {
                 FwVerson = "V" + tml;
             }
-            // Always returns 0. The result is delivered only through FwVerson.
-            return 0;
+            // The text goes out through FwVerson, the number as the result.
+            return b;
         }
 
         #region SDK-获取配置文件
@@ -403,15 +403,15 @@ namespace DeviceUI.SDK
                 // have gaps.
                 if (stringBuilder.Length > 0)
                 {
-                    // The onboard profile is matched by its localized display text, so this check
-                    // depends on the current UI language.
-                    if (Internationalization.FindString("Utility.Profile.Onboard") == stringBuilder.ToString())
+                    // The daemon's fixed onboard name is listed under its localized label, which
+                    // GetProfile, SetCurrentProfile and ExportProfile map back.
+                    if (stringBuilder.ToString() == "板载配置")
                     {
                         Others.Add(new ProfileName()
                         {
                             Index = i,
-                            Name = stringBuilder.ToString(),
-                            ConventName = stringBuilder.ToString(),
+                            Name = Internationalization.FindString("Utility.Profile.Onboard"),
+                            ConventName = Internationalization.FindString("Utility.Profile.Onboard"),
                             Add = Visibility.Collapsed,
                             ShowTxt = Visibility.Visible,
                             Edit = Visibility.Hidden,
