@@ -1,7 +1,5 @@
-using DeviceUI.MacroRecord.Pages;
 using DeviceUILibrary;
 using MacroUI;
-using MacroUI.Pages;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -9,8 +7,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using DeviceUILibrary.BaseAPI;
-using DeviceUILibrary.BaseCLS;
 using System.Windows.Media;
 using DeviceUI.SDK;
 using DeviceUI.Function;
@@ -53,7 +49,7 @@ namespace DeviceUI
             // table must belong to key i.
             for (int i = 0; i < KeySettingList.Count; i++) //讀取所有按鍵距離值
             {
-                DeviceUI.SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
+                mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = DeviceUI.SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER).Data;
                 // The reference value is only taken while it is still zero, so it locks onto the
                 // first key whose rounded value is non-zero.
                 if (valueM == 0d)

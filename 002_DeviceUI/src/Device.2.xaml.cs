@@ -58,7 +58,7 @@ namespace DeviceUI
                             // The tag comes from the normal-layer relation table and is keyed by
                             // the button's content text. Each label in the layout string therefore
                             // needs an entry there.
-                            rd.Tag = Relation_Table.Normal_KeyBox[rd.Content];
+                            rd.Tag = Relation_Table.Normal_KeyBox[rd.Content.ToString().Trim()];
                             try
                             {
                                 if (rd.Tag != null)
@@ -191,10 +191,10 @@ namespace DeviceUI
                                         // Flag bit 0 drives the rapid-trigger on/off box, and bit
                                         // 1 drives the mode box. The make position is also saved
                                         // on the checkbox Tag as text.
-                                        cbMakeDistance.Value = result.Data.cbMakePos;
-                                        sld_Bkd.Value = result.Data.cbBreakDistance;
-                                        sld_Mkd.Value = result.Data.cbMakeDistance;
-                                        sld_Trd.Value = result.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = result.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = result.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = result.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = result.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(result.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(result.Data.cbFlag, 1);
                                         KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
@@ -217,10 +217,10 @@ namespace DeviceUI
                                         (s as CheckBox).IsChecked = true;
                                         int index = KeySettingList.FindIndex(v => v == (s as CheckBox));
                                         var result = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                                        cbMakeDistance.Value = result.Data.cbMakePos;
-                                        sld_Bkd.Value = result.Data.cbBreakDistance;
-                                        sld_Mkd.Value = result.Data.cbMakeDistance;
-                                        sld_Trd.Value = result.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = result.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = result.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = result.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = result.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(result.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(result.Data.cbFlag, 1);
                                         KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
@@ -238,10 +238,10 @@ namespace DeviceUI
                                         (s as CheckBox).IsChecked = true;
                                         int index = KeySettingList.FindIndex(v => v == (s as CheckBox));
                                         var result = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                                        cbMakeDistance.Value = result.Data.cbMakePos;
-                                        sld_Bkd.Value = result.Data.cbBreakDistance;
-                                        sld_Mkd.Value = result.Data.cbMakeDistance;
-                                        sld_Trd.Value = result.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = result.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = result.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = result.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = result.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(result.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(result.Data.cbFlag, 1);
                                         KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
@@ -299,10 +299,10 @@ namespace DeviceUI
                                         (s as CheckBox).IsChecked = true;
                                         int index = KeySettingList_Fn.FindIndex(v => v == (s as CheckBox));
                                         var result = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, 1);
-                                        cbMakeDistance.Value = result.Data.cbMakePos;
-                                        sld_Bkd.Value = result.Data.cbBreakDistance;
-                                        sld_Mkd.Value = result.Data.cbMakeDistance;
-                                        sld_Trd.Value = result.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = result.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = result.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = result.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = result.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(result.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(result.Data.cbFlag, 1);
                                         KeySettingList_Fn[index].Tag = cbMakeDistance.Value.ToString();
@@ -322,10 +322,10 @@ namespace DeviceUI
                                         (s as CheckBox).IsChecked = true;
                                         int index = KeySettingList_Fn.FindIndex(v => v == (s as CheckBox));
                                         var result = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, 1);
-                                        cbMakeDistance.Value = result.Data.cbMakePos;
-                                        sld_Bkd.Value = result.Data.cbBreakDistance;
-                                        sld_Mkd.Value = result.Data.cbMakeDistance;
-                                        sld_Trd.Value = result.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = result.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = result.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = result.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = result.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(result.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(result.Data.cbFlag, 1);
                                         KeySettingList_Fn[index].Tag = cbMakeDistance.Value.ToString();
@@ -340,10 +340,10 @@ namespace DeviceUI
                                         (s as CheckBox).IsChecked = true;
                                         int index = KeySettingList_Fn.FindIndex(v => v == (s as CheckBox));
                                         var result = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)index, 1);
-                                        cbMakeDistance.Value = result.Data.cbMakePos;
-                                        sld_Bkd.Value = result.Data.cbBreakDistance;
-                                        sld_Mkd.Value = result.Data.cbMakeDistance;
-                                        sld_Trd.Value = result.Data.cbTriggerDistance;
+                                        cbMakeDistance.Value = result.Data.cbMakePos / MakeRtPs;
+                                        sld_Bkd.Value = result.Data.cbBreakDistance / MakeRtPs;
+                                        sld_Mkd.Value = result.Data.cbMakeDistance / MakeRtPs;
+                                        sld_Trd.Value = result.Data.cbTriggerDistance / MakeRtPs;
                                         chk_OnOffRt.IsChecked = GetBitInByte(result.Data.cbFlag, 0);
                                         chk_SwitchRtMode.IsChecked = GetBitInByte(result.Data.cbFlag, 1);
                                         KeySettingList_Fn[index].Tag = cbMakeDistance.Value.ToString();
@@ -595,7 +595,9 @@ namespace DeviceUI
                 // Profile_Index counts from 1, so values of 0 or below mean nothing was chosen.
                 if (wd_CV.Profile_Index > 0)
                 {
-                    if (Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + wd_CV.Profile_Index.ToString(), btn_Sender.Tag.ToString()))
+                    // The button's Tag is the shown name; the onboard profile goes under the daemon's name.
+                    string source = btn_Sender.Tag.ToString() == Internationalization.FindString("Utility.Profile.Onboard") ? "板载配置" : btn_Sender.Tag.ToString();
+                    if (Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + wd_CV.Profile_Index.ToString(), source))
                     {
                         var Profile_index = comPofile.SelectedIndex;
                         // If the copied-over profile is the one now shown, the selection is set to

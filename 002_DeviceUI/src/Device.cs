@@ -12,7 +12,6 @@ using Microsoft.Win32;
 using DeviceUI;
 using DeviceUI.Control;
 using System.Windows.Markup;
-using DeviceUI.Public;
 using System.Security.Cryptography;
 using System.Collections.ObjectModel;
 using DeviceUI.SDK;
@@ -54,9 +53,10 @@ namespace DeviceUI
         private int SldType = 1;
         public Device()
         {
+            // The lookups below, and any handler the XAML raises, need the strings loaded first.
+            Internationalization.Initialize("DeviceUI", "Multilanguage");
             InitializeComponent();
 
-            // These lookups need Internationalization.Initialize to have run first.
             tbi_Keyset.Header = Internationalization.FindString("Utility.KB.Settings");
             tbi_Light.Header = Internationalization.FindString("Utility.KB.LightEffect");
             tbi_Advanced.Header = Internationalization.FindString("Utility.KB.Advanced");
@@ -231,8 +231,8 @@ namespace DeviceUI
                                 RadioButton box = (RadioButton)child;
                                 box.Click += RadioButton_Click;
                                 // The tag is the key's default function code, looked up by the
-                                // key's label. Reset writes it back to the device.
-                                box.Tag = Relation_Table.Normal_KeyBox[box.Content];
+                                // key's label, trimmed ("|\" has a trailing space). Reset writes it back.
+                                box.Tag = Relation_Table.Normal_KeyBox[box.Content.ToString().Trim()];
                                 // 閃燈按鍵不可更改
                                 if (box.Tag.ToString() == "245")
                                 {

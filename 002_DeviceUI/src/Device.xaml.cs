@@ -285,6 +285,8 @@ namespace DeviceUI
         {
             // An empty KeyTable leaves the macro panel untouched, including the loop options and
             // the selected macro.
+            // The macro shown is the one btnStartMacro_Click writes back with the loop mode.
+            this.MACRO_DATA = MACRO_DATA;
             if (MACRO_DATA.MacroData.Data.KeyTable.Length != 0)
             {
                 unCheck(rbMacro);

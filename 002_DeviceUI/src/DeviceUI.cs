@@ -18,6 +18,11 @@ namespace DeviceUI
 
     public partial class Device : UserControl, IDeviceAction, IComponentConnector, IStyleConnector
     {
+        // Read and used here, declared by 003's twin of this file (Device.3.xaml.cs), which 002 doesn't link.
+        private Device_SDK.PROFILE_TYPE mPROFILE_TYPE;
+        public DeviceCLS mDeviceCLS;
+        private RadioButton Applybtn;
+
         /// <summary>
         /// In global mode (ckSetting unchecked), hovering a slider reads each key's stored value
         /// from the device for the active layer. The value is divided by MakeRtPs, rounded to two
@@ -598,7 +603,7 @@ namespace DeviceUI
                         if (KeySettingList[jkl].IsChecked.GetValueOrDefault())
                         {
                             Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)jkl, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            KeySettingList[jkl].Tag = info.Data.cbMakePos;
+                            KeySettingList[jkl].Tag = Math.Round(info.Data.cbMakePos / MakeRtPs, 2).ToString();
                             mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jkl].cbFlag = info.Data.cbFlag;
                             mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jkl].cbMakePos = info.Data.cbMakePos;
                             mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jkl].cbBreakPos = info.Data.cbBreakPos;
@@ -612,10 +617,10 @@ namespace DeviceUI
                                 // unchanged and only the rapid-trigger boxes are refreshed.
                                 if (GetBitInByte(info.Data.cbFlag, 7) == false)
                                 {
-                                    cbMakeDistance.Value = (double)info.Data.cbMakePos;
-                                    sld_Trd.Value = (double)info.Data.cbTriggerDistance;
-                                    sld_Mkd.Value = (double)info.Data.cbMakeDistance;
-                                    sld_Bkd.Value = (double)info.Data.cbBreakDistance;
+                                    cbMakeDistance.Value = info.Data.cbMakePos / MakeRtPs;
+                                    sld_Trd.Value = info.Data.cbTriggerDistance / MakeRtPs;
+                                    sld_Mkd.Value = info.Data.cbMakeDistance / MakeRtPs;
+                                    sld_Bkd.Value = info.Data.cbBreakDistance / MakeRtPs;
                                 }
 
                                 // Bit 0 is rapid trigger on or off, and it also shows or hides the

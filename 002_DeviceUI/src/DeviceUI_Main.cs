@@ -7,13 +7,8 @@ using System.Windows.Forms;
 
 
 using DeviceUILibrary;
-using UNI.INF;
-using UNI.Macro;
-using UNI.Key;
 
-using Device_CLS;
 using DeviceUI.SDK;
-using DeviceData;
 
 using Path = System.IO.Path;
 using File = System.IO.File;
@@ -24,8 +19,6 @@ using ListBox = System.Windows.Controls.ListBox;
 using TabControl = System.Windows.Controls.TabControl;
 using MessageBox = System.Windows.MessageBox;
 using UserControl = System.Windows.Controls.UserControl;
-using DeviceData.Data;
-using UNI.Macro.Classes;
 using System.IO;
 using Newtonsoft.Json.Linq;
 

@@ -4,10 +4,7 @@ using System.Windows.Threading;
 using System.Windows.Controls;
 
 using DeviceUILibrary;
-using UNI.Key;
-using UNI.INF;
 
-using Device_CLS;
 using DeviceUI.SDK;
 
 using Window = System.Windows.Window;
@@ -24,7 +21,6 @@ using System.Drawing;
 using System.Net.NetworkInformation;
 using Slider = System.Windows.Controls.Slider;
 using System.Drawing.Imaging;
-using DeviceData;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Xml.Serialization;

@@ -53,9 +53,10 @@ namespace DeviceUI
             if (!string.IsNullOrEmpty(assemblyName) && !string.IsNullOrEmpty(resourceName))
             {
                 // For example, "DeviceUI" and "Multilanguage" give the base name
-                // "DeviceUI.Multilanguage".
+                // "DeviceUI.Multilanguage", read from this plug-in: the program loads it by file,
+                // where loading "DeviceUI" by name would miss it.
                 Instance.ResourceFromAssembly = new ResourceManager(assemblyName + "." + resourceName,
-                    Assembly.Load(new AssemblyName(assemblyName)));
+                    Assembly.GetExecutingAssembly());
             }
         }
 

@@ -19,7 +19,7 @@ namespace DeviceUI.Function
 
                 string pdatUserName = Environment.UserName;
 
-                string topLV1 = "vid_1a81-pid_206f"; //XML第一層路徑
+                string topLV1 = DeviceUILibrary.XmlConfigInfo.ProductNode; //XML第一層路徑, the node checked below
 
                 //檔案路徑
                 string strFilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)

@@ -92,6 +92,8 @@ namespace DeviceUI.SDK
         public static byte KEY_ADDRESS_1 = 0x01;
         public static byte KEYBOARD_LAYER_LEVEL_NORMAL = 0x00;
         public static byte KEYBOARD_ADVANCED_LAYER = 0x00;
+        /// <summary>The values KEYBOARD_ADVANCED_LAYER takes: 0 the normal advanced layer, 1 the Fn one.</summary>
+        public enum KeyBoardAdvanced { Normal = 0, Function = 1 }
 
         #region DLL－SDK－函数引入
         [DllImport("DaemonApi.dll")]
