@@ -131,6 +131,16 @@ namespace CloudServer
                 {
                     Reply(context, 200, "text/plain", AppVersion + "\r\n" + BaseURL + "/app/UtilityUI_Setup.exe\r\n");
                 }
+                else if (path == "/store" || path == "/store/product")
+                {
+                    // The web store's pages, opened in the browser with a one-time user code. No billing
+                    // stands behind them: nothing is ever paid for here.
+                    User buyer;
+                    lock (m_users) { m_userCodes.TryGetValue(context.Request.QueryString["user_code"] ?? "", out buyer); }
+                    Reply(context, 200, "text/html", "<html><body><h1>Store (stand-in)</h1><p>User: " + WebUtility.HtmlEncode(buyer?.username ?? "not logged in")
+                        + "</p><p>" + WebUtility.HtmlEncode(context.Request.QueryString["spu"] ?? "") + " " + WebUtility.HtmlEncode(context.Request.QueryString["sku"] ?? "")
+                        + "</p><p>Not paid: there is no payment here.</p></body></html>");
+                }
                 else { Reply(context, 404, "text/plain", "not found"); }
                 return;
             }
