@@ -157,6 +157,7 @@ namespace UtilityUI
             btnMacro.ToolTip = Internationalization.FindString("Utility.Main.MacroEdit");
             btnMin.ToolTip = Internationalization.FindString("Utility.Main.Minimize");
             btnClose.ToolTip = Internationalization.FindString("Utility.Main.Close");
+            btnPopHelp.Content = Internationalization.FindString("Utility.Main.Help");
 
             System.Windows.Application.Current.Dispatcher.Invoke((ThreadStart)delegate
             {

@@ -169,7 +169,7 @@ namespace UtilityUI.SubControls
             else
             {
                 m_bConnectNet = true;
-                runText.Text = "显示下 n 条数据";
+                runText.Text = "显示下 " + Config_Common.Get_KeyValue("AuthorizedList_limit") + " 条数据";
             }
 
 

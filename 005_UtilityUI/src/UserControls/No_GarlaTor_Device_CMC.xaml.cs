@@ -18,6 +18,7 @@ namespace UtilityUI.UserControls
         public No_GarlaTor_Device_CMC()
         {
             InitializeComponent();
+            btnAccessLegionStore.Content = Internationalization.FindString("Utility.Main.Store");
         }
 
         private void btnAccessLegionStore_Click(object sender, RoutedEventArgs e)
