@@ -21,12 +21,12 @@ namespace DeviceUI
         
         #region 按键动态背景色
         /// <summary>
-        /// Index 0 is never selected from here, so a caller passing 0 leaves the current key
-        /// unchanged. The click handler runs with null event args, so it must not read them.
+        /// Selects key i again on the new layer; -1 (no key was checked) selects none. The click
+        /// handler runs with null event args, so it must not read them.
         /// </summary>
         public void SwitchBtn(int i)
         {
-            if (i > 0)
+            if (i >= 0)
             {
                 KeyFunctionList[i].IsChecked = true;
                 RadioButton_Click(KeyFunctionList[i], null);
@@ -583,8 +583,8 @@ namespace DeviceUI
             }
         }
         /// <summary>
-        /// This copies a profile on the device. The source is the name built from the dialog's
-        /// Profile_Index, and the target comes from the clicked button's Tag.
+        /// This copies a profile on the device. The source comes from the clicked button's Tag, and
+        /// the target is the name built from the dialog's Profile_Index.
         /// </summary>
         private void tbl_ReCover(object sender, RoutedEventArgs e)
         {

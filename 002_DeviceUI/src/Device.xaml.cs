@@ -469,9 +469,8 @@ namespace DeviceUI
                 Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidShow = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
                 mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = RapidShow.Data;
 
-                // The mode is read from the same cbMakePos byte that is shown as the first
-                // distance.
-                byte cbMode = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos;
+                // The mode is the key's flag byte (bit 0 on, bit 1 mode, bit 2 always set).
+                byte cbMode = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag;
                 // Raw bytes are divided by MakeRtPs and rounded to two decimals. With a divisor of
                 // 10, for example, a raw 36 shows as 3.6.
                 double s1 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos) / MakeRtPs, 2);

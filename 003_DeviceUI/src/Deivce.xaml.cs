@@ -535,7 +535,8 @@ namespace DeviceUI
                 // and cached in mPROFILE_TYPE before display.
                 var model = GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
                 mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = model.Data;
-                byte cbMakePos = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos;
+                // The mode is the key's flag byte, as ShowDistance reads it.
+                byte cbMakePos = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag;
                 // Raw distances are divided by MakeRtPs and rounded to 2 decimals for display.
                 double result0 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos / MakeRtPs, 2);
                 double result1 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance / MakeRtPs, 2);

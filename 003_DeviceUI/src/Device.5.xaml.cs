@@ -25,11 +25,12 @@ namespace DeviceUI
     public partial class Device : UserControl, IDeviceAction
     {
         /// <summary>
-        /// Index 0 is never selected here. Any value above 0 must be a valid KeyFunctionList index.
+        /// Selects key i again on the new layer; -1 (no key was checked) selects none. Any other
+        /// value must be a valid KeyFunctionList index.
         /// </summary>
         public void SwitchBtn(int i)
         {
-            if (i > 0)
+            if (i >= 0)
             {
                 this.KeyFunctionList[i].IsChecked = true;
                 // Setting IsChecked from code does not raise Click, so the handler is called

@@ -291,6 +291,7 @@ namespace MacroUI
                         this.ckNoCalc.IsEnabled = false;
                         this.ckDelay.IsEnabled = false;
                         this.StartCalc = false;
+                        this.DataKey.Clear();
                         this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList = new ObservableCollection<MacroItem>();
                         this.lb_MacroItem.ItemsSource = (IEnumerable)this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList;
                         this.MyMacroHook.InsertKBHook(new MacroHook.HookProc(this.KeyboardHookProc));
@@ -387,6 +388,7 @@ namespace MacroUI
                                 num2 = 0;
                                 MACRO_DATA.MacroData.Data.KeyTable[index1].cbVkCode = macroItem.KeyCode;
                                 MACRO_DATA.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState = MacroHelp.set16_bit(num2, num1);
+                                ++index1;
                             }
                         }
                         else
@@ -395,9 +397,9 @@ namespace MacroUI
                             num2 = 0;
                             MACRO_DATA.MacroData.Data.KeyTable[index1].cbVkCode = macroItem.KeyCode;
                             MACRO_DATA.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState = MacroHelp.set16_bit(num2, num1);
+                            ++index1;
                         }
                     }
-                    ++index1;
                 }
                 if (this.ckCalc.IsChecked.GetValueOrDefault() || this.ckDelay.IsChecked.GetValueOrDefault())
                 {
