@@ -2,6 +2,7 @@
    shared declarations of its in-memory per-device-path store. */
 #ifndef DAEMON_H
 #define DAEMON_H
+#include <stddef.h>
 #include <stdint.h>
 
 typedef int BOOL;          /* what the callers' bool reads: 4 bytes, nonzero is true */
@@ -44,6 +45,7 @@ typedef struct daemon_store {
 
 daemon_store *daemon_store_get(const wchar16 *path);
 int daemon_wcsncmp(const wchar16 *a, const wchar16 *b, int n);
-/* A UTF-16 file name as UTF-8 in buf (size bytes). */
-void daemon_utf8(const wchar16 *s, char *buf, int size);
+/* One record of size bytes written to, or read back whole from, the file of a UTF-16 name. */
+BOOL daemon_write_file(const wchar16 *file, const void *data, size_t size);
+BOOL daemon_read_file(const wchar16 *file, void *data, size_t size);
 #endif

@@ -6,7 +6,6 @@
    profile file is the profile's bytes. The callback given to DeviceApi_OpenDevice gets the
    device's reports (profile switch, lighting, SOCD state) from a thread of their own. */
 #include <pthread.h>
-#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include "daemon.h"
@@ -436,15 +435,8 @@ BOOL DeviceApi_DeleteProfile(const wchar16 *path, const wchar16 *name)
 /* The file's settings go to the named profile, which is added if there is none. */
 BOOL DeviceApi_ImportProfile(const wchar16 *path, const wchar16 *name, uint8_t name_size, const wchar16 *file)
 {
-    char file_name[4096];
     PROFILE_DATA d;
-    daemon_utf8(file, file_name, sizeof file_name);
-    FILE *f = fopen(file_name, "rb");
-    if (!f)
-        return 0;
-    BOOL ok = fread(&d, sizeof d, 1, f) == 1 && fgetc(f) == EOF;
-    fclose(f);
-    if (!ok || !name || !name[0])
+    if (!daemon_read_file(file, &d, sizeof d) || !name || !name[0])
         return 0;
     pthread_mutex_lock(&lock);
     device_kb *kb = keyboard(path);
@@ -461,7 +453,6 @@ BOOL DeviceApi_ImportProfile(const wchar16 *path, const wchar16 *name, uint8_t n
 
 BOOL DeviceApi_ExportProfile(const wchar16 *path, const wchar16 *name, const wchar16 *file)
 {
-    char file_name[4096];
     PROFILE_DATA d;
     pthread_mutex_lock(&lock);
     device_kb *kb = keyboard(path);
@@ -469,14 +460,7 @@ BOOL DeviceApi_ExportProfile(const wchar16 *path, const wchar16 *name, const wch
     if (i >= 0)
         d = kb->profiles[i].data;
     pthread_mutex_unlock(&lock);
-    if (i < 0)
-        return 0;
-    daemon_utf8(file, file_name, sizeof file_name);
-    FILE *f = fopen(file_name, "wb");
-    if (!f)
-        return 0;
-    BOOL ok = fwrite(&d, sizeof d, 1, f) == 1;
-    return fclose(f) == 0 && ok;
+    return i >= 0 && daemon_write_file(file, &d, sizeof d);
 }
 
 /* The source profile's settings overwrite the target's; the target keeps its name. */

@@ -39,7 +39,8 @@ daemon_store *daemon_store_get(const wchar16 *path)
     return s;
 }
 
-void daemon_utf8(const wchar16 *s, char *buf, int size)
+/* A UTF-16 file name as UTF-8 in buf (size bytes). */
+static void daemon_utf8(const wchar16 *s, char *buf, int size)
 {
     int o = 0;
     for (; *s && o < size - 4; s++) {
@@ -126,30 +127,42 @@ BOOL MacroApi_Delete(const wchar16 *path, const wchar16 *id)
     return 1;
 }
 
-BOOL MacroApi_Export1(MACRO_DATA_EX macro, const wchar16 *file)
+BOOL daemon_write_file(const wchar16 *file, const void *data, size_t size)
 {
     char name[4096];
     daemon_utf8(file, name, sizeof name);
     FILE *f = fopen(name, "wb");
     if (!f)
         return 0;
-    BOOL ok = fwrite(&macro, sizeof macro, 1, f) == 1;
+    BOOL ok = fwrite(data, size, 1, f) == 1;
     return fclose(f) == 0 && ok;
+}
+
+BOOL daemon_read_file(const wchar16 *file, void *data, size_t size)
+{
+    char name[4096];
+    daemon_utf8(file, name, sizeof name);
+    FILE *f = fopen(name, "rb");
+    if (!f)
+        return 0;
+    BOOL ok = fread(data, size, 1, f) == 1 && fgetc(f) == EOF;
+    fclose(f);
+    return ok;
+}
+
+BOOL MacroApi_Export1(MACRO_DATA_EX macro, const wchar16 *file)
+{
+    return daemon_write_file(file, &macro, sizeof macro);
 }
 
 /* Adds the file's macro to the default store, unless its ID or its name is there already. */
 BOOL MacroApi_Import(const wchar16 *file, MACRO_DATA_EX unused)
 {
-    char name[4096];
     MACRO_DATA_EX m;
-    daemon_utf8(file, name, sizeof name);
-    FILE *f = fopen(name, "rb");
-    if (!f)
+    if (!daemon_read_file(file, &m, sizeof m))
         return 0;
-    BOOL ok = fread(&m, sizeof m, 1, f) == 1 && fgetc(f) == EOF;
-    fclose(f);
     daemon_store *s = daemon_store_get(NULL);
-    if (!ok || find(s, m.szMacroID) >= 0)
+    if (find(s, m.szMacroID) >= 0)
         return 0;
     for (int i = 0; i < s->macro_count; i++)
         if (strncmp(s->macros[i].chName, m.chName, 32) == 0)
