@@ -93,8 +93,8 @@ namespace UtilityUI
                     // the OS culture.
                     uint size = 256;
                     StringBuilder sbUserName = new StringBuilder((int)size);
-                    string strLanguageFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Nexora\\Keyboard\\eS HE 70\\ValbeZa\\"
-                        + (GetUserName(sbUserName, ref size) ? sbUserName.ToString() : Environment.UserName) + "\\Language\\Language.json";
+                    string strLanguageFile = Views.Language.LanguageDirectory(
+                        GetUserName(sbUserName, ref size) ? sbUserName.ToString() : Environment.UserName) + "\\Language.json";
                     if (File.Exists(strLanguageFile))
                     {
                         force_cultrue = (string)JObject.Parse(File.ReadAllText(strLanguageFile))["force_cultrue"] ?? force_cultrue;

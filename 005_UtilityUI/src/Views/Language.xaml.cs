@@ -19,6 +19,15 @@ namespace UtilityUI.Views
         [DllImport("advapi32.dll", SetLastError = true)]
         private static extern bool GetUserName([Out] StringBuilder lpBuffer, ref uint nSize);
         string CurLanguage = "en";
+
+        /// <summary>
+        /// The user's language folder; Language.json in it holds the choice that Internationalization reads at start.
+        /// </summary>
+        internal static string LanguageDirectory(string username)
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Nexora\\Keyboard\\eS HE 70\\ValbeZa\\" + username + "\\Language";
+        }
+
         public Language()
         {
             InitializeComponent();
@@ -52,7 +61,7 @@ namespace UtilityUI.Views
             }
             // Settings are stored under CommonApplicationData, in one folder per user name, so
             // each Windows user keeps a separate file.
-            string directoryPath = userDataDir + "\\Nexora\\Keyboard\\eS HE 70\\ValbeZa\\" + username + "\\Language";
+            string directoryPath = LanguageDirectory(username);
             if (!Directory.Exists(directoryPath))
             {
                 Directory.CreateDirectory(directoryPath);
