@@ -157,6 +157,7 @@ namespace UtilityUI
             btnMacro.ToolTip = Internationalization.FindString("Utility.Main.MacroEdit");
             btnMin.ToolTip = Internationalization.FindString("Utility.Main.Minimize");
             btnClose.ToolTip = Internationalization.FindString("Utility.Main.Close");
+            btnPopCheckUpdate.Content = Internationalization.FindString("Utility.Main.CheckUpdate");
             btnPopHelp.Content = Internationalization.FindString("Utility.Main.Help");
 
             System.Windows.Application.Current.Dispatcher.Invoke((ThreadStart)delegate
@@ -473,6 +474,16 @@ namespace UtilityUI
 
         private void btnPopCheckUpdate_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                // 与启动时相同的版本检查，结果经 Chkv_Update_Event（UpdateProgram 中已注册）标记更新按钮
+                List<string> lstOldVer = bootCheckVersion.ReadVersion(System.Windows.Forms.Application.StartupPath + "\\version.txt");
+                bootCheckVersion.CheckNew(bootCheckVersion.GetVersion(lstOldVer[0]), lstOldVer[1], false);
+            }
+            catch (Exception ex)
+            {
+                PrintError(ex);
+            }
         }
         // Catch Help pdf Event
         private void btnPopHelp_Click(object sender, RoutedEventArgs e)
