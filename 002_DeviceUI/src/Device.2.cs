@@ -433,7 +433,9 @@ namespace DeviceUI
                                     
                                     // BtnShow is indexed by function index; a missing entry throws
                                     // and is caught just below.
+                                    btn_Mt1.Tag = MyTgas.MT.MTKey.cbClickFunData.cbFunctionIndex;
                                     btn_Mt1.Content = FunctionClass.BtnShow[MyTgas.MT.MTKey.cbClickFunData.cbFunctionIndex];
+                                    btn_Mt2.Tag = MyTgas.MT.MTKey.cbPressFunData.cbFunctionIndex;
                                     btn_Mt2.Content = FunctionClass.BtnShow[MyTgas.MT.MTKey.cbPressFunData.cbFunctionIndex];
                                     sl_SpanTime.Value = MyTgas.MT.MTKey.wPressTime;
                                 }
@@ -448,6 +450,7 @@ namespace DeviceUI
                                     ClearDKS();
                                     list_Functon.SelectedIndex = 8;
 
+                                    btn_TGL.Tag = MyTgas.TGL.TGLKey.FunData.cbFunctionIndex;
                                     btn_TGL.Content = FunctionClass.BtnShow[MyTgas.TGL.TGLKey.FunData.cbFunctionIndex];
                                     sl_SpanTime_TGL.Value = MyTgas.TGL.TGLKey.wPressTime;
                                 }

@@ -72,7 +72,9 @@ namespace DeviceUI
                                     ClearMT();
                                     ClearDKS();
                                     list_Functon.SelectedIndex = 7;
+                                    btn_Mt1.Tag = KeyDks.MT.MTKey.cbClickFunData.cbFunctionIndex;
                                     btn_Mt1.Content = FunctionClass.BtnShow[KeyDks.MT.MTKey.cbClickFunData.cbFunctionIndex];
+                                    btn_Mt2.Tag = KeyDks.MT.MTKey.cbPressFunData.cbFunctionIndex;
                                     btn_Mt2.Content = FunctionClass.BtnShow[KeyDks.MT.MTKey.cbPressFunData.cbFunctionIndex];
                                     sl_SpanTime.Value = KeyDks.MT.MTKey.wPressTime;
                                     break;
@@ -81,6 +83,7 @@ namespace DeviceUI
                                     ClearMT();
                                     ClearDKS();
                                     list_Functon.SelectedIndex = 8;
+                                    btn_TGL.Tag = KeyDks.TGL.TGLKey.FunData.cbFunctionIndex;
                                     btn_TGL.Content = FunctionClass.BtnShow[KeyDks.TGL.TGLKey.FunData.cbFunctionIndex];
                                     sl_SpanTime_TGL.Value = KeyDks.TGL.TGLKey.wPressTime;
                                     break;
@@ -464,7 +467,8 @@ namespace DeviceUI
                 MacroItem.Visibility = Visibility.Collapsed;
             }
 
-            for (int i = 0; i < KeySettingList.Count; i++)
+            List<CheckBox> keyList = (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn;
+            for (int i = 0; i < keyList.Count; i++)
             {
                 Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidShow = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
                 mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = RapidShow.Data;
@@ -477,14 +481,14 @@ namespace DeviceUI
                 double s2 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance) / MakeRtPs, 2);
                 double s3 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance) / MakeRtPs, 2);
                 double s4 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance) / MakeRtPs, 2);
-                KeySettingList[i].Tag = s1.ToString();
+                keyList[i].Tag = s1.ToString();
 
                 // The template must be applied before FindName, or the named parts are not created
                 // yet and come back null.
-                KeySettingList[i].ApplyTemplate();
-                var txtBox = KeySettingList[i].Template.FindName("v1", KeySettingList[i]) as TextBlock;
-                var txt_V2 = KeySettingList[i].Template.FindName("v2", KeySettingList[i]) as TextBlock;
-                var txt_V2_one = KeySettingList[i].Template.FindName("v2_2", KeySettingList[i]) as TextBlock;
+                keyList[i].ApplyTemplate();
+                var txtBox = keyList[i].Template.FindName("v1", keyList[i]) as TextBlock;
+                var txt_V2 = keyList[i].Template.FindName("v2", keyList[i]) as TextBlock;
+                var txt_V2_one = keyList[i].Template.FindName("v2_2", keyList[i]) as TextBlock;
 
                 // Only v1 is checked for null, so v2 and v2_2 must exist in the same template.
                 if (txtBox != null)

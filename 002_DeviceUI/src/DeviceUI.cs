@@ -169,13 +169,13 @@ namespace DeviceUI
         }
 
         /// <summary>
-        /// Leaving per-key mode clears the ticks in the main key list only.
+        /// Leaving per-key mode clears the ticks in the key list of the advanced layer on show.
         /// </summary>
         private void ckSetting_Click(object sender, RoutedEventArgs e)
         {
             if (this.ckSetting.IsChecked == false)
             {
-                foreach (CheckBox box in KeySettingList)
+                foreach (CheckBox box in (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn)
                 {
                     box.IsChecked = false;
                 }

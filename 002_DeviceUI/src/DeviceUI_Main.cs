@@ -33,6 +33,7 @@ namespace DeviceUI
             if (sender != null)
             {
                 var btnAll = sender as Button;
+                var keyList = (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn;
 
                 // Any of the three buttons first turns the master setting on, so deselect and
                 // invert may switch it off again below.
@@ -43,34 +44,34 @@ namespace DeviceUI
                 switch (btnAll.Name)
                 {
                     case "btn_SelectAll":
-                        for (int i = 0; i < KeySettingList.Count; i++)   KeySettingList[i].IsChecked = true;
+                        for (int i = 0; i < keyList.Count; i++)   keyList[i].IsChecked = true;
                         break;
 
                     case "btn_InvertSelection":
                         int Allcount = 0;
 
-                        for (int i = 0; i < KeySettingList.Count; i++)
+                        for (int i = 0; i < keyList.Count; i++)
                         {
                             // Only true and false are flipped. A null (indeterminate) state stays
                             // null and is not counted as unchecked.
-                            if (KeySettingList[i].IsChecked == true)
-                                KeySettingList[i].IsChecked = false;
-                            else if (KeySettingList[i].IsChecked == false)
-                                KeySettingList[i].IsChecked = true;
-                            if (KeySettingList[i].IsChecked == false) Allcount++;
+                            if (keyList[i].IsChecked == true)
+                                keyList[i].IsChecked = false;
+                            else if (keyList[i].IsChecked == false)
+                                keyList[i].IsChecked = true;
+                            if (keyList[i].IsChecked == false) Allcount++;
                         }
 
                         // Single & evaluates both sides, with no short-circuit; harmless here
                         // because both operands are plain bools. The master box is cleared only
                         // when the inversion left every key unchecked.
-                        if (Allcount == KeySettingList.Count & ckSetting.IsChecked == true)
+                        if (Allcount == keyList.Count & ckSetting.IsChecked == true)
                         {
                             ckSetting.IsChecked = false;
                         }
                         break;
 
                     case "btn_DeselectAll":
-                        for (int i = 0; i < KeySettingList.Count; i++) KeySettingList[i].IsChecked = false;
+                        for (int i = 0; i < keyList.Count; i++) keyList[i].IsChecked = false;
                         if (ckSetting.IsChecked == true) ckSetting.IsChecked = false;
                         break;
                 }

@@ -94,7 +94,9 @@ namespace DeviceUI
                                     // The function indexes are used directly as keys into
                                     // FunctionClass.BtnShow. An index that is not present throws
                                     // and lands in the empty catch.
+                                    btn_Mt1.Tag = keyInfo.MT.MTKey.cbClickFunData.cbFunctionIndex;
                                     btn_Mt1.Content = FunctionClass.BtnShow[keyInfo.MT.MTKey.cbClickFunData.cbFunctionIndex];
+                                    btn_Mt2.Tag = keyInfo.MT.MTKey.cbPressFunData.cbFunctionIndex;
                                     btn_Mt2.Content = FunctionClass.BtnShow[keyInfo.MT.MTKey.cbPressFunData.cbFunctionIndex];
                                     // wPressTime goes straight into the slider. Its text label
                                     // keeps whatever ClearMT set until the slider's own handler
@@ -110,6 +112,7 @@ namespace DeviceUI
                                     ClearDKS();
                                     //UI元件帶入值
                                     list_Functon.SelectedIndex = 8;
+                                    btn_TGL.Tag = keyInfo.TGL.TGLKey.FunData.cbFunctionIndex;
                                     btn_TGL.Content = FunctionClass.BtnShow[keyInfo.TGL.TGLKey.FunData.cbFunctionIndex];
                                     sl_SpanTime_TGL.Value = keyInfo.TGL.TGLKey.wPressTime;
 
@@ -529,7 +532,8 @@ namespace DeviceUI
             //媒體初始化 END
 
             //RT 初始化 START
-            for (int i = 0; i < KeySettingList.Count; i++)//更新畫面 高度
+            List<CheckBox> keyList = KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
+            for (int i = 0; i < keyList.Count; i++)//更新畫面 高度
             {
                 // Each key's rapid-trigger record is read from the device for the advanced layer
                 // and cached in mPROFILE_TYPE before display.
@@ -542,14 +546,14 @@ namespace DeviceUI
                 double result1 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance / MakeRtPs, 2);
                 double result2 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance / MakeRtPs, 2);
                 double result3 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance / MakeRtPs, 2);
-                KeySettingList[i].Tag = result0.ToString();
+                keyList[i].Tag = result0.ToString();
                 // ApplyTemplate must run before FindName, otherwise the template parts do not
                 // exist yet and FindName returns null.
-                KeySettingList[i].ApplyTemplate();
-                TextBlock vTxt = KeySettingList[i].Template.FindName("v1", KeySettingList[i]) as TextBlock;
-                TextBlock v1_2Txt = KeySettingList[i].Template.FindName("v1_2", KeySettingList[i]) as TextBlock;
-                TextBlock v2Txt = KeySettingList[i].Template.FindName("v2", KeySettingList[i]) as TextBlock;
-                TextBlock v2_2Txt = KeySettingList[i].Template.FindName("v2_2", KeySettingList[i]) as TextBlock;
+                keyList[i].ApplyTemplate();
+                TextBlock vTxt = keyList[i].Template.FindName("v1", keyList[i]) as TextBlock;
+                TextBlock v1_2Txt = keyList[i].Template.FindName("v1_2", keyList[i]) as TextBlock;
+                TextBlock v2Txt = keyList[i].Template.FindName("v2", keyList[i]) as TextBlock;
+                TextBlock v2_2Txt = keyList[i].Template.FindName("v2_2", keyList[i]) as TextBlock;
                 // Only vTxt is null-checked. v2Txt and v2_2Txt are assumed to exist whenever v1
                 // does.
                 if (vTxt != null)

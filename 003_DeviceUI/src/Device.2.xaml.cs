@@ -731,7 +731,12 @@ namespace DeviceUI
         #region 区分场景单独录制
         public void InitCustom()
         {
-
+            byte cbTachyonMode = 0, cbFocusMode = 0;
+            if (DeviceApi_GetCustomData(new StringBuilder(mDeviceCLS.DEVICE_ID), ref cbTachyonMode, ref cbFocusMode))
+            {
+                rdFocusOn.IsChecked = Convert.ToInt32(rdFocusOn.Tag) == cbFocusMode;
+                rdFocusOff.IsChecked = Convert.ToInt32(rdFocusOff.Tag) == cbFocusMode;
+            }
         }
         #endregion
         #region 初始化距离
@@ -936,7 +941,8 @@ namespace DeviceUI
         /// </summary>
         public void ShowDistance()
         {
-            for (int i = 0; i < KeySettingList.Count; i++)
+            List<CheckBox> keyList = KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
+            for (int i = 0; i < keyList.Count; i++)
             {
                 // Each key's rapid-trigger data is read from the device again and cached in
                 // mPROFILE_TYPE before it is shown.
@@ -949,12 +955,12 @@ namespace DeviceUI
                 var makeDistance = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance / MakeRtPs), 2);
                 var breakDistance = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance / MakeRtPs), 2);
 
-                this.KeySettingList[i].Tag = makepos.ToString();
-                this.KeySettingList[i].ApplyTemplate();
-                TextBlock t1 = (KeySettingList[i].Template.FindName("v1", this.KeySettingList[i])) as TextBlock;
-                TextBlock t1_2 = (KeySettingList[i].Template.FindName("v1_2", this.KeySettingList[i])) as TextBlock;
-                TextBlock t2 = (KeySettingList[i].Template.FindName("v2", this.KeySettingList[i])) as TextBlock;
-                TextBlock t2_2 = (KeySettingList[i].Template.FindName("v2_2", this.KeySettingList[i])) as TextBlock;
+                keyList[i].Tag = makepos.ToString();
+                keyList[i].ApplyTemplate();
+                TextBlock t1 = (keyList[i].Template.FindName("v1", keyList[i])) as TextBlock;
+                TextBlock t1_2 = (keyList[i].Template.FindName("v1_2", keyList[i])) as TextBlock;
+                TextBlock t2 = (keyList[i].Template.FindName("v2", keyList[i])) as TextBlock;
+                TextBlock t2_2 = (keyList[i].Template.FindName("v2_2", keyList[i])) as TextBlock;
                 if (t1 != null)
                 {
                     t1.Text = makepos.ToString();

@@ -168,11 +168,10 @@ namespace DeviceUI {
 
         private void ckSetting_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            // Clearing per-key mode unchecks only the base-layer keys. The Fn-layer checkboxes
-            // keep their state.
+            // Clearing per-key mode unchecks the keys of the advanced layer on show.
             if (ckSetting.IsChecked == false)
             {
-                foreach (CheckBox cb in KeySettingList)
+                foreach (CheckBox cb in SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn)
                 {
                     cb.IsChecked = false;
                 }

@@ -49,6 +49,7 @@ namespace DeviceUI
             if (sender != null)
             {
                 Button btn = sender as Button;
+                var keyList = Device_SDK.KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
                 // Any of the three buttons first turns ckSetting on. Invert and deselect may then
                 // turn it off again.
                 if (ckSetting.IsChecked == false)
@@ -61,27 +62,27 @@ namespace DeviceUI
                 {
                     //全选状态
                     case "btn_SelectAll":
-                        for (int i = 0; i < KeySettingList.Count; i++)
+                        for (int i = 0; i < keyList.Count; i++)
                         {
-                            KeySettingList[i].IsChecked = true;
+                            keyList[i].IsChecked = true;
                         }
                         break;
                     //反选状态
                     case "btn_InvertSelection":
                         int countIndex = 0;  
-                        for (int i = 0; i < KeySettingList.Count; i++)
+                        for (int i = 0; i < keyList.Count; i++)
                         {
-                            if (KeySettingList[i].IsChecked == true)
+                            if (keyList[i].IsChecked == true)
                             {
-                                KeySettingList[i].IsChecked = false;
+                                keyList[i].IsChecked = false;
                             }
-                            else if (KeySettingList[i].IsChecked == false)
+                            else if (keyList[i].IsChecked == false)
                             {
-                                KeySettingList[i].IsChecked = true;
+                                keyList[i].IsChecked = true;
                             }
                             // Only entries that end up unchecked are counted. A null IsChecked
                             // matches neither branch above, so it stays null and is not counted.
-                            if (KeySettingList[i].IsChecked == false)
+                            if (keyList[i].IsChecked == false)
                             {
                                 countIndex++;
                             }
@@ -89,16 +90,16 @@ namespace DeviceUI
                         // Clears ckSetting only when every key ends up unchecked. For example, 3
                         // checked keys become 0 checked, so the count is 3 of 3. An empty list
                         // also gives 0 of 0 and clears it.
-                        if (countIndex == KeySettingList.Count && ckSetting.IsChecked == true)
+                        if (countIndex == keyList.Count && ckSetting.IsChecked == true)
                             {
                                 ckSetting.IsChecked = false;
                             }
                         break;
                     //全不选状态
                     case "btn_DeselectAll":
-                        for (int i = 0; i < KeySettingList.Count; i++)
+                        for (int i = 0; i < keyList.Count; i++)
                         {
-                            KeySettingList[i].IsChecked = false;
+                            keyList[i].IsChecked = false;
                         }
                         if (ckSetting.IsChecked == true)
                             {

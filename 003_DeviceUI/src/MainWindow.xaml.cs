@@ -348,7 +348,9 @@ namespace DeviceUI
                                 // A function index of 0 shows as an empty button. Any other index
                                 // must be a key of BtnShow, or the lookup throws and the catch
                                 // below swallows it.
+                                btn_Mt1.Tag = tempDKS.MT.MTKey.cbClickFunData.cbFunctionIndex;
                                 btn_Mt1.Content = (tempDKS.MT.MTKey.cbClickFunData.cbFunctionIndex == 0) ? "" : FunctionClass.BtnShow[tempDKS.MT.MTKey.cbClickFunData.cbFunctionIndex];
+                                btn_Mt2.Tag = tempDKS.MT.MTKey.cbPressFunData.cbFunctionIndex;
                                 btn_Mt2.Content = (tempDKS.MT.MTKey.cbPressFunData.cbFunctionIndex == 0) ? "" : FunctionClass.BtnShow[tempDKS.MT.MTKey.cbPressFunData.cbFunctionIndex];
                                 sl_SpanTime.Value = tempDKS.MT.MTKey.wPressTime;
                                 break;
@@ -357,6 +359,7 @@ namespace DeviceUI
                                 ClearMT();
                                 ClearDKS();
                                 list_Functon.SelectedIndex = 8;
+                                btn_TGL.Tag = tempDKS.TGL.TGLKey.FunData.cbFunctionIndex;
                                 btn_TGL.Content = FunctionClass.BtnShow[tempDKS.TGL.TGLKey.FunData.cbFunctionIndex];
                                 sl_SpanTime_TGL.Value = tempDKS.TGL.TGLKey.wPressTime;
                                 break;

@@ -63,6 +63,8 @@ namespace Suite.Tests.Device
         public void Key_function_is_set_on_its_layer_and_restored()
         {
             Assert.Equal(65, Profile().KeyTableFN[0].KeyTable[41].cbFunctionIndex);
+            // The Fn layout's first key, " ", has no code in Fn_KeyBox: the page's Tag is null, 0.
+            Assert.Equal(Convert.ToByte(DeviceUIAsm::DeviceUI.Relation_Table.Fn_KeyBox[" "]), Profile().KeyTableFN[1].KeyTable[0].cbFunctionIndex);
             Assert.True(SetKeyFunction(dev, 1, 41, 0xB3));
             Assert.True(SetKeyFunction(dev, 0, 42, 0x01));
             PROFILE_TYPE p = Profile();
