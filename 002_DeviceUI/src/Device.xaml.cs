@@ -467,7 +467,7 @@ namespace DeviceUI
                 MacroItem.Visibility = Visibility.Collapsed;
             }
 
-            List<CheckBox> keyList = (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn;
+            List<CheckBox> keyList = AdvancedKeyList;
             for (int i = 0; i < keyList.Count; i++)
             {
                 Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidShow = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);

@@ -175,7 +175,7 @@ namespace DeviceUI
         {
             if (this.ckSetting.IsChecked == false)
             {
-                foreach (CheckBox box in (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn)
+                foreach (CheckBox box in AdvancedKeyList)
                 {
                     box.IsChecked = false;
                 }
@@ -204,7 +204,7 @@ namespace DeviceUI
                 byte cbIndex = 4;
                 List<CheckBox> KeySettingList2 = new List<CheckBox>();
                 // Layer 0 uses the main key list. Any other layer value uses the Fn list.
-                KeySettingList2 = (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn;
+                KeySettingList2 = AdvancedKeyList;
                 if (ckSetting.IsChecked.GetValueOrDefault())
                 {
                     if (cbMakeDistance.IsFocused)
@@ -289,7 +289,7 @@ namespace DeviceUI
                         break;
                 }
                 List<CheckBox> KeySettingList2 = new List<CheckBox>();
-                KeySettingList2 = (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn;
+                KeySettingList2 = AdvancedKeyList;
                 byte cbIndex = 0;
                 // All three distances are taken from the current slider positions, whichever
                 // slider was released, so every write carries a complete set. The byte cast

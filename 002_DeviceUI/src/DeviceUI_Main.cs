@@ -33,7 +33,7 @@ namespace DeviceUI
             if (sender != null)
             {
                 var btnAll = sender as Button;
-                var keyList = (Device_SDK.KEYBOARD_ADVANCED_LAYER == 0) ? KeySettingList : KeySettingList_Fn;
+                var keyList = AdvancedKeyList;
 
                 // Any of the three buttons first turns the master setting on, so deselect and
                 // invert may switch it off again below.

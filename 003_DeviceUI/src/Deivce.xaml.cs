@@ -532,7 +532,7 @@ namespace DeviceUI
             //媒體初始化 END
 
             //RT 初始化 START
-            List<CheckBox> keyList = KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
+            List<CheckBox> keyList = AdvancedKeyList;
             for (int i = 0; i < keyList.Count; i++)//更新畫面 高度
             {
                 // Each key's rapid-trigger record is read from the device for the advanced layer

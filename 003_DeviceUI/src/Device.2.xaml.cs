@@ -941,7 +941,7 @@ namespace DeviceUI
         /// </summary>
         public void ShowDistance()
         {
-            List<CheckBox> keyList = KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
+            List<CheckBox> keyList = AdvancedKeyList;
             for (int i = 0; i < keyList.Count; i++)
             {
                 // Each key's rapid-trigger data is read from the device again and cached in

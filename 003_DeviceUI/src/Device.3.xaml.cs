@@ -171,7 +171,7 @@ namespace DeviceUI {
             // Clearing per-key mode unchecks the keys of the advanced layer on show.
             if (ckSetting.IsChecked == false)
             {
-                foreach (CheckBox cb in SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn)
+                foreach (CheckBox cb in AdvancedKeyList)
                 {
                     cb.IsChecked = false;
                 }
@@ -264,7 +264,7 @@ namespace DeviceUI {
                 List<CheckBox> checkedList = new List<CheckBox>();
                 // The checkbox list follows the active layer: 0 selects the base layer and any
                 // other value selects the Fn layer. Table indices come from this list.
-                checkedList = SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER==0?KeySettingList: KeySettingList_Fn;
+                checkedList = AdvancedKeyList;
                 if (ckSetting.IsChecked.Value)
                 {
                     if (cbMakeDistance.IsFocused)
@@ -350,7 +350,7 @@ namespace DeviceUI {
 
 
                 List<CheckBox> checkedList = new List<CheckBox>();
-                checkedList = SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
+                checkedList = AdvancedKeyList;
                 // The flag byte is built from three bits. Bit 0 is set when rapid trigger is on,
                 // bit 1 when the switch-mode checkbox is on, and bit 2 is always set. So the only
                 // possible values are 0x04, 0x05, 0x06 and 0x07.

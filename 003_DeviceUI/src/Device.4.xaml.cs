@@ -120,7 +120,7 @@ namespace DeviceUI
         private void AdRt_Send(byte flagType)
         {
             List<CheckBox> KeyList = new List<CheckBox>();
-            KeyList = KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
+            KeyList = AdvancedKeyList;
             byte flag = 0;
             // Slider values are scaled by MakeRtPs, rounded through Int16, then cut to a byte.
             // Anything above 255 after scaling wraps around instead of clamping.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using DeviceUILibrary;
@@ -24,5 +25,7 @@ namespace DeviceUI
         bool MacroList_Enable;
         /// <summary>Held here so the daemon's callback isn't collected while the device is open.</summary>
         LPFN_FW_UPDATE_PROGRESS _lpfnDeviceDataProc;
+        /// <summary>The rapid-trigger keys of the advanced layer shown: KeySettingList (0) or KeySettingList_Fn.</summary>
+        List<CheckBox> AdvancedKeyList => KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
     }
 }

@@ -49,7 +49,7 @@ namespace DeviceUI
             if (sender != null)
             {
                 Button btn = sender as Button;
-                var keyList = Device_SDK.KEYBOARD_ADVANCED_LAYER == 0 ? KeySettingList : KeySettingList_Fn;
+                var keyList = AdvancedKeyList;
                 // Any of the three buttons first turns ckSetting on. Invert and deselect may then
                 // turn it off again.
                 if (ckSetting.IsChecked == false)
