@@ -68,12 +68,13 @@ namespace DeviceUI
                         }
                         catch (Exception ex)
                         {
+                            MessageBox.Show(ex.Message);
                         }
                     }
                     else if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0xda)//dks mt tgl
                     {
-                        // Exceptions here are swallowed, so a failed device read leaves the DKS,
-                        // MT and TGL panels only partly filled in.
+                        // A failed read or lookup is shown in a message box; the panels may be
+                        // only partly filled in.
                         try
                         {
                             // 0xDA is the shared code for DKS, multi-tap and toggle. cbDKSMode in
@@ -93,7 +94,7 @@ namespace DeviceUI
                                     list_Functon.SelectedIndex = 7;
                                     // The function indexes are used directly as keys into
                                     // FunctionClass.BtnShow. An index that is not present throws
-                                    // and lands in the empty catch.
+                                    // and is shown by the catch below.
                                     btn_Mt1.Tag = keyInfo.MT.MTKey.cbClickFunData.cbFunctionIndex;
                                     btn_Mt1.Content = FunctionClass.BtnShow[keyInfo.MT.MTKey.cbClickFunData.cbFunctionIndex];
                                     btn_Mt2.Tag = keyInfo.MT.MTKey.cbPressFunData.cbFunctionIndex;
@@ -162,6 +163,7 @@ namespace DeviceUI
                         }
                         catch (Exception ex)
                         {
+                            MessageBox.Show(ex.Message);
                         }
                     }
                     else
@@ -586,8 +588,8 @@ namespace DeviceUI
                 InitControl();
                 InitMacro();
 
-                // The DPI handler is attached on every Loaded event, so loading again adds another
-                // subscription.
+                // The DPI handler is detached first, so loading again keeps one subscription.
+                Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 BitmapSource image = (BitmapSource)ii.Source;
                 //復制MAP圖片

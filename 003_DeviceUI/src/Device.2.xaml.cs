@@ -585,7 +585,7 @@ namespace DeviceUI
         {
             try
             {
-                bool bWired = false;//是否有线
+                bool bWired = mDeviceCLS.ConnectModel == Enum_ConnectModel.Wire.ToString();//是否有线
                 string device = mDeviceCLS.DEVICE_NAME;
                 // The device ID may contain NUL characters, which cannot be passed on a command
                 // line, so they are removed first.
@@ -767,10 +767,12 @@ namespace DeviceUI
                 mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = key_Info_rt.Data;
 
                 // The first non-zero rounded value becomes the reference. Keys whose value is 0
-                // are passed over until one with a non-zero value sets it.
+                // are counted only until one with a non-zero value sets it, and the count then
+                // starts again from that key.
                 if (count1 == 0)
                 {
                     count1 = Math.Round((mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos / MakeRtPs), 2);
+                    if (count1 != 0) index1 = 0;
                 }
                 if (index1 >= 0)
                 {
@@ -785,6 +787,7 @@ namespace DeviceUI
                 if (count2 == 0)
                 {
                     count2 = Math.Round((mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance / MakeRtPs), 2);
+                    if (count2 != 0) index2 = 0;
                 }
                 if (index2 >= 0)
                 {
@@ -797,6 +800,7 @@ namespace DeviceUI
                 if (count3 == 0)
                 {
                     count3 = Math.Round((mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance / MakeRtPs), 2);
+                    if (count3 != 0) index3 = 0;
                 }
                 if (index3 >= 0)
                 {
@@ -809,6 +813,7 @@ namespace DeviceUI
                 if (count4 == 0)
                 {
                     count4 = Math.Round((mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance / MakeRtPs), 2);
+                    if (count4 != 0) index4 = 0;
                 }
                 if (index4 >= 0)
                 {

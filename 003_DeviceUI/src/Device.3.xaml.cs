@@ -109,18 +109,16 @@ namespace DeviceUI {
                         {
                             var result = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i,
                                 SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            KeySettingList[i].Tag = result.Data.cbBreakDistance;
+                            KeySettingList[i].Tag = Math.Round((result.Data.cbBreakDistance / MakeRtPs), 2).ToString();
                             KeySettingList[i].IsEnabled = false;
                         }
                         return;
                     case 1:
-                        // The loop bound comes from KeySettingList while the body indexes
-                        // KeySettingList_Fn, so the two lists have to be the same length.
-                        for (int i = 0; i < KeySettingList.Count; i++)
+                        for (int i = 0; i < KeySettingList_Fn.Count; i++)
                         {
                             var result = SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i,
                                 SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            KeySettingList_Fn[i].Tag = result.Data.cbBreakDistance;
+                            KeySettingList_Fn[i].Tag = Math.Round((result.Data.cbBreakDistance / MakeRtPs), 2).ToString();
                             KeySettingList_Fn[i].IsEnabled = false;
                         }
                         return;

@@ -522,11 +522,9 @@ namespace DeviceUI.SDK
             // Only function 0x98 sends that payload. Every other function ID is sent with no data
             // (null, size 0).
             if (cbFunctionIndex == 0x98)
-                DeviceApi_SetKeyFunction(new StringBuilder(devid), (byte)KEYBOARD_LAYER_LEVEL, KEY_ADDRESS, cbFunctionIndex, _pcbFunctionData, _pcbFunctionData.Length);
+                return DeviceApi_SetKeyFunction(new StringBuilder(devid), (byte)KEYBOARD_LAYER_LEVEL, KEY_ADDRESS, cbFunctionIndex, _pcbFunctionData, _pcbFunctionData.Length);
             else
-                DeviceApi_SetKeyFunction(new StringBuilder(devid), (byte)KEYBOARD_LAYER_LEVEL, KEY_ADDRESS, cbFunctionIndex, null, 0);
-            // Returns true whatever the daemon call reports.
-            return true;
+                return DeviceApi_SetKeyFunction(new StringBuilder(devid), (byte)KEYBOARD_LAYER_LEVEL, KEY_ADDRESS, cbFunctionIndex, null, 0);
         }
 
         #endregion
