@@ -635,13 +635,12 @@ namespace DeviceUI
             else
             {
                 // The selected profile cannot be deleted. Any other profile is removed from the
-                // list before the device call, whatever that call returns.
+                // list only when the device deletes it.
                 if ((comPofile.SelectedItem as ProfileName).Name != btn.Tag.ToString())
                 {
                     ObservableCollection<ProfileName> list = (ObservableCollection<ProfileName >) comPofile.ItemsSource;
                     var editTag = list.ToList().Find(v => v.Name == btn.Tag.ToString());
-                    list.Remove(editTag);
-                    DeviceUI.SDK.Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, btn.Tag.ToString());
+                    if (DeviceUI.SDK.Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, btn.Tag.ToString())) list.Remove(editTag);
                 }
                 else
                 {
