@@ -364,8 +364,8 @@ namespace DeviceUI
 
         #endregion
         /// <summary>
-        /// This returns the low two bytes of number, high byte first, whatever the machine byte
-        /// order. For example, with byteLength 2, 300 (0x012C) gives {0x01, 0x2C}.
+        /// This returns the low byteLength bytes of number, low byte first, whatever the machine
+        /// byte order. For example, with byteLength 2, 300 (0x012C) gives {0x2C, 0x01}.
         /// </summary>
         public byte[] ConvertNumberToByteArray(int number, int byteLength)
         {
@@ -383,7 +383,10 @@ namespace DeviceUI
             if (bytes.Length == 4)
             {
                 result[0] = bytes[3];
-                result[1] = bytes[2];
+                if (byteLength > 1)
+                {
+                    result[1] = bytes[2];
+                }
             }
             return result;
         }

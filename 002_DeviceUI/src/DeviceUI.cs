@@ -116,7 +116,7 @@ namespace DeviceUI
                         break;
 
                     case 1:
-                        for (int j = 0; j < KeySettingList.Count; j++)
+                        for (int j = 0; j < KeySettingList_Fn.Count; j++)
                         {
                             Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info2 = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
                             this.KeySettingList_Fn[j].Tag = info2.Data.cbBreakDistance;
@@ -232,7 +232,7 @@ namespace DeviceUI
                                 box3.Tag = cbMakeDistance.Value.ToString();
                                 byte jjj = (byte)KeySettingList2.FindIndex(v => v == box3);
 
-                                this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jjj].cbMakeDistance = (byte)(cbMakeDistance.Value);
+                                this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jjj].cbMakePos = (byte)(cbMakeDistance.Value);
                             }
                         }
                     }
@@ -247,13 +247,13 @@ namespace DeviceUI
                     mRapidTriggerAllinfo[0].Data.cbBreakPos = num2;
                     mRapidTriggerAllinfo[0].Data.cbFlag = cbIndex;
                     mRapidTriggerAllinfo[0].cbIndex = 0xff;
-                    if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, num2, Device_SDK.KEYBOARD_ADVANCED_LAYER, 0xff))
+                    if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(mRapidTriggerAllinfo.Length), Device_SDK.KEYBOARD_ADVANCED_LAYER, 0xff))
                     {
                         int num3 = 0;
                         while (num3 < KeySettingList2.Count)
                         {
-                            this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num3].cbMakeDistance = num2;
-                            this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num3].cbBreakDistance = num2;
+                            this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num3].cbMakePos = num2;
+                            this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num3].cbBreakPos = num2;
                             KeySettingList2[num3].Tag = this.cbMakeDistance.Value;
                             num3++;
                         }

@@ -84,12 +84,12 @@ namespace DeviceUI
                 if (chk_SocdOnOff.IsChecked == true)
                 {
                     // The device ID is wrapped in a new StringBuilder for each call.
-                    Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1);
+                    bool CheckLight1 = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1);
+                    if (CheckLight1) mPROFILE_TYPE.cbSocdstate = 1;
                 }
                 else
                 {
-                   // cbSocdstate is updated only when switching off succeeds. Switching on leaves
-                   // the profile value untouched and ignores the result.
+                   // cbSocdstate is updated only when the switch succeeds.
                    bool CheckLight2 = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 0);
                    if (CheckLight2) mPROFILE_TYPE.cbSocdstate = 0;
                 }
