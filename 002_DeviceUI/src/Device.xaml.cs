@@ -51,13 +51,13 @@ namespace DeviceUI
                         }
                         catch (Exception ex)
                         {
-
+                            MessageBox.Show(ex.Message);
                         }
                     }
                     else if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0xDA)
                     {
-                        // Any failure while reading the DKS data is swallowed, leaving the panel
-                        // partly filled.
+                        // A failure while reading the DKS data is shown in a message box; the panel
+                        // may be left partly filled.
                         try
                         {
                             Device_SDK.KEY_MAGNETISM_INFO KeyDks = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex);
@@ -121,7 +121,7 @@ namespace DeviceUI
                         }
                         catch (Exception ex)
                         {
-
+                            MessageBox.Show(ex.Message);
                         }
                     }
                     else
@@ -518,6 +518,7 @@ namespace DeviceUI
             {
                 InitControl();
                 InitMacro();
+                Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 System.Windows.Media.Imaging.BitmapSource ser = (System.Windows.Media.Imaging.BitmapSource)ii.Source;
                 System.Drawing.Bitmap a = new System.Drawing.Bitmap(ser.PixelWidth, ser.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
