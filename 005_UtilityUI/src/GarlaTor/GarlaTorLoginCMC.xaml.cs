@@ -69,7 +69,9 @@ namespace UtilityUI.GarlaTor
         private void UserControl_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             // Copies the wheel data into a new bubbling MouseWheel event raised from this control,
-            // so handlers above it receive the scroll.
+            // so handlers above it receive the scroll; the original is marked handled so it
+            // scrolls only once.
+            e.Handled = true;
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = sender;

@@ -108,17 +108,16 @@ namespace UtilityUI.GarlaTor
         {
             OwnProductDetail = m_modelOwnProduct;
 
-            // new Uri(string) needs an absolute path. A relative one throws, the Loaded catch
-            // takes it, and the fields below stay unset.
-            imgOwnProduct.Source = new BitmapImage(new Uri(m_modelOwnProduct.OwnProductImagePath));
             txbOwnProductName.Text = m_modelOwnProduct.OwnProductName;
-            // Appends to the label text. Loaded can fire again when the control re-enters the
-            // tree, and each time appends the value again.
-            txbOwner.Text += FullUserInfo.phone;
-            txbAsset.Text += FullUserInfo.total_assets.ToString();
+            // Set, not appended: Loaded can fire again when the control re-enters the tree.
+            txbOwner.Text = FullUserInfo.phone;
+            txbAsset.Text = FullUserInfo.total_assets.ToString();
             txbOwnProductCode.Text = m_modelOwnProduct.OwnProductCode;
             txbOwnProductPrice.Text = m_modelOwnProduct.OwnProductPrice;
             txbPPRdate.Text = m_modelOwnProduct.PPRdate;
+            // new Uri(string) needs an absolute path. A relative or missing one throws and the
+            // Loaded catch takes it; the fields above are already shown.
+            imgOwnProduct.Source = new BitmapImage(new Uri(m_modelOwnProduct.OwnProductImagePath));
         }
         #endregion
     }

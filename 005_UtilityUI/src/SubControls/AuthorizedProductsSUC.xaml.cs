@@ -130,110 +130,126 @@ namespace UtilityUI.SubControls
         /// </summary>
         private async void LoadAuthorizedProductData()
         {
-            if (Common.FullUserInfo.access_token != string.Empty)
+            try
             {
-                m_requestAuthorizedProduct.access_token = Common.FullUserInfo.access_token;
-            }
-            else
-            {
-                m_requestAuthorizedProduct.access_token = string.Empty;
-            }
-
-            // Pages are numbered from 1. The first call asks for page 1 and each later call asks
-            // for the next one, e.g. 0 → 1 → 2 → 3.
-            if (m_requestAuthorizedProduct.page == 0)
-            {
-                m_requestAuthorizedProduct.page = 1;
-            }
-            else
-            {
-                ++m_requestAuthorizedProduct.page;
-            }
-
-            // The page size uses the same AuthorizedList_limit key that the link text quotes in
-            // Init.
-            m_requestAuthorizedProduct.limit = Convert.ToInt32(Config_Common.Get_KeyValue("AuthorizedList_limit"));
-
-
-            // 授权产品 - 登入用户
-            DTO.AuthorizedProduct_Response responseAuthorizedProduct =
-                await AuthorizedProductAPI.GetAuthorizedProduct(Config_Common.Get_KeyValue("BaseURL") + "/product/list", m_requestAuthorizedProduct);
-
-            // Only a null response counts as offline. Any non-null response counts as connected,
-            // even one with a failed status.
-            if (responseAuthorizedProduct == null)
-            {
-                m_bConnectNet = false;
-                runText.Text = "未连接到互联网，请检查网络！";
-            }
-            else
-            {
-                m_bConnectNet = true;
-                runText.Text = "显示下 " + Config_Common.Get_KeyValue("AuthorizedList_limit") + " 条数据";
-            }
-
-
-
-            if (responseAuthorizedProduct != null)
-            {
-                if (responseAuthorizedProduct.status == Common.Enum_WebAPI.status.success.ToString())
+                if (Common.FullUserInfo.access_token != string.Empty)
                 {
-                    // Once page >= pages, the link is disabled and dimmed so no request is made
-                    // past the end. This also holds when pages is 0.
-                    if (responseAuthorizedProduct.data.page >= responseAuthorizedProduct.data.pages) // 最后一页
-                    {
-                        runText.Text = "已加载全部数据 " + responseAuthorizedProduct.data.total + " 条";
-                        linkShowNextData.IsEnabled = false;
-                        // This is an ARGB colour: white with alpha 0x59 (89 of 255, about 35%
-                        // opacity).
-                        linkShowNextData.Foreground = (Brush)new BrushConverter().ConvertFromString("#59FFFFFF");
-                    }
+                    m_requestAuthorizedProduct.access_token = Common.FullUserInfo.access_token;
+                }
+                else
+                {
+                    m_requestAuthorizedProduct.access_token = string.Empty;
+                }
 
-                    if (responseAuthorizedProduct.data.list != null)
-                    {
-                        // Ends up holding the last item added. It is used only for the test-mode
-                        // padding below.
-                        AuthorizedProduct_Model empty = new AuthorizedProduct_Model();
+                // Pages are numbered from 1. The first call asks for page 1 and each later call asks
+                // for the next one, e.g. 0 → 1 → 2 → 3; a failed load steps back, so the next call asks
+                // for the same page again.
+                if (m_requestAuthorizedProduct.page == 0)
+                {
+                    m_requestAuthorizedProduct.page = 1;
+                }
+                else
+                {
+                    ++m_requestAuthorizedProduct.page;
+                }
 
-                        foreach (DTO.ThirdList_AuthorizedProduct eachItem in responseAuthorizedProduct.data.list)
+                // The page size uses the same AuthorizedList_limit key that the link text quotes in
+                // Init.
+                m_requestAuthorizedProduct.limit = Convert.ToInt32(Config_Common.Get_KeyValue("AuthorizedList_limit"));
+
+
+                // 授权产品 - 登入用户
+                DTO.AuthorizedProduct_Response responseAuthorizedProduct =
+                    await AuthorizedProductAPI.GetAuthorizedProduct(Config_Common.Get_KeyValue("BaseURL") + "/product/list", m_requestAuthorizedProduct);
+
+                // Only a null response counts as offline. Any non-null response counts as connected,
+                // even one with a failed status.
+                if (responseAuthorizedProduct == null)
+                {
+                    --m_requestAuthorizedProduct.page;
+                    m_bConnectNet = false;
+                    runText.Text = "未连接到互联网，请检查网络！";
+                }
+                else
+                {
+                    m_bConnectNet = true;
+                    runText.Text = "显示下 " + Config_Common.Get_KeyValue("AuthorizedList_limit") + " 条数据";
+                }
+
+
+
+                if (responseAuthorizedProduct != null)
+                {
+                    if (responseAuthorizedProduct.status == Common.Enum_WebAPI.status.success.ToString())
+                    {
+                        // Once page >= pages, the link is disabled and dimmed so no request is made
+                        // past the end. This also holds when pages is 0.
+                        if (responseAuthorizedProduct.data.page >= responseAuthorizedProduct.data.pages) // 最后一页
                         {
-                            DTO.AuthorizedProduct_Model model = new AuthorizedProduct_Model();
-                            model.ProductSpuCode = eachItem.spu_code;
-                            // SKU code and price come only from the first property detail. An item
-                            // whose product_property_details is empty throws here.
-                            model.ProductSkuCode = eachItem.product_property_details[0].sku_code;
-                            model.ProductImagePath = eachItem.main_image;
-
-                            // Longer names are cut and get "..." appended. For example, with a
-                            // limit of 10, a 14-character name shows as 10 characters plus "...".
-                            if (eachItem.product_name.Length <= m_iAbbr_AuthorizedProduct)
-                            {
-                                model.NameAbbr = eachItem.product_name;
-                            }
-                            else
-                            {
-                                model.NameAbbr = eachItem.product_name.Substring(0, m_iAbbr_AuthorizedProduct) + "...";
-                            }
-
-                            model.ProductName = eachItem.product_name;
-                            model.ProductPrice = eachItem.product_property_details[0].sell_price;
-
-                            AuthorizedProducts.Add(model);
-
-                            empty = model;
+                            runText.Text = "已加载全部数据 " + responseAuthorizedProduct.data.total + " 条";
+                            linkShowNextData.IsEnabled = false;
+                            // This is an ARGB colour: white with alpha 0x59 (89 of 255, about 35%
+                            // opacity).
+                            linkShowNextData.Foreground = (Brush)new BrushConverter().ConvertFromString("#59FFFFFF");
                         }
 
-                        // In test mode, TestStress_AuthorizedList_Value extra references to the
-                        // last item are appended. If the page had no items, blank models are added
-                        // instead.
-                        if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                        if (responseAuthorizedProduct.data.list != null)
                         {
-                            for (int index = Convert.ToInt32(Config_Common.Get_KeyValue("TestStress_AuthorizedList_Value")); index > 0; index--)
+                            // Ends up holding the last item added. It is used only for the test-mode
+                            // padding below.
+                            AuthorizedProduct_Model empty = new AuthorizedProduct_Model();
+
+                            foreach (DTO.ThirdList_AuthorizedProduct eachItem in responseAuthorizedProduct.data.list)
                             {
-                                AuthorizedProducts.Add(empty);
+                                DTO.AuthorizedProduct_Model model = new AuthorizedProduct_Model();
+                                model.ProductSpuCode = eachItem.spu_code;
+                                // SKU code and price come only from the first property detail. An item
+                                // whose product_property_details is empty throws here.
+                                model.ProductSkuCode = eachItem.product_property_details[0].sku_code;
+                                model.ProductImagePath = eachItem.main_image;
+
+                                // Longer names are cut and get "..." appended. For example, with a
+                                // limit of 10, a 14-character name shows as 10 characters plus "...".
+                                if (eachItem.product_name.Length <= m_iAbbr_AuthorizedProduct)
+                                {
+                                    model.NameAbbr = eachItem.product_name;
+                                }
+                                else
+                                {
+                                    model.NameAbbr = eachItem.product_name.Substring(0, m_iAbbr_AuthorizedProduct) + "...";
+                                }
+
+                                model.ProductName = eachItem.product_name;
+                                model.ProductPrice = eachItem.product_property_details[0].sell_price;
+
+                                AuthorizedProducts.Add(model);
+
+                                empty = model;
+                            }
+
+                            // In test mode, TestStress_AuthorizedList_Value extra references to the
+                            // last item are appended. If the page had no items, blank models are added
+                            // instead.
+                            if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                            {
+                                for (int index = Convert.ToInt32(Config_Common.Get_KeyValue("TestStress_AuthorizedList_Value")); index > 0; index--)
+                                {
+                                    AuthorizedProducts.Add(empty);
+                                }
                             }
                         }
                     }
+                    else
+                    {
+                        --m_requestAuthorizedProduct.page;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                {
+                    MessageBox.Show(ex.ToString());
                 }
             }
         }
@@ -245,45 +261,55 @@ namespace UtilityUI.SubControls
         /// <param name="modelAuthorizedProduct">授权产品</param>
         private async void SkipWebProductDetail(AuthorizedProduct_Model modelAuthorizedProduct)
         {
-            /********获取产品详情页的url参数(start)********/
-
-            DTO.UserCode_Request requestUserCode = new UserCode_Request();
-
-            // A null token is sent as an empty string.
-            if (Common.FullUserInfo.access_token == null)
+            try
             {
-                requestUserCode.access_token = string.Empty;
+                /********获取产品详情页的url参数(start)********/
+
+                DTO.UserCode_Request requestUserCode = new UserCode_Request();
+
+                // A null token is sent as an empty string.
+                if (Common.FullUserInfo.access_token == null)
+                {
+                    requestUserCode.access_token = string.Empty;
+                }
+                else
+                {
+                    requestUserCode.access_token = Common.FullUserInfo.access_token;
+                }
+
+                DTO.UserCode_Response responseUserCode =
+                    await UserCodeAPI.GetUserCode(Config_Common.Get_KeyValue("BaseURL") + "/user/code", requestUserCode);
+
+                // The user code returned by /user/code is sent in the purchase URL together with the
+                // item's spu and sku.
+                if (responseUserCode.status == Common.Enum_WebAPI.status.success.ToString())
+                {
+                    string strUrl = string.Empty;
+
+                    string strUserCode = responseUserCode.data.code;
+
+                    /********获取产品详情页的url参数(end)********/
+
+                    strUrl += Config_Common.Get_KeyValue("URL_BuyAuthorizedProduct") + "?";
+                    strUrl += "spu=" + modelAuthorizedProduct.ProductSpuCode + "&sku=" + modelAuthorizedProduct.ProductSkuCode + "&user_code=" + strUserCode;
+
+
+                    // On .NET Framework, UseShellExecute defaults to true, so a URL passed here opens
+                    // in the default browser.
+                    ProcessStartInfo pInfo = new ProcessStartInfo(strUrl);
+                    Process.Start(pInfo);
+                }
+                else
+                {
+                    MessageBox.Show(responseUserCode.message + "！", "提示");
+                }
             }
-            else
+            catch (Exception ex)
             {
-                requestUserCode.access_token = Common.FullUserInfo.access_token;
-            }
-
-            DTO.UserCode_Response responseUserCode =
-                await UserCodeAPI.GetUserCode(Config_Common.Get_KeyValue("BaseURL") + "/user/code", requestUserCode);
-
-            // The user code returned by /user/code is sent in the purchase URL together with the
-            // item's spu and sku.
-            if (responseUserCode.status == Common.Enum_WebAPI.status.success.ToString())
-            {
-                string strUrl = string.Empty;
-
-                string strUserCode = responseUserCode.data.code;
-
-                /********获取产品详情页的url参数(end)********/
-
-                strUrl += Config_Common.Get_KeyValue("URL_BuyAuthorizedProduct") + "?";
-                strUrl += "spu=" + modelAuthorizedProduct.ProductSpuCode + "&sku=" + modelAuthorizedProduct.ProductSkuCode + "&user_code=" + strUserCode;
-
-
-                // On .NET Framework, UseShellExecute defaults to true, so a URL passed here opens
-                // in the default browser.
-                ProcessStartInfo pInfo = new ProcessStartInfo(strUrl);
-                Process.Start(pInfo);
-            }
-            else
-            {
-                MessageBox.Show(responseUserCode.message + "！", "提示");
+                if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                {
+                    MessageBox.Show(ex.ToString());
+                }
             }
         }
     }

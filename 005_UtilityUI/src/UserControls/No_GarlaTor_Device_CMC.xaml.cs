@@ -36,36 +36,45 @@ namespace UtilityUI.UserControls
 
         #region 函数
         /// <summary>
-        /// Async void: exceptions after the await do not reach the click handler's catch.
+        /// Async void: exceptions after the await do not reach the click handler's catch, so it
+        /// catches its own.
         /// </summary>
         private async void SkipWebLegionStore()
         {
-            UserCode_Request requestUserCode = new UserCode_Request();
-            // A missing token is sent as an empty string, not null.
-            if(FullUserInfo.access_token == null)
+            try
             {
-                requestUserCode.access_token = string.Empty;
-            }
-            else
-            {
-                requestUserCode.access_token = FullUserInfo.access_token;
-            }
+                UserCode_Request requestUserCode = new UserCode_Request();
+                // A missing token is sent as an empty string, not null.
+                if(FullUserInfo.access_token == null)
+                {
+                    requestUserCode.access_token = string.Empty;
+                }
+                else
+                {
+                    requestUserCode.access_token = FullUserInfo.access_token;
+                }
             
-            UserCode_Response responseUserCode = await UserCodeAPI.GetUserCode(Config_Common.Get_KeyValue("BaseURL") + "/user/code", requestUserCode);
+                UserCode_Response responseUserCode = await UserCodeAPI.GetUserCode(Config_Common.Get_KeyValue("BaseURL") + "/user/code", requestUserCode);
 
-            if (responseUserCode.status == Enum_WebAPI.status.success.ToString())
-            {
-                string strProtocol = string.Empty;
-                string strCode = responseUserCode.data.code;
-                //跳转登录界面
-                string strUri = strProtocol + Config_Common.Get_KeyValue("URL_LegionStore") + "?" + "user_code=" + strCode;
-                ProcessStartInfo startInfo = new ProcessStartInfo(strUri);
-                Process.Start(startInfo);
+                if (responseUserCode.status == Enum_WebAPI.status.success.ToString())
+                {
+                    string strProtocol = string.Empty;
+                    string strCode = responseUserCode.data.code;
+                    //跳转登录界面
+                    string strUri = strProtocol + Config_Common.Get_KeyValue("URL_LegionStore") + "?" + "user_code=" + strCode;
+                    ProcessStartInfo startInfo = new ProcessStartInfo(strUri);
+                    Process.Start(startInfo);
+                }
+                else
+                {
+                    // The server's message is shown with "！" appended.
+                    MessageBox.Show(responseUserCode.message + "！", "提示");
+                }
             }
-            else
+            catch (Exception ex)
             {
-                // The server's message is shown with "！" appended.
-                MessageBox.Show(responseUserCode.message + "！", "提示");
+                if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                    MessageBox.Show(ex.ToString());
             }
         }
         #endregion

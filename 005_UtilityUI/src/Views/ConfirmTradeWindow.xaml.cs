@@ -181,80 +181,90 @@ namespace UtilityUI.Views
 
         private async void ProcessConfirmTradeInfo()
         {
-            #region 初步验证
-
-            // 水印转换为内容
-            string strPhone = UserInfoProcess.ReplacePrompt(txtReceivePhone, "请输入对方手机号");
-
-            // The trimmed text must be exactly 11 characters. Typed input is already limited to
-            // digits.
-            if (strPhone == String.Empty || txtReceivePhone.Text.Trim().Length != 11)
+            try
             {
-                MessageBox.Show("请输入正确的手机号码！", "提示");
-                txtReceivePhone.Focus();
+                #region 初步验证
 
-                return;
-            }
+                // 水印转换为内容
+                string strPhone = UserInfoProcess.ReplacePrompt(txtReceivePhone, "请输入对方手机号");
 
-            #endregion
-
-            m_requestTradeProduct.phone = txtReceivePhone.Text.Trim();
-            m_requestTradeProduct.prefix = m_strPrefix;
-
-
-            /****是否存在验证(start)****/
-
-            // 验证手机号是否存在
-            ExistsPhoneInfo_Request requestIsExistsPhone = new ExistsPhoneInfo_Request();
-            requestIsExistsPhone.phone = txtReceivePhone.Text.Trim();
-            requestIsExistsPhone.prefix = m_strPrefix;
-
-            // The recipient must already be registered before the transfer is sent. Only
-            // user_exists == 1 lets it continue.
-            DTO.ExistsPhoneInfo_Response responseIsExistsPhone = await UtilityUI.Common.WebAPI_Access.ExistsPhoneAPI.GetIsExistsPhoneNumber(Config_Common.Get_KeyValue("BaseURL") + "/user/exists-phone", requestIsExistsPhone);
-
-            if (responseIsExistsPhone.status == Common.Enum_WebAPI.status.success.ToString())
-            {
-                if (responseIsExistsPhone.data.user_exists != 1)    // 不存在
+                // The trimmed text must be exactly 11 characters. Typed input is already limited to
+                // digits.
+                if (strPhone == String.Empty || txtReceivePhone.Text.Trim().Length != 11)
                 {
-                    MessageBox.Show("转让失败！受让人的手机号未注册，请注册之后，再进行转让。", "提示");
+                    MessageBox.Show("请输入正确的手机号码！", "提示");
+                    txtReceivePhone.Focus();
+
                     return;
                 }
+
+                #endregion
+
+                m_requestTradeProduct.phone = txtReceivePhone.Text.Trim();
+                m_requestTradeProduct.prefix = m_strPrefix;
+
+
+                /****是否存在验证(start)****/
+
+                // 验证手机号是否存在
+                ExistsPhoneInfo_Request requestIsExistsPhone = new ExistsPhoneInfo_Request();
+                requestIsExistsPhone.phone = txtReceivePhone.Text.Trim();
+                requestIsExistsPhone.prefix = m_strPrefix;
+
+                // The recipient must already be registered before the transfer is sent. Only
+                // user_exists == 1 lets it continue.
+                DTO.ExistsPhoneInfo_Response responseIsExistsPhone = await UtilityUI.Common.WebAPI_Access.ExistsPhoneAPI.GetIsExistsPhoneNumber(Config_Common.Get_KeyValue("BaseURL") + "/user/exists-phone", requestIsExistsPhone);
+
+                if (responseIsExistsPhone.status == Common.Enum_WebAPI.status.success.ToString())
+                {
+                    if (responseIsExistsPhone.data.user_exists != 1)    // 不存在
+                    {
+                        MessageBox.Show("转让失败！受让人的手机号未注册，请注册之后，再进行转让。", "提示");
+                        return;
+                    }
+                }
+                else
+                {
+                    // Any non-success status from the existence check stops the transfer here.
+                    MessageBox.Show("获取短信验证码过于频繁！", "提示");
+                    return;
+                }
+
+                /****是否存在验证(end)****/
+
+
+
+                m_requestTradeProduct.access_token = Common.FullUserInfo.access_token;
+                // The product being transferred is identified to the server by OwnProductCode, sent as
+                // ppcode.
+                m_requestTradeProduct.ppcode = m_modelOwnProduct.OwnProductCode;
+
+                // 转让产品
+                DTO.TradeProduct_Response responseTradeProduct =
+                    await TradeProductAPI.TradeProduct(Config_Common.Get_KeyValue("BaseURL") + "/property/transfer-ppr", m_requestTradeProduct);
+
+                if (responseTradeProduct.status == UtilityUI.Common.Enum_WebAPI.status.success.ToString())
+                {
+                    MessageBox.Show("转让产品成功。", "提示");
+
+                    // Closing raises Closed, which restores the main window's opacity before the main
+                    // window reloads the login info.
+                    this.Close();
+
+                    g_wpfMainWindow.LoadLoginInfo_Refresh();
+
+                }
+                else
+                {
+                    MessageBox.Show(responseTradeProduct.message + "！", "提示");
+                }
             }
-            else
+            catch (Exception ex)
             {
-                // Any non-success status from the existence check stops the transfer here.
-                MessageBox.Show("获取短信验证码过于频繁！", "提示");
-                return;
-            }
-
-            /****是否存在验证(end)****/
-
-
-
-            m_requestTradeProduct.access_token = Common.FullUserInfo.access_token;
-            // The product being transferred is identified to the server by OwnProductCode, sent as
-            // ppcode.
-            m_requestTradeProduct.ppcode = m_modelOwnProduct.OwnProductCode;
-
-            // 转让产品
-            DTO.TradeProduct_Response responseTradeProduct =
-                await TradeProductAPI.TradeProduct(Config_Common.Get_KeyValue("BaseURL") + "/property/transfer-ppr", m_requestTradeProduct);
-
-            if (responseTradeProduct.status == UtilityUI.Common.Enum_WebAPI.status.success.ToString())
-            {
-                MessageBox.Show("转让产品成功。", "提示");
-
-                // Closing raises Closed, which restores the main window's opacity before the main
-                // window reloads the login info.
-                this.Close();
-
-                g_wpfMainWindow.LoadLoginInfo_Refresh();
-
-            }
-            else
-            {
-                MessageBox.Show(responseTradeProduct.message + "！", "提示");
+                if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                {
+                    MessageBox.Show(ex.ToString());
+                }
             }
         }
     }

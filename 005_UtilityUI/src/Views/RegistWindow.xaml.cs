@@ -78,8 +78,7 @@ namespace UtilityUI.Views
                 iResult = await ProcessIsExistsPhoneNumber();
                 
                 if (iResult == 0){
-                    // Not awaited and async void, so exceptions after its first await are raised
-                    // on the dispatcher, not caught below.
+                    // Not awaited and async void; it catches its own exceptions.
                     GetVerifyCode();
                 } else if(iResult == 1) {
                     MessageBox.Show("该手机号已经注册，请直接登录！", "提示");
@@ -96,7 +95,7 @@ namespace UtilityUI.Views
         {
             try
             {
-                // Async void as well; only exceptions before its first await reach this catch.
+                // Async void as well; it catches its own exceptions.
                 ProcessUserRegistInfo();
             }
             catch (Exception ex)
@@ -322,38 +321,46 @@ namespace UtilityUI.Views
         /// </summary>
         private async void GetVerifyCode()
         {
-            // Called only after the existence check returned 0, with the same text box value.
-            VerifyCodeInfo_Request requestVerifyCodeInfo = new VerifyCodeInfo_Request();
-            //1.界面字段转化为接入所需的字段
-            requestVerifyCodeInfo.phone = txtPhoneNumber.Text.Trim();
-            requestVerifyCodeInfo.prefix = m_strPrefix;
-
-            //2.用户输入不能为空
-            if (requestVerifyCodeInfo.phone.Trim() == string.Empty || requestVerifyCodeInfo.phone.Length != 11)
+            try
             {
-                MessageBox.Show("请输入正确的手机号码！", "提示");
-                txtPhoneNumber.Focus();
-                return;
+                // Called only after the existence check returned 0, with the same text box value.
+                VerifyCodeInfo_Request requestVerifyCodeInfo = new VerifyCodeInfo_Request();
+                //1.界面字段转化为接入所需的字段
+                requestVerifyCodeInfo.phone = txtPhoneNumber.Text.Trim();
+                requestVerifyCodeInfo.prefix = m_strPrefix;
+
+                //2.用户输入不能为空
+                if (requestVerifyCodeInfo.phone.Trim() == string.Empty || requestVerifyCodeInfo.phone.Length != 11)
+                {
+                    MessageBox.Show("请输入正确的手机号码！", "提示");
+                    txtPhoneNumber.Focus();
+                    return;
+                }
+
+                //3.访问WebAPI
+                VerifyCodeInfo_Response responseVerifyCodeInfo = await SmsVerifyCodeAPI.GetVerifyCode(Config_Common.Get_KeyValue("BaseURL") + "/sms/get-register-sms-code", requestVerifyCodeInfo);
+
+                //4.判断返回结果
+                if (responseVerifyCodeInfo.status == Enum_WebAPI.status.success.ToString())
+                {
+                    //4.1.临时保存本次验证码对应的手机区号和手机号
+                    m_requestRegistInfo.phone = txtPhoneNumber.Text.Trim();
+                    // prefix in the registration request is set only here. phone is rewritten from the
+                    // text box at registration time.
+                    m_requestRegistInfo.prefix = requestVerifyCodeInfo.prefix;
+
+                    MessageBox.Show("验证码已发送。", "提示");
+                    txtVerifyCode.Focus();
+                }
+                else {
+                    MessageBox.Show("获取短信验证码过于频繁！", "提示");
+                    txtVerifyCode.Focus();
+                }
             }
-
-            //3.访问WebAPI
-            VerifyCodeInfo_Response responseVerifyCodeInfo = await SmsVerifyCodeAPI.GetVerifyCode(Config_Common.Get_KeyValue("BaseURL") + "/sms/get-register-sms-code", requestVerifyCodeInfo);
-
-            //4.判断返回结果
-            if (responseVerifyCodeInfo.status == Enum_WebAPI.status.success.ToString())
+            catch (Exception ex)
             {
-                //4.1.临时保存本次验证码对应的手机区号和手机号
-                m_requestRegistInfo.phone = txtPhoneNumber.Text.Trim();
-                // prefix in the registration request is set only here. phone is rewritten from the
-                // text box at registration time.
-                m_requestRegistInfo.prefix = requestVerifyCodeInfo.prefix;
-
-                MessageBox.Show("验证码已发送。", "提示");
-                txtVerifyCode.Focus();
-            }
-            else {
-                MessageBox.Show("获取短信验证码过于频繁！", "提示");
-                txtVerifyCode.Focus();
+                if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                    MessageBox.Show(ex.ToString());
             }
         }
 
@@ -362,86 +369,98 @@ namespace UtilityUI.Views
         /// </summary>
         private async void ProcessUserRegistInfo()
         {
-            // Checks run in order: username, phone, code, password length, confirmation. The first
-            // failure shows a message, focuses the field and stops.
-            int iResult = 0;
-            //1.判断界面输入:
-            if (UserInfoProcess.ReplacePrompt(txtUserName, "请输入用户名") == string.Empty)
+            try
             {
-                MessageBox.Show("请输入用户名！", "提示");
-                txtUserName.Focus();
-                return;
-            }
-            else
-            {
-                m_requestRegistInfo.username = txtUserName.Text.Trim();
-            }
+                // Checks run in order: username, phone, code, password length, confirmation. The first
+                // failure shows a message, focuses the field and stops.
+                int iResult = 0;
+                //1.判断界面输入:
+                if (UserInfoProcess.ReplacePrompt(txtUserName, "请输入用户名") == string.Empty)
+                {
+                    MessageBox.Show("请输入用户名！", "提示");
+                    txtUserName.Focus();
+                    return;
+                }
+                else
+                {
+                    m_requestRegistInfo.username = txtUserName.Text.Trim();
+                }
            
-            if (UserInfoProcess.ReplacePrompt(txtPhoneNumber, "请输入手机号") == string.Empty || txtPhoneNumber.Text.Trim().Length != 11)
-            {
-                MessageBox.Show("请输入正确的手机号码！", "提示");
-                txtPhoneNumber.Focus();
-                return;
-            }
-            else
-            {
-                m_requestRegistInfo.phone = txtPhoneNumber.Text.Trim();
+                if (UserInfoProcess.ReplacePrompt(txtPhoneNumber, "请输入手机号") == string.Empty || txtPhoneNumber.Text.Trim().Length != 11)
+                {
+                    MessageBox.Show("请输入正确的手机号码！", "提示");
+                    txtPhoneNumber.Focus();
+                    return;
+                }
+                else
+                {
+                    m_requestRegistInfo.phone = txtPhoneNumber.Text.Trim();
 
-                // A second server round trip. Only 1 stops registration; -1 has already shown its
-                // message and lets the remaining checks continue.
-                iResult = await ProcessIsExistsPhoneNumber();
-                if (iResult == 1) { 
-                    MessageBox.Show("该手机号已经注册，请直接登录！", "提示");
-                    return;                                   
+                    // A second server round trip. Only 1 stops registration; -1 has already shown its
+                    // message and lets the remaining checks continue.
+                    iResult = await ProcessIsExistsPhoneNumber();
+                    if (iResult == 1) { 
+                        MessageBox.Show("该手机号已经注册，请直接登录！", "提示");
+                        return;                                   
+                    }
+                }
+          
+                if (UserInfoProcess.ReplacePrompt(txtVerifyCode, "请输入验证码") == string.Empty)
+                {
+                    MessageBox.Show("请输入验证码！", "提示");
+                    txtVerifyCode.Focus();
+                    return;
+                }
+                else
+                {
+                    m_requestRegistInfo.sms_code = txtVerifyCode.Text.Trim();
+                }
+
+                // Only the lower bound is checked, on the trimmed value. "  abc  " counts as 3.
+                if (pwdSet.Password.Trim().Length < 6)
+                {
+                    MessageBox.Show("请输入正确的密码！", "提示");
+                    pwdSet.Focus();
+                    return;
+                }
+                else
+                {
+                    // The trimmed password is sent.
+                    m_requestRegistInfo.password = pwdSet.Password.Trim();
+                }
+
+                // Both values are trimmed first, so "abc123 " matches "abc123".
+                if (pwdSet.Password.Trim() != pwdConfirm.Password.Trim())
+                {
+                    MessageBox.Show("确认密码与设置密码不一致，请修改！", "提示");
+                    pwdConfirm.Focus();
+                    return;
+                }
+            
+                //2.访问WebAPI
+                RegistInfo responseRegistInfo = await RegistInfoAPI.CreareUserInfo(Config_Common.Get_KeyValue("BaseURL") + "/user/create", m_requestRegistInfo);
+
+                //3.判断返回结果
+                if (responseRegistInfo.status == Enum_WebAPI.status.success.ToString())
+                {
+                    MessageBox.Show(responseRegistInfo.data.username + " " + "用户注册成功。", "提示");
+                    //默认用户主界面返回登录界面
+                    this.Close();
+                    // Closed has already set opacity to 1 at this point; this dims the main window
+                    // again for the login step.
+                    g_wpfMainWindow.Opacity = 0.5;
+                    g_wpfMainWindow.JudgeLoginInfo(responseRegistInfo.data.phone);
+                }
+                else
+                {
+                    // The server's reason, e.g. a wrong SMS code.
+                    MessageBox.Show(responseRegistInfo.message + "！", "提示");
                 }
             }
-          
-            if (UserInfoProcess.ReplacePrompt(txtVerifyCode, "请输入验证码") == string.Empty)
+            catch (Exception ex)
             {
-                MessageBox.Show("请输入验证码！", "提示");
-                txtVerifyCode.Focus();
-                return;
-            }
-            else
-            {
-                m_requestRegistInfo.sms_code = txtVerifyCode.Text.Trim();
-            }
-
-            // Only the lower bound is checked, on the trimmed value. "  abc  " counts as 3.
-            if (pwdSet.Password.Trim().Length < 6)
-            {
-                MessageBox.Show("请输入正确的密码！", "提示");
-                pwdSet.Focus();
-                return;
-            }
-            else
-            {
-                // The trimmed password is sent.
-                m_requestRegistInfo.password = pwdSet.Password.Trim();
-            }
-
-            // Both values are trimmed first, so "abc123 " matches "abc123".
-            if (pwdSet.Password.Trim() != pwdConfirm.Password.Trim())
-            {
-                MessageBox.Show("确认密码与设置密码不一致，请修改！", "提示");
-                pwdConfirm.Focus();
-                return;
-            }
-            
-            //2.访问WebAPI
-            RegistInfo responseRegistInfo = await RegistInfoAPI.CreareUserInfo(Config_Common.Get_KeyValue("BaseURL") + "/user/create", m_requestRegistInfo);
-
-            //3.判断返回结果
-            if (responseRegistInfo.status == Enum_WebAPI.status.success.ToString())
-            {
-                // A non-success status shows nothing.
-                MessageBox.Show(responseRegistInfo.data.username + " " + "用户注册成功。", "提示");
-                //默认用户主界面返回登录界面
-                this.Close();
-                // Closed has already set opacity to 1 at this point; this dims the main window
-                // again for the login step.
-                g_wpfMainWindow.Opacity = 0.5;
-                g_wpfMainWindow.JudgeLoginInfo(responseRegistInfo.data.phone);
+                if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True")
+                    MessageBox.Show(ex.ToString());
             }
         }
         #endregion
