@@ -15,7 +15,7 @@ namespace UtilityUI.Common
         /// Worksheet whose first child is the Table.
         /// </summary>
         private const String c_strExcelTemplate = "<?xml version=\"1.0\"?><?mso-application progid=\"Excel.Sheet\"?>"
-            + "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">"
+            + "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\">"
             + "<DocumentProperties xmlns=\"urn:schemas-microsoft-com:office:office\"><Author/><LastAuthor/><Created/><LastSaved/><Company/></DocumentProperties>"
             + "<Styles/><Worksheet ss:Name=\"Sheet1\"><Table/></Worksheet></Workbook>";
         /// <summary>
@@ -39,8 +39,10 @@ namespace UtilityUI.Common
         /// </summary>
         public static bool OutputToExcel(DataTable dt, string path)
         {
-            string Mysheetname = DateTime.Now.ToString("yyyyMMdd");
-            string Family = "hello";
+            // The namespaces of the elements and attributes written below: the spreadsheet (ss)
+            // namespace, and the excel (x) one for the font's Family.
+            string Mysheetname = "urn:schemas-microsoft-com:office:spreadsheet";
+            string Family = "urn:schemas-microsoft-com:office:excel";
             bool bresult = false;
             if (dt != null)
             {
@@ -173,7 +175,7 @@ namespace UtilityUI.Common
                     //设置作者及时间内容
                     DateTime myDateTime = DateTime.Now;
                     //获取时间字符串
-                    string timeString = string.Format("{0}T{1}Z", myDateTime.ToShortDateString(), myDateTime.ToLongTimeString());
+                    string timeString = string.Format("{0:s}Z", myDateTime.ToUniversalTime());
                     //获取DocumentProperties节下的内容
                     XmlNodeList dpNodelist = root_dp.ChildNodes;
                     //遍历修改

@@ -154,5 +154,24 @@ namespace Suite.Tests.Common
             File.Delete(path);
             Assert.False(LogProcess.OutputToExcel(null, path));
         }
+
+        [Fact]
+        public void OutputToExcel_writes_spreadsheet_xml_that_readers_understand()
+        {
+            const string ss = "urn:schemas-microsoft-com:office:spreadsheet";
+            DataTable table = new DataTable("Keys");
+            table.Columns.Add("Key");
+            table.Rows.Add("A");
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            Assert.True(LogProcess.OutputToExcel(table, path));
+            XmlDocument saved = new XmlDocument();
+            saved.Load(path);
+            File.Delete(path);
+            Assert.Equal("Keys", ((XmlElement)saved.GetElementsByTagName("Worksheet", ss)[0]).GetAttribute("Name", ss));
+            Assert.Equal("s16", ((XmlElement)saved.GetElementsByTagName("Cell", ss)[0]).GetAttribute("StyleID", ss));
+            Assert.Equal("Swiss", ((XmlElement)saved.GetElementsByTagName("Font", ss)[0]).GetAttribute("Family", "urn:schemas-microsoft-com:office:excel"));
+            // Created is an ISO 8601 UTC time, whatever the culture.
+            Assert.Matches(@"^\d{4}-\d{2}-\d{2}T\d{2}:\d{2}:\d{2}Z$", saved.GetElementsByTagName("Created")[0].InnerText);
+        }
     }
 }
