@@ -184,7 +184,9 @@ namespace MacroUI
                                 byte cbVkCode = info.MacroData.Data.KeyTable[index1].cbVkCode;
                                 string str = (int)cbVkCode == 0 ? "" : MacroHelp.DataTable.Rows[0]["CODE_" + ((int)cbVkCode).ToString("X2")].ToString();
                                 ushort keyStateHexTime = (ushort)((uint)info.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState & 32767U);
-                                if (keyStateHexTime == (ushort)5)
+                                // FillMacro gives a key that no Delay follows a span of 5: on the last key that is no
+                                // delay, elsewhere it is a real 25 ms one.
+                                if (keyStateHexTime == (ushort)5 && (index1 + 1 == info.MacroData.Data.KeyTable.Length || (int)info.MacroData.Data.KeyTable[index1 + 1].cbVkCode == 0))
                                     keyStateHexTime -= (ushort)5;
                                 ushort num1 = (ushort)((int)keyStateHexTime * 5);
                                 byte num2 = (byte)((uint)info.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState >> 15 & 1U);
@@ -356,7 +358,7 @@ namespace MacroUI
             if (this.ck2.IsChecked.GetValueOrDefault())
                 num = (int)byte.MaxValue;
             if (this.ckRunCoun.IsChecked.GetValueOrDefault())
-                num = (int)Convert.ToByte(this.labRunCount.Text);
+                num = (int)Math.Min(Convert.ToInt16(this.labRunCount.Text), (short)253);
             MACRO_DATA.Head.dwVersion = (uint)256;
             MACRO_DATA.Head.szMacroID = this.SettingMacroData(macroData.MacroID, 128);
             MACRO_DATA.MacroData.Head.chName = this.ConventName(macroData.Name, 32);
@@ -462,6 +464,8 @@ namespace MacroUI
                         this.MyMacroHook.mKeyMsg.vkCode = 228;
                     if (this.MyMacroHook.mKeyMsg.vkCode == 29 && this.MyMacroHook.mKeyMsg.flags == 0 && this.MyMacroHook.mKeyMsg.scanCode == 123)
                         this.MyMacroHook.mKeyMsg.vkCode = 227;
+                    vkCode = (byte)this.MyMacroHook.mKeyMsg.vkCode;
+                    str = (int)vkCode == 0 ? "" : MacroHelp.DataTable.Rows[0]["CODE_" + ((int)vkCode).ToString("X2")].ToString();
                     if (!this.DataKey.Exists((Predicate<int>)(var => var == this.MyMacroHook.mKeyMsg.vkCode)))
                     {
                         this.DataKey.Add(this.MyMacroHook.mKeyMsg.vkCode);
@@ -490,6 +494,8 @@ namespace MacroUI
                         this.MyMacroHook.mKeyMsg.vkCode = 228;
                     if (this.MyMacroHook.mKeyMsg.vkCode == 29 && this.MyMacroHook.mKeyMsg.flags == 128 && this.MyMacroHook.mKeyMsg.scanCode == 123)
                         this.MyMacroHook.mKeyMsg.vkCode = 227;
+                    vkCode = (byte)this.MyMacroHook.mKeyMsg.vkCode;
+                    str = (int)vkCode == 0 ? "" : MacroHelp.DataTable.Rows[0]["CODE_" + ((int)vkCode).ToString("X2")].ToString();
                     if (this.DataKey.Exists((Predicate<int>)(var => var == this.MyMacroHook.mKeyMsg.vkCode)))
                     {
                         this.DataKey.Remove(this.MyMacroHook.mKeyMsg.vkCode);
@@ -672,7 +678,7 @@ namespace MacroUI
                     if (MacroAPI.MacroApi_Add((StringBuilder)null, macroDataEx))
                     {
                         macroData1.Edit = Visibility.Visible;
-                        macroData1.Name = text;
+                        macroData1.Name = MacroHelp.GetStrID(macroDataEx.MacroData.Head.chName);
                     }
                 }
                 mytxt.Visibility = Visibility.Hidden;
@@ -686,6 +692,8 @@ namespace MacroUI
             if (this.txtConpy != null && this.txtConpy.Visibility == Visibility.Visible)
             {
                 int conpyId = Convert.ToInt16(this.txtConpy.Tag);
+                if (!short.TryParse(this.txtConpy.Text, out _))
+                    this.txtConpy.Text = "10";
                 if (((IEnumerable<MacroItem>)this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList).ToList<MacroItem>().Find((Predicate<MacroItem>)(V => V.ID == conpyId)).Delay.ToString() != this.txtConpy.Text.ToString())
                 {
                     ((IEnumerable<MacroItem>)this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList).ToList<MacroItem>().Find((Predicate<MacroItem>)(V => V.ID == conpyId)).Delay = Convert.ToInt16(this.txtConpy.Text.ToString());
@@ -860,7 +868,7 @@ namespace MacroUI
             TextBox textBox = sender as TextBox;
             if (textBox.Text.Length <= 0 || e.Key != Key.Return)
                 return;
-            if (Convert.ToInt16(textBox.Text) < 5)
+            if (!short.TryParse(textBox.Text, out short delay) || delay < 5)
                 textBox.Text = "10";
             int conpyId = Convert.ToInt16(textBox.Tag);
             ((IEnumerable<MacroItem>)this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList).ToList<MacroItem>().Find((Predicate<MacroItem>)(V => V.ID == conpyId)).Delay = Convert.ToInt16(textBox.Text.ToString());
@@ -880,7 +888,7 @@ namespace MacroUI
         {
             if (e.Key != Key.Return || this.labRunCount.Text.Length <= 0)
                 return;
-            if (Convert.ToInt16(this.labRunCount.Text) <= 0)
+            if (!short.TryParse(this.labRunCount.Text, out short runCount) || runCount <= 0)
                 this.labRunCount.Text = "1";
             if (!(this.btnStartMacro.Content.ToString() == Internationalization.FindString("Utility.Macro.Start")) || this.lb_MacroItem.Items.Count <= 0)
                 return;
@@ -926,7 +934,7 @@ namespace MacroUI
 
         private void txtDelay_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key != Key.Return || this.txtDelay.Text.Length <= 0 || Convert.ToInt16(this.txtDelay.Text) >= 10)
+            if (e.Key != Key.Return || this.txtDelay.Text.Length <= 0 || (short.TryParse(this.txtDelay.Text, out short delay) && delay >= 10))
                 return;
             this.txtDelay.Text = "10";
         }
