@@ -687,10 +687,11 @@ namespace DeviceUI
                 if (lb_item.Tag != null)
                 {
                     // Only effects tagged "1" or "2" take a custom color. For those, the checked
-                    // swatch is repainted live, which requires one swatch to be checked.
+                    // swatch, if any, is repainted live.
                     if (lb_item.Tag.ToString() == "1" || lb_item.Tag.ToString() == "2")
                     {
-                        LabelsList.ToList().Find((v) => v.IsChecked.GetValueOrDefault() == true).Background = BorColor.Background;
+                        var swatch = LabelsList.ToList().Find((v) => v.IsChecked.GetValueOrDefault() == true);
+                        if (swatch != null) { swatch.Background = BorColor.Background; }
 
                     }
                 }

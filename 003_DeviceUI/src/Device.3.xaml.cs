@@ -273,7 +273,7 @@ namespace DeviceUI {
                         SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[] mKeyStickField = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[0x4F];
                         for (int i = 0; i < tempList.Count; i++)
                         {
-                            byte value = (byte)cbMakeDistance.Value;
+                            byte value = (byte)(cbMakeDistance.Value * MakeRtPs);
                             mKeyStickField[i].Data.cbMakePos = value;
                             mKeyStickField[i].Data.cbBreakPos = value;
                             mKeyStickField[i].Data.cbFlag = cbFlag;
@@ -288,7 +288,8 @@ namespace DeviceUI {
                             {
                                 item.Tag = cbMakeDistance.Value.ToString();
                                 byte v = (byte)checkedList.FindIndex(vx => vx == item);
-                                mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[v].cbMakeDistance = (byte)cbMakeDistance.Value;
+                                mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[v].cbMakePos = (byte)(cbMakeDistance.Value * MakeRtPs);
+                                mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[v].cbBreakPos = (byte)(cbMakeDistance.Value * MakeRtPs);
                             }
                         }
                     }
@@ -297,23 +298,22 @@ namespace DeviceUI {
                 else
                 {
                     // With per-key setting off, one record with cbIndex 255 applies the actuation
-                    // point to every key. The value passed is the raw slider value without
-                    // MakeRtPs scaling.
+                    // point to every key.
                     SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[] mKeyStickField = new SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[1];
-                    byte value = (byte)cbMakeDistance.Value;
+                    byte value = (byte)(cbMakeDistance.Value * MakeRtPs);
                     mKeyStickField[0].Data.cbMakePos = value;
                     mKeyStickField[0].Data.cbBreakPos = value;
                     mKeyStickField[0].Data.cbFlag = cbFlag;
                     mKeyStickField[0].cbIndex = 255;
 
                     var result = SDK.Device_SDK.SetTRIGGER_TRANSLATE_Glo(mDeviceCLS.DEVICE_ID, mKeyStickField,
-                      value, SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER, 255);
+                      1, SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER, 255);
                     if (result)
                     {
                         for (int i = 0; i < checkedList.Count; i++)
                         {
-                            mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance = value;
-                            mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance = value;
+                            mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos = value;
+                            mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakPos = value;
                             checkedList[i].Tag = cbMakeDistance.Value;
                         }
                     }

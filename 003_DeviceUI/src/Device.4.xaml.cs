@@ -237,10 +237,11 @@ namespace DeviceUI
                 if (temp.Tag != null)
                 {
                     // Only effects tagged "1" or "2" take a user colour, so only they paint the
-                    // checked label and send the lighting.
+                    // checked label, if any, and send the lighting.
                     if (temp.Tag.ToString() == "1" || temp.Tag.ToString() == "2")
                     {
-                        LabelsList.ToList().Find(v => v.IsChecked == true).Background = BorColor.Background;
+                        var swatch = LabelsList.ToList().Find(v => v.IsChecked == true);
+                        if (swatch != null) { swatch.Background = BorColor.Background; }
                         LightSetting();
                     }
                 }
@@ -318,6 +319,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         var temp = item as CheckBox;
+                        temp.Click -= RadioButton_Click2;
                         temp.Click += RadioButton_Click2;
                         radiosSpeed.Add(temp);
                     }
@@ -331,6 +333,7 @@ namespace DeviceUI
                     if (item is CheckBox)
                     {
                         var temp = item as CheckBox;
+                        temp.Click -= RadioButton_Click3;
                         temp.Click += RadioButton_Click3;
                         radiosBrightness.Add(temp);
                     }

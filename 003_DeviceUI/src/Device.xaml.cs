@@ -364,9 +364,7 @@ namespace DeviceUI
                                             {
                                                 // Mode bit set shows the make and break distances
                                                 // and switches to tab 1. Mode bit clear shows the
-                                                // trigger distance, but only switches back to tab 0
-                                                // when tab 1 is showing. If tab 0 is already
-                                                // showing, the text is left unchanged.
+                                                // trigger distance and switches to tab 0.
                                                 if (GL)
                                                 {
                                                     Text2.Text = sld_Mkd.Value.ToString();
@@ -375,7 +373,7 @@ namespace DeviceUI
                                                 }
 
 
-                                                else if (tab_Switch_Mode.SelectedIndex == 1)
+                                                else
                                                 {
                                                     Text2.Text = sld_Trd.Value.ToString();
                                                     Text2_2.Text = "";
@@ -431,7 +429,7 @@ namespace DeviceUI
                                                     Text2_2.Text = sld_Bkd.Value.ToString();
                                                     tab_Switch_Mode.SelectedIndex = 1;
                                                 }
-                                                else if (tab_Switch_Mode.SelectedIndex == 1)
+                                                else
                                                 {
                                                     Text2.Text = sld_Trd.Value.ToString();
                                                     Text2_2.Text = "";
@@ -481,7 +479,7 @@ namespace DeviceUI
                                                     Text2_2.Text = sld_Bkd.Value.ToString();
                                                     tab_Switch_Mode.SelectedIndex = 1;
                                                 }
-                                                else if (tab_Switch_Mode.SelectedIndex == 1)
+                                                else
                                                 {
                                                     Text2.Text = sld_Trd.Value.ToString();
                                                     Text2_2.Text = "";

@@ -115,11 +115,13 @@ namespace DeviceUI
         {
             if(sender != null)
             {
-                // cbSocdstate is only written on the off path, and only when SetSocd reports
-                // success.
+                // cbSocdstate is written only when SetSocd reports success.
                 if (chk_SocdOnOff.IsChecked == true)
                 {
-                    Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1);
+                    if (Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1))
+                    {
+                        mPROFILE_TYPE.cbSocdstate = 1;
+                    }
                 }
                 else
                 {

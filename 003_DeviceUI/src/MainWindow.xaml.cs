@@ -281,10 +281,10 @@ namespace DeviceUI
             mPROFILE_TYPE.LightInfo.cbLightSpeed = Convert.ToByte(btnSpeed.Tag);
             mPROFILE_TYPE.LightInfo.cbLightBrightness = Convert.ToByte(btnBrightness.Tag);
 
-            // Exactly one colour label is expected to be checked. If none is, Find returns null
-            // and reading Tag throws.
-            string TempColorIndex = LabelsList.Find(v => v.IsChecked == true).Tag.ToString();
-            mPROFILE_TYPE.LightInfo.cbCurrentledColorIndexe = Convert.ToByte(TempColorIndex);
+            // The checked colour label gives the colour index. If none is checked, the stored
+            // index is kept.
+            string TempColorIndex = LabelsList.Find(v => v.IsChecked == true)?.Tag.ToString();
+            if (TempColorIndex != null) { mPROFILE_TYPE.LightInfo.cbCurrentledColorIndexe = Convert.ToByte(TempColorIndex); }
 
             for (int IO = 0; IO < LabelsList.Count; IO++)
             {
@@ -347,7 +347,7 @@ namespace DeviceUI
                                 list_Functon.SelectedIndex = 7;
                                 // A function index of 0 shows as an empty button. Any other index
                                 // must be a key of BtnShow, or the lookup throws and the catch
-                                // below swallows it.
+                                // below shows the error.
                                 btn_Mt1.Tag = tempDKS.MT.MTKey.cbClickFunData.cbFunctionIndex;
                                 btn_Mt1.Content = (tempDKS.MT.MTKey.cbClickFunData.cbFunctionIndex == 0) ? "" : FunctionClass.BtnShow[tempDKS.MT.MTKey.cbClickFunData.cbFunctionIndex];
                                 btn_Mt2.Tag = tempDKS.MT.MTKey.cbPressFunData.cbFunctionIndex;
@@ -402,7 +402,7 @@ namespace DeviceUI
                     }
                     catch (Exception ex)
                     {
-
+                        MessageBox.Show(ex.Message);
                     }
                 }
                 else
@@ -416,17 +416,17 @@ namespace DeviceUI
                         list_Functon.SelectedIndex = Value;
                         if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMediaList.Where(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex.ToString()).ToList().Find(v => true));
+                            unCheck(RabMediaList.Where(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex).ToList().Find(v => true));
                             RabMediaList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.Where(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex.ToString()).ToList().Find(v => true));
+                            unCheck(RabMouseList.Where(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex).ToList().Find(v => true));
                             RabMouseList.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex).IsChecked = true;
                         }
                         if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex))
                         {
-                            unCheck(RabMouseList.Where(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex.ToString()).ToList().Find(v => true));
+                            unCheck(RabLightSetting.Where(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex).ToList().Find(v => true));
                             RabLightSetting.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex).IsChecked = true;
                         }
                     }

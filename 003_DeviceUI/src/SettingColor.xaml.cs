@@ -22,6 +22,7 @@ namespace DeviceUI
             InitializeComponent();
 
             GetMap();
+            Closed += (s, e) => Map.Dispose();
         }
         private void BtnClose_Click(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -56,10 +57,9 @@ namespace DeviceUI
                 // 28 px dot, centres the dot on the click.
                 Canvas.SetTop(imgColorGridDot, XY.Y + 88 - (28 / 2));
                 Canvas.SetLeft(imgColorGridDot, XY.X + 68 - (28 / 2));
-                // The same 14 px offset is taken off, then the point is clamped into the bitmap.
-                // For example a click at (10,5) reads pixel (0,0).
-                int pixelX = Math.Max(0, Math.Min(Map.Width - 1, (int)XY.X - (28 / 2)));
-                int pixelY = Math.Max(0, Math.Min(Map.Height - 1, (int)XY.Y - (28 / 2)));
+                // The point is already relative to the grid image; it is clamped into the bitmap.
+                int pixelX = Math.Max(0, Math.Min(Map.Width - 1, (int)XY.X));
+                int pixelY = Math.Max(0, Math.Min(Map.Height - 1, (int)XY.Y));
                 var RGB = Map.GetPixel(pixelX, pixelY);
                 Color c = System.Windows.Media.Color.FromArgb(RGB.A, RGB.R, RGB.G, RGB.B);
                 lbRGB.Content = c.ToString();

@@ -369,11 +369,14 @@ BOOL DeviceApi_SetProfileName(const wchar16 *path, const wchar16 *old_name, cons
     return ok;
 }
 
-/* The index buffer is left alone: callers may hand an empty one. */
+/* The current profile's index goes into the index buffer as a DWORD (4 bytes). */
 BOOL DeviceApi_GetCurrentProfile(const wchar16 *path, uint8_t *index, wchar16 *name, uint8_t length)
 {
     pthread_mutex_lock(&lock);
     device_kb *kb = keyboard(path);
+    uint32_t current = (uint32_t)kb->current;
+    if (index)
+        memcpy(index, &current, sizeof current);
     copy_name(name, kb->profiles[kb->current].name, length);
     pthread_mutex_unlock(&lock);
     return 1;

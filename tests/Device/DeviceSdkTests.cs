@@ -60,6 +60,18 @@ namespace Suite.Tests.Device
         }
 
         [Fact]
+        public void Current_profile_is_read_when_it_is_not_the_first()
+        {
+            // The daemon writes the current profile's index, a DWORD, beside the name.
+            Assert.True((bool)Import("DeviceApi_SetCurrentProfile", new StringBuilder(dev), new StringBuilder("Profile 3")));
+            for (int i = 0; i < 100; i++)
+            {
+                Assert.Equal("Profile 3", GetCurrentProfile(dev));
+            }
+            GC.Collect();
+        }
+
+        [Fact]
         public void Key_function_is_set_on_its_layer_and_restored()
         {
             Assert.Equal(65, Profile().KeyTableFN[0].KeyTable[41].cbFunctionIndex);
@@ -142,6 +154,25 @@ namespace Suite.Tests.Device
             Assert.Equal(12, fn7.cbTriggerDistance);
             Assert.Equal(24, fn7.cbMakePos);
             Assert.Equal(30, Profile().RapidTriggerTable.RapidTriggerTable[3].cbMakePos);
+        }
+
+        [Fact]
+        public void Global_rapid_trigger_record_is_sent_whatever_size_is_passed()
+        {
+            // The actuation page passed its value, here 30 (1.5 mm), as the size.
+            RAPID_TRIGGER_TRANSLATE_INFO[] all = { new RAPID_TRIGGER_TRANSLATE_INFO { cbIndex = 0xFF, Data = new KEY_RAPID_TRIGGER_INFO { cbMakePos = 30, cbBreakPos = 30 } } };
+            Assert.True(SetTRIGGER_TRANSLATE_Glo(dev, all, 30, 0, 1));
+            Assert.Equal(30, GetKEY_RAPID_TRIGGER_INFO(dev, 9).Data.cbMakePos);
+        }
+
+        [Fact]
+        public void Backslash_key_of_both_layouts_is_named_as_in_the_table()
+        {
+            foreach (string layout in new[] { DeviceUIAsm::DeviceUI.Layout_Box.Apx_LayoutStr, DeviceUIAsm::DeviceUI.Layout_Box.Apx_Cus_LayoutStr })
+            {
+                string name = Array.Find(layout.Split(','), t => t.Contains("|\\")).Replace("\"", "");
+                Assert.True(DeviceUIAsm::DeviceUI.Relation_Table.Normal_KeyBox.ContainsKey(name), name);
+            }
         }
 
         [Fact]

@@ -141,11 +141,11 @@ namespace DeviceUI.Control
                             {
                                 temp.Width = 80;
                             }
-                            else if (temp.Width > 100 && temp.Width < 140)
+                            else if (temp.Width >= 100 && temp.Width < 140)
                             {
                                 temp.Width = 80;
                             }
-                            else if (temp.Width > 140 && temp.Width < 200)
+                            else if (temp.Width >= 140 && temp.Width <= 200)
                             {
                                 temp.Width = 160;
                             }
@@ -176,11 +176,11 @@ namespace DeviceUI.Control
                             {
                                 temp.Width = 80;
                             }
-                            else if (temp.Width > 100 && temp.Width < 140)
+                            else if (temp.Width >= 100 && temp.Width < 140)
                             {
                                 temp.Width = 80;
                             }
-                            else if (temp.Width > 140 && temp.Width < 200)
+                            else if (temp.Width >= 140 && temp.Width <= 200)
                             {
                                 temp.Width = 160;
                             }
@@ -211,11 +211,11 @@ namespace DeviceUI.Control
                             {
                                 temp.Width = 80;
                             }
-                            else if (temp.Width > 100 && temp.Width < 140)
+                            else if (temp.Width >= 100 && temp.Width < 140)
                             {
                                 temp.Width = 80;
                             }
-                            else if (temp.Width > 140 && temp.Width < 200)
+                            else if (temp.Width >= 140 && temp.Width <= 200)
                             {
                                 temp.Width = 160;
                             }
@@ -335,6 +335,18 @@ namespace DeviceUI.Control
             {
                 x2.Tag = "1";
                 x3.Tag = "1";
+            }
+            else if (status == 65)
+            {
+                value = (ushort)status;
+                x.Tag = "1";
+                x2.Tag = "1";
+            }
+            else if (status == 72)
+            {
+                value = (ushort)status;
+                x1.Tag = "1";
+                x2.Tag = "1";
             }
             else if (status == 584)
             {
@@ -534,6 +546,13 @@ namespace DeviceUI.Control
                 value = (ushort)status;
                 x.Tag = "1";
                 x1.Tag = "1";
+                x3.Tag = "1";
+            }
+            else if (status == 577)
+            {
+                value = (ushort)status;
+                x.Tag = "1";
+                x2.Tag = "1";
                 x3.Tag = "1";
             }
             else if (status == 1017)

@@ -622,9 +622,8 @@ namespace DeviceUI.SDK
             {
                 _INFO = list
             };
-            // The length is narrowed to a byte, so it stays correct only while size × 9 ≤ 255,
-            // that is size ≤ 28. For example, size 29 gives 261, which wraps to 5.
-            byte len = (byte)(Marshal.SizeOf(aa._INFO[0]) * size);
+            // The length is that of the one marshaled entry, 9 bytes, whatever size says.
+            byte len = (byte)Marshal.SizeOf(aa._INFO[0]);
             byte[] b = kmp_SDK.StructToBytes(aa);
             if (DeviceApi_SetRapidTriggle(new StringBuilder(DEVID), b, len, LayoutIndex, flagType))
                 return true;
@@ -647,9 +646,9 @@ namespace DeviceUI.SDK
             // cut to the buffer.
             byte _cbProfileNameLenght = 32;
             StringBuilder stringBuilder = new StringBuilder(_cbProfileNameLenght);
-            // An empty array is passed where the daemon expects the profile index, so only the
-            // name is returned.
-            DeviceApi_GetCurrentProfile(new StringBuilder(DEVID), new byte[0], stringBuilder, _cbProfileNameLenght);
+            // The daemon writes the profile index, a DWORD, into the 4-byte array; only the name
+            // is returned.
+            DeviceApi_GetCurrentProfile(new StringBuilder(DEVID), new byte[4], stringBuilder, _cbProfileNameLenght);
             return stringBuilder.ToString();
 
         }
