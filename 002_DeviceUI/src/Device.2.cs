@@ -51,26 +51,38 @@ namespace DeviceUI
             {
                 mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = DeviceUI.SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER).Data;
                 // The reference value is only taken while it is still zero, so it locks onto the
-                // first key whose rounded value is non-zero.
+                // first key whose rounded value is non-zero; the count then starts again from that key.
                 if (valueM == 0d)
+                {
                     valueM = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos / MakeRtPs, 2);
+                    if (valueM != 0d) sameMake = 0;
+                }
                 // Values are rounded to two decimals before comparing, so raw values that differ
                 // only past the second decimal count as equal.
                 if (sameMake >= 0 && Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos / MakeRtPs, 2) == valueM)
                     sameMake++;
 
                 if (valueTrigger == 0d)
+                {
                     valueTrigger = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance / MakeRtPs, 2);
+                    if (valueTrigger != 0d) sameTrigger = 0;
+                }
                 if (sameTrigger >= 0 && Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance / MakeRtPs, 2) == valueTrigger)
                     sameTrigger++;
 
                 if (valueB == 0d)
+                {
                     valueB = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance / MakeRtPs, 2);
+                    if (valueB != 0d) sameB = 0;
+                }
                 if (sameB >= 0 && Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance / MakeRtPs, 2) == valueB)
                     sameB++;
 
                 if (valueR == 0d)
+                {
                     valueR = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance / MakeRtPs, 2);
+                    if (valueR != 0d) sameR = 0;
+                }
                 if (sameR >= 0 && Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance / MakeRtPs, 2) == valueR)
                     sameR++;
             }

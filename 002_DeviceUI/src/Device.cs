@@ -407,7 +407,7 @@ namespace DeviceUI
                                                     v2_2.Text = sld_Bkd.Value.ToString();
                                                     tab_Switch_Mode.SelectedIndex = 1;
                                                 }
-                                                else if (tab_Switch_Mode.SelectedIndex == 1)
+                                                else
                                                 {
                                                     v2.Text = sld_Trd.Value.ToString();
                                                     v2_2.Text = "";

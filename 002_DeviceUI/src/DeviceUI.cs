@@ -98,7 +98,7 @@ namespace DeviceUI
         }
 
         /// <summary>
-        /// Shows the raw stored break distance without dividing by MakeRtPs.
+        /// Shows each key's stored break distance divided by MakeRtPs, as the make slider's preview does.
         /// </summary>
         private void cbBreakDistance_MouseEnter(object sender, MouseEventArgs e)
         {
@@ -110,7 +110,7 @@ namespace DeviceUI
                         for (int i = 0; i < KeySettingList.Count; i++)
                         {
                             Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)i, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            this.KeySettingList[i].Tag = info.Data.cbBreakDistance;
+                            this.KeySettingList[i].Tag = Math.Round(info.Data.cbBreakDistance / MakeRtPs, 2).ToString();
                             this.KeySettingList[i].IsEnabled = false;
                         }
                         break;
@@ -119,7 +119,7 @@ namespace DeviceUI
                         for (int j = 0; j < KeySettingList_Fn.Count; j++)
                         {
                             Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info2 = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            this.KeySettingList_Fn[j].Tag = info2.Data.cbBreakDistance;
+                            this.KeySettingList_Fn[j].Tag = Math.Round(info2.Data.cbBreakDistance / MakeRtPs, 2).ToString();
                             this.KeySettingList_Fn[j].IsEnabled = false;
                         }
                         break;
@@ -216,7 +216,7 @@ namespace DeviceUI
                         int num4 = 0;
                         while (num4 < tempList.Count)
                         {
-                            byte cbMakePos = (byte)(cbMakeDistance.Value);
+                            byte cbMakePos = (byte)(cbMakeDistance.Value * MakeRtPs);
                             mRapidTriggerAllinfo[num4].Data.cbMakePos = cbMakePos;
                             mRapidTriggerAllinfo[num4].Data.cbBreakPos = cbMakePos;
                             // Flag 4 sets only bit 2, so the rapid-trigger bits 0 and 1 are sent
@@ -232,7 +232,8 @@ namespace DeviceUI
                                 box3.Tag = cbMakeDistance.Value.ToString();
                                 byte jjj = (byte)KeySettingList2.FindIndex(v => v == box3);
 
-                                this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jjj].cbMakePos = (byte)(cbMakeDistance.Value);
+                                this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jjj].cbMakePos = (byte)(cbMakeDistance.Value * MakeRtPs);
+                                this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jjj].cbBreakPos = (byte)(cbMakeDistance.Value * MakeRtPs);
                             }
                         }
                     }
@@ -242,7 +243,7 @@ namespace DeviceUI
                     // Global mode sends a single entry with cbIndex 0xff and mirrors the value
                     // into every key's profile entry.
                     Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[] mRapidTriggerAllinfo = new Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO[1];
-                    byte num2 = (byte)(cbMakeDistance.Value);
+                    byte num2 = (byte)(cbMakeDistance.Value * MakeRtPs);
                     mRapidTriggerAllinfo[0].Data.cbMakePos = num2;
                     mRapidTriggerAllinfo[0].Data.cbBreakPos = num2;
                     mRapidTriggerAllinfo[0].Data.cbFlag = cbIndex;
