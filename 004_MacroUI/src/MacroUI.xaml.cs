@@ -89,7 +89,7 @@ namespace MacroUI
                     }
                 }
             });
-            this.btnMacroIn.Click += (RoutedEventHandler)((s, e) =>
+            this.btnMacroExport.Click += (RoutedEventHandler)((s, e) =>
             {
                 if (this.lb_MacroDataList.SelectedItem == null || !(this.lb_MacroDataList.SelectedItem is MacroData selectedItem))
                     return;
@@ -115,7 +115,7 @@ namespace MacroUI
                     }
                 }
             });
-            this.btnMacroOutPut.Click += (RoutedEventHandler)((s, e) =>
+            this.btnMacroImport.Click += (RoutedEventHandler)((s, e) =>
             {
                 OpenFileDialog openFileDialog = new OpenFileDialog();
                 openFileDialog.DefaultExt = ".dat";
@@ -280,8 +280,8 @@ namespace MacroUI
                         this.ck2.IsEnabled = false;
                         this.labRunCount.IsEnabled = false;
                         this.SpKeyCount.IsEnabled = false;
-                        this.btnMacroOutPut.IsEnabled = false;
-                        this.btnMacroIn.IsEnabled = false;
+                        this.btnMacroImport.IsEnabled = false;
+                        this.btnMacroExport.IsEnabled = false;
                         this.btnAddMacro.IsEnabled = false;
                         this.btnListTop.IsEnabled = false;
                         this.btnListButtom.IsEnabled = false;
@@ -322,8 +322,8 @@ namespace MacroUI
             this.ck2.IsEnabled = true;
             this.labRunCount.IsEnabled = true;
             this.SpKeyCount.IsEnabled = true;
-            this.btnMacroOutPut.IsEnabled = true;
-            this.btnMacroIn.IsEnabled = true;
+            this.btnMacroImport.IsEnabled = true;
+            this.btnMacroExport.IsEnabled = true;
             this.btnAddMacro.IsEnabled = true;
             this.btnListTop.IsEnabled = true;
             this.btnListButtom.IsEnabled = true;
