@@ -140,7 +140,7 @@ namespace MacroUI
                 }
                 catch (Exception ex)
                 {
-                    int num = (int)MessageBox.Show(ex.ToString());
+                    MessageBox.Show(ex.ToString());
                 }
             });
             this.btnStartMacro.Click += new RoutedEventHandler(this.BtnStartMacro_Click);
@@ -302,7 +302,7 @@ namespace MacroUI
                 }
                 catch (Exception ex)
                 {
-                    int num = (int)MessageBox.Show(ex.Message);
+                    MessageBox.Show(ex.Message);
                 }
             }
             else
@@ -522,7 +522,7 @@ namespace MacroUI
             }
             catch (Exception ex)
             {
-                int num = (int)MessageBox.Show(ex.ToString());
+                MessageBox.Show(ex.ToString());
             }
             return 1;
         }
@@ -621,7 +621,7 @@ namespace MacroUI
             }
             catch (Exception ex)
             {
-                int num = (int)MessageBox.Show("macroID 转换出错");
+                MessageBox.Show("macroID 转换出错");
             }
         }
 
@@ -661,7 +661,7 @@ namespace MacroUI
                 return;
             if (((IEnumerable<MacroData>)this.MacroDataList).ToList<MacroData>().Exists((Predicate<MacroData>)(v => v.Name == mytxt.Text)) && mytxt.Tag.ToString() != ((IEnumerable<MacroData>)this.MacroDataList).ToList<MacroData>().Find((Predicate<MacroData>)(v => v.Name == mytxt.Text)).MacroID)
             {
-                int num = (int)MessageBox.Show(Internationalization.FindString("Utility.Macro.ExistsEx"));
+                MessageBox.Show(Internationalization.FindString("Utility.Macro.ExistsEx"));
             }
             else
             {
