@@ -619,7 +619,7 @@ namespace MacroUI
                     return;
                 this.lb_MacroDataList.SelectedIndex = 0;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("macroID 转换出错");
             }
@@ -784,7 +784,7 @@ namespace MacroUI
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
             }
@@ -848,7 +848,7 @@ namespace MacroUI
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
             }
@@ -947,7 +947,7 @@ namespace MacroUI
                     return;
                 this.labRunCount.Text = "1";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 this.labRunCount.Text = "1";
             }
@@ -961,7 +961,7 @@ namespace MacroUI
                     return;
                 this.labRunCount.Text = "1";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 this.labRunCount.Text = "1";
             }
