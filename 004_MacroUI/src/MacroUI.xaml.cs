@@ -106,9 +106,9 @@ namespace MacroUI
                 {
                     MacroAPI.MACRO_DATA_EX info = new MacroAPI.MACRO_DATA_EX();
                     MacroAPI.MacroApi_Get1((StringBuilder)null, Index, ref info);
-                    string strId1 = MacroHelp.GetStrID(info.MacroData.Head.chName);
-                    string strId2 = MacroHelp.GetStrID(info.Head.szMacroID);
-                    if (strId1 == selectedItem.Name && strId2 == selectedItem.MacroID)
+                    string name = MacroHelp.GetStrID(info.MacroData.Head.chName);
+                    string macroId = MacroHelp.GetStrID(info.Head.szMacroID);
+                    if (name == selectedItem.Name && macroId == selectedItem.MacroID)
                     {
                         MacroAPI.MacroApi_Export1(info, new StringBuilder(fileName));
                         break;
