@@ -687,7 +687,7 @@ namespace MacroUI
             }
         }
 
-        private void btnEdit_Click_1(object sender, RoutedEventArgs e)
+        private void btnEditDelay_Click(object sender, RoutedEventArgs e)
         {
             if (this.txtConpy != null && this.txtConpy.Visibility == Visibility.Visible)
             {
@@ -725,7 +725,7 @@ namespace MacroUI
             this.txtConpy = obj;
         }
 
-        private void btnDel_Click_1(object sender, RoutedEventArgs e)
+        private void btnDelItem_Click(object sender, RoutedEventArgs e)
         {
             MacroItem macroItem1 = ((IEnumerable<MacroItem>)this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList).ToList<MacroItem>().Find((Predicate<MacroItem>)(v => v.ID.ToString() == (sender as Button).Content.ToString()));
             if (macroItem1.ItemAction == "KeyDown")
