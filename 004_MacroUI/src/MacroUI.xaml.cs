@@ -183,14 +183,14 @@ namespace MacroUI
                             {
                                 byte cbVkCode = info.MacroData.Data.KeyTable[index1].cbVkCode;
                                 string str = (int)cbVkCode == 0 ? "" : MacroHelp.DataTable.Rows[0]["CODE_" + ((int)cbVkCode).ToString("X2")].ToString();
-                                ushort keyStateHexTime = (ushort)((uint)info.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState & 32767U);
+                                ushort span = (ushort)(info.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState & 32767);
                                 // FillMacro gives a key that no Delay follows a span of 5: on the last key that is no
                                 // delay, elsewhere it is a real 25 ms one.
-                                if (keyStateHexTime == (ushort)5 && (index1 + 1 == info.MacroData.Data.KeyTable.Length || (int)info.MacroData.Data.KeyTable[index1 + 1].cbVkCode == 0))
-                                    keyStateHexTime -= (ushort)5;
-                                ushort num1 = (ushort)((int)keyStateHexTime * 5);
-                                byte num2 = (byte)((uint)info.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState >> 15 & 1U);
-                                if (num2 == (byte)1)
+                                if (span == 5 && (index1 + 1 == info.MacroData.Data.KeyTable.Length || (int)info.MacroData.Data.KeyTable[index1 + 1].cbVkCode == 0))
+                                    span -= 5;
+                                ushort delay = (ushort)(span * 5);
+                                byte keyState = (byte)(info.MacroData.Data.KeyTable[index1].wHeigSpanTime_LowKeyState >> 15 & 1);
+                                if (keyState == 1)
                                 {
                                     this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList.Add(new MacroItem()
                                     {
@@ -200,17 +200,17 @@ namespace MacroUI
                                         KeyCode = cbVkCode,
                                         ItemTxt = str
                                     });
-                                    if ((int)num1 > 5)
+                                    if (delay > 5)
                                         this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList.Add(new MacroItem()
                                         {
                                             ID = this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList.Count,
                                             ItemAction = "Delay",
                                             ItemType = Internationalization.FindString("Utility.Macro.ms"),
-                                            ItemTxt = ((int)num1).ToString(),
-                                            Delay = (int)num1
+                                            ItemTxt = delay.ToString(),
+                                            Delay = delay
                                         });
                                 }
-                                if (num2 == (byte)0)
+                                if (keyState == 0)
                                 {
                                     this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList.Add(new MacroItem()
                                     {
@@ -220,14 +220,14 @@ namespace MacroUI
                                         KeyCode = cbVkCode,
                                         ItemTxt = str
                                     });
-                                    if ((int)num1 > 5)
+                                    if (delay > 5)
                                         this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList.Add(new MacroItem()
                                         {
                                             ID = this.MacroDataList[this.lb_MacroDataList.SelectedIndex].MacroItemList.Count,
                                             ItemAction = "Delay",
                                             ItemType = Internationalization.FindString("Utility.Macro.ms"),
-                                            ItemTxt = ((int)num1).ToString(),
-                                            Delay = (int)num1
+                                            ItemTxt = delay.ToString(),
+                                            Delay = delay
                                         });
                                 }
                             }
