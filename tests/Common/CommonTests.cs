@@ -46,7 +46,7 @@ namespace Suite.Tests.Common
 
         Task<RegistInfo> Create(string phone, string smsCode)
         {
-            return RegistInfoAPI.CreareUserInfo(BaseURL + "/user/create", new RegistInfo_Request
+            return RegistInfoAPI.CreateUserInfo(BaseURL + "/user/create", new RegistInfo_Request
             { phone = phone, prefix = "86", password = "secret1", username = "用户" + phone, sms_code = smsCode });
         }
 

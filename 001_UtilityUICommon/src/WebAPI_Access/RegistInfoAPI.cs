@@ -19,7 +19,7 @@ namespace UtilityUI.Common.WebAPI_Access
         /// <param name="strURL">주소</param>
         /// <param name="requestRegistInfo">요청정보</param>
         /// <returns></returns>
-        public static async Task<RegistInfo> CreareUserInfo(string strURL, RegistInfo_Request requestRegistInfo)
+        public static async Task<RegistInfo> CreateUserInfo(string strURL, RegistInfo_Request requestRegistInfo)
         {
             try
             {

@@ -438,7 +438,7 @@ namespace UtilityUI.Views
                 }
             
                 //2.访问WebAPI
-                RegistInfo responseRegistInfo = await RegistInfoAPI.CreareUserInfo(Config_Common.Get_KeyValue("BaseURL") + "/user/create", m_requestRegistInfo);
+                RegistInfo responseRegistInfo = await RegistInfoAPI.CreateUserInfo(Config_Common.Get_KeyValue("BaseURL") + "/user/create", m_requestRegistInfo);
 
                 //3.判断返回结果
                 if (responseRegistInfo.status == Enum_WebAPI.status.success.ToString())
