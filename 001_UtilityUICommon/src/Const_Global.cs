@@ -15,7 +15,7 @@ namespace UtilityUI.Common
         public const string ChangePassword_Prompt = "请修改密码，6-20位";
         public const string LoginPassword_Prompt = "请输入密码";
         public const string ExistentPhoneNumber_Prompt = "该手机号已经注册，请直接登录！";
-        public const string TradePhoneNumberNoResist_Prompt = "转让失败！受让人的手机号未注册，请注册之后，再进行转让。";
+        public const string TradePhoneNumberNoRegist_Prompt = "转让失败！受让人的手机号未注册，请注册之后，再进行转让。";
         public const string SendCode_Prompt = "验证码已发送。";
         public const string Warn_SendCode_Prompt = "获取短信验证码过于频繁！";
         public const string Fail_SendCode_Prompt = "获取短信验证码失败！请重新获取。";

@@ -22,8 +22,8 @@ namespace UtilityUI.Common
         /// Built once at type initialization from the systemdrive variable plus the fixed path. For
         /// example, "C:" gives "C:\ProgramData\...\SampleSuite\Log".
         /// </summary>
-        public static String LogString = Environment.GetEnvironmentVariable("systemdrive") + c_strProgramDataInfinityPath + "\\Log";
-        public static void LogOut(String Messager)
+        public static String LogDirectory = Environment.GetEnvironmentVariable("systemdrive") + c_strProgramDataInfinityPath + "\\Log";
+        public static void LogOut(String message)
         {
         }
 

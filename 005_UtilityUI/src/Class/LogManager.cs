@@ -14,17 +14,17 @@ namespace UtilityUI.Class
         public static void LogCrux(string strName, string strText)
         {
             if (Config_Common.Get_KeyValue("CruxLogSwitchFlag") == "True")
-                Log_Common_SC.Write_LogText(LogProcess.LogString + "\\" + strName + ".log", strText);
+                Log_Common_SC.Write_LogText(LogProcess.LogDirectory + "\\" + strName + ".log", strText);
         }
 
         public static void LogTest(string strName, string strText)
         {
-            Log_Common_SC.Write_LogText(LogProcess.LogString + "\\Test_" + strName + ".log", strText);
+            Log_Common_SC.Write_LogText(LogProcess.LogDirectory + "\\Test_" + strName + ".log", strText);
         }
 
         public static void LogOut(string strText)
         {
-            Log_Common_SC.Write_LogText(LogProcess.LogString + "\\Error.log", strText);
+            Log_Common_SC.Write_LogText(LogProcess.LogDirectory + "\\Error.log", strText);
         }
     }
 }
