@@ -68,11 +68,9 @@ namespace UtilityUI.Common.WebAPI_Access
         /// </summary>
         public static string ReplacePrompt(TextBox txtReplacePrompt, string strPrompt)
         {
-            string strResult = string.Empty;
             // Every occurrence of the prompt is removed after trimming, so a box showing only its
             // prompt yields an empty string.
-            strResult = txtReplacePrompt.Text.Trim().Replace(strPrompt, string.Empty);
-            return strResult;
+            return txtReplacePrompt.Text.Trim().Replace(strPrompt, string.Empty);
         }
 
         /// <summary>
@@ -80,9 +78,7 @@ namespace UtilityUI.Common.WebAPI_Access
         /// </summary>
         public static string ReplacePrompt(TextBlock txtReplacePrompt, string strPrompt)
         {
-            string strResult = string.Empty;
-            strResult = txtReplacePrompt.Text.Trim().Replace(strPrompt, string.Empty);
-            return strResult;
+            return txtReplacePrompt.Text.Trim().Replace(strPrompt, string.Empty);
         }
     }
 }
