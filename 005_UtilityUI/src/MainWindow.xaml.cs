@@ -174,7 +174,7 @@ namespace UtilityUI
 
             Refresh_devices += new MSG_FOR_InfinityCentral(MainWindow_Refresh_devices);
 
-            MainMode.Devices_msg += new MainMode.Devices_Msg(MainMode_Devices_msg);
+            DeviceMonitor.Devices_msg += new DeviceMonitor.Devices_Msg(DeviceMonitor_Devices_msg);
 
             this.StateChanged += (s, e) =>
             {
@@ -745,8 +745,8 @@ namespace UtilityUI
         }
 
         #region Device 监控功能
-        // 監控更新設備的方式.丟給mainMode 來做. 
-        void MainMode_Devices_msg(int DEVICE_ENABLE, string DEVICE_ID, JObject INFO)
+        // 監控更新設備的方式.丟給DeviceMonitor 來做. 
+        void DeviceMonitor_Devices_msg(int DEVICE_ENABLE, string DEVICE_ID, JObject INFO)
         {
             try
             {
@@ -764,7 +764,7 @@ namespace UtilityUI
         // 监听 Device 情况 Call Back
         private void MainWindow_Refresh_devices(string str)
         {
-            MainMode.Get_Device_Msg(str);
+            DeviceMonitor.Get_Device_Msg(str);
         }
 
         // 依照 DEVICE_ARRIVAL 加入或移除设备

@@ -18,17 +18,17 @@ namespace Suite.Tests.Utility
         // The program's folder: the shipped Configs.xml, version.txt and settings are copied beside the tests.
         internal static readonly string StartPath = File_Common.Get_StartPathDirectory();
 
-        /// <summary>What MainWindow does with a device service report: DeviceInfoProcess, then MainMode.</summary>
+        /// <summary>What MainWindow does with a device service report: DeviceInfoProcess, then DeviceMonitor.</summary>
         static List<JObject> Report(string strReport, int iArrival)
         {
             List<JObject> lstInfo = new List<JObject>();
-            MainMode.Devices_Msg handler = (enable, id, info) => lstInfo.Add(info);
-            MainMode.Devices_msg += handler;
+            DeviceMonitor.Devices_Msg handler = (enable, id, info) => lstInfo.Add(info);
+            DeviceMonitor.Devices_msg += handler;
             try
             {
-                MainMode.Get_Device_Msg(DeviceInfoProcess.GetDeviceConfigInfo(strReport, StartPath, "Configs.xml", iArrival, new List<string>()));
+                DeviceMonitor.Get_Device_Msg(DeviceInfoProcess.GetDeviceConfigInfo(strReport, StartPath, "Configs.xml", iArrival, new List<string>()));
             }
-            finally { MainMode.Devices_msg -= handler; }
+            finally { DeviceMonitor.Devices_msg -= handler; }
             return lstInfo;
         }
 

@@ -11,7 +11,7 @@ namespace UtilityUI.Class
         /// Completes what the device service reports about a device ("DEVICE_ID=...;DEVICE_ENABLE=1;...")
         /// with its Device entry in strStartPath + strConfigName (the one whose Match text is in DEVICE_ID):
         /// the entry gives every key that the service leaves out, its workspace taken from strStartPath.
-        /// DEVICE_ARRIVAL is iArrival (1 arrived, 0 removed). Gives "K=V;..." for MainMode.Get_Device_Msg,
+        /// DEVICE_ARRIVAL is iArrival (1 arrived, 0 removed). Gives "K=V;..." for DeviceMonitor.Get_Device_Msg,
         /// or "" for a device that no entry knows.
         /// </summary>
         public static string GetDeviceConfigInfo(string strDeviceInfo, string strStartPath, string strConfigName, int iArrival, List<string> lstDeviceID)

@@ -3,7 +3,7 @@ using System;
 
 namespace UtilityUI
 {
-    public class MainMode
+    public class DeviceMonitor
     {
         public delegate void Devices_Msg(int DEVICE_ENABLE, string DEVICE_ID, JObject INFO);
 
