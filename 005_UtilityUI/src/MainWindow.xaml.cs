@@ -507,13 +507,13 @@ namespace UtilityUI
         
 
             // 导入登录页面
-            public void JudgeLoginInfo(string strPhoneNumber)
+        public void ShowLoginWindow(string strPhoneNumber)
         {
             m_windowLogin = new LoginWindow(strPhoneNumber);
             m_windowLogin.g_wpfMainWindow = this;
             m_windowLogin.ShowDialog();
         }
-        public void JudgeRegistInfo()
+        public void ShowRegistWindow()
         {
             UtilityUI.Views.RegistWindow m_windowRegist = new UtilityUI.Views.RegistWindow();
             m_windowRegist.g_wpfMainWindow = this;

@@ -24,7 +24,7 @@ namespace UtilityUI.GarlaTor
             {
                 // Dimmed while the dialog is open; the dialog restores it when it closes.
                 g_wpfMainWindow.Opacity = 0.5;
-                g_wpfMainWindow.JudgeLoginInfo(string.Empty);
+                g_wpfMainWindow.ShowLoginWindow(string.Empty);
             }
             catch (Exception ex)
             {
@@ -38,7 +38,7 @@ namespace UtilityUI.GarlaTor
             try
             {
                 g_wpfMainWindow.Opacity = 0.5;
-                g_wpfMainWindow.JudgeRegistInfo();
+                g_wpfMainWindow.ShowRegistWindow();
             }
             catch (Exception ex)
             {

@@ -91,7 +91,7 @@ namespace UtilityUI.SubControls
                     AuthorizedProduct_Model modelAuthorizedProduct = lbxAuthorizedProducts.SelectedItem as AuthorizedProduct_Model;
 
                     // 产品详情
-                    SkipWebProductDetail(modelAuthorizedProduct);
+                    OpenWebProductDetail(modelAuthorizedProduct);
                 }
             }
             catch (Exception ex)
@@ -259,7 +259,7 @@ namespace UtilityUI.SubControls
         /// 跳转到产品详情页
         /// </summary>
         /// <param name="modelAuthorizedProduct">授权产品</param>
-        private async void SkipWebProductDetail(AuthorizedProduct_Model modelAuthorizedProduct)
+        private async void OpenWebProductDetail(AuthorizedProduct_Model modelAuthorizedProduct)
         {
             try
             {

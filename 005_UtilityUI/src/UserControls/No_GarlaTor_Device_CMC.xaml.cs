@@ -25,7 +25,7 @@ namespace UtilityUI.UserControls
         {
             try
             {
-                SkipWebLegionStore();
+                OpenWebLegionStore();
             }
             catch (Exception ex)
             {
@@ -39,7 +39,7 @@ namespace UtilityUI.UserControls
         /// Async void: exceptions after the await do not reach the click handler's catch, so it
         /// catches its own.
         /// </summary>
-        private async void SkipWebLegionStore()
+        private async void OpenWebLegionStore()
         {
             try
             {

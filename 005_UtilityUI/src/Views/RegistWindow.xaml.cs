@@ -449,7 +449,7 @@ namespace UtilityUI.Views
                     // Closed has already set opacity to 1 at this point; this dims the main window
                     // again for the login step.
                     g_wpfMainWindow.Opacity = 0.5;
-                    g_wpfMainWindow.JudgeLoginInfo(responseRegistInfo.data.phone);
+                    g_wpfMainWindow.ShowLoginWindow(responseRegistInfo.data.phone);
                 }
                 else
                 {
