@@ -822,13 +822,13 @@ namespace UtilityUI
             int iHandle = new WindowInteropHelper(this).Handle.ToInt32();
 
             int iMsg = RegisterWindowMessage("{D0D11D16-5AE9-4E4F-B777-BA7A4CA2F15C}");
-            IntPtr _ip = new IntPtr(0);
-            _ip = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
-            if (_ip == IntPtr.Zero)
+            IntPtr hWndService = new IntPtr(0);
+            hWndService = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
+            if (hWndService == IntPtr.Zero)
             {
                 return;
             }
-            PostMessage(_ip, iMsg, iHandle, 0);
+            PostMessage(hWndService, iMsg, iHandle, 0);
         }
 
         // -------------------------------------- 更新设备 --------------------------------
@@ -1055,12 +1055,12 @@ namespace UtilityUI
         //--------------------從ListView來的動作----------------------------
 
         //Device UI相關：實際透過反射來呼叫設備UI
-        private void Sub_DynLoadDeviceUI(string dllName, string classname, object jobj, string DEVICE_WORKSAPCE_PATH)
+        private void Sub_DynLoadDeviceUI(string dllName, string classname, object objDevice, string DEVICE_WORKSAPCE_PATH)
         {
             try
             {
 
-                DeviceCLS clsDevice = (DeviceCLS)jobj;
+                DeviceCLS clsDevice = (DeviceCLS)objDevice;
 
                 // 已经存在当前设备对应的UI
                 if (m_dicDeviceUI.Keys.Contains(clsDevice.DEVICE_ID.ToString()))
@@ -1104,23 +1104,23 @@ namespace UtilityUI
                         string _strUI = "DeviceUI";
                         string _strClassName = classname;
 
-                        int iSheepTime = Convert.ToInt32(UNI.AppCommon5.Config_Common.Get_KeyValue("LoadDeviceUI_Delay"));
-                        Thread.Sleep(iSheepTime * 1000);
+                        int iSleepTime = Convert.ToInt32(UNI.AppCommon5.Config_Common.Get_KeyValue("LoadDeviceUI_Delay"));
+                        Thread.Sleep(iSleepTime * 1000);
 
                         // 设备的 UI 装入com接口 DLL
                         Assembly assembly = Assembly.LoadFile(_strTargetDir + "\\" + _strDllName);
                         Type type = assembly.GetType(_strUI + "." + _strClassName);
                         object obj = assembly.CreateInstance(_strUI + "." + _strClassName);
                         IDeviceAction initComponent = (IDeviceAction)obj;
-                        System.Windows.Controls.UserControl newData = (System.Windows.Controls.UserControl)m_clsDeviceUIFactory.CreateUIObject(obj);
+                        System.Windows.Controls.UserControl newDeviceUI = (System.Windows.Controls.UserControl)m_clsDeviceUIFactory.CreateUIObject(obj);
                         // 如果取得新的DeviceUI
                         if (!m_dicDeviceUI.Keys.Contains(clsDevice.DEVICE_ID.ToString()))
                         {
-                            m_dicDeviceUI.Add(clsDevice.DEVICE_ID, newData);
+                            m_dicDeviceUI.Add(clsDevice.DEVICE_ID, newDeviceUI);
                             m_lstDeviceID_Key.Add(clsDevice.DEVICE_ID);
 
                             m_lstCurrentShowDeviceUI.Clear();
-                            m_lstCurrentShowDeviceUI.Add(newData);
+                            m_lstCurrentShowDeviceUI.Add(newDeviceUI);
                         }
 
                         if (m_lstBeforeShowDeviceUI.Count > 0)
@@ -1129,12 +1129,12 @@ namespace UtilityUI
                         }
 
                         //新UI，取完之後直接給資訊
-                        initComponent.OnInitialize(jobj, "DarkTheme", "zh-Hans");
+                        initComponent.OnInitialize(objDevice, "DarkTheme", "zh-Hans");
                         ctrlContent.Content = m_dicDeviceUI.Where(dic => dic.Key == clsDevice.DEVICE_ID).Select(dic => dic.Value).First();
 
 
                         m_lstBeforeShowDeviceUI.Clear();
-                        m_lstBeforeShowDeviceUI.Add(newData);
+                        m_lstBeforeShowDeviceUI.Add(newDeviceUI);
 
                         initComponent.OnDeviceArrival(clsDevice.DEVICE_WORKSAPCE_PATH);
 
@@ -1219,14 +1219,14 @@ namespace UtilityUI
             {
                 int iHandle = new WindowInteropHelper(this).Handle.ToInt32();
                 int iMsg = RegisterWindowMessage("{10CE2DA8-24DF-44E4-ABD0-26761DD9204E}");
-                IntPtr _ip = new IntPtr(0);
-                _ip = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
+                IntPtr hWndService = new IntPtr(0);
+                hWndService = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
 
-                if (_ip == IntPtr.Zero)
+                if (hWndService == IntPtr.Zero)
                 {
                     return;
                 }
-                PostMessage(_ip, iMsg, iHandle, 0);
+                PostMessage(hWndService, iMsg, iHandle, 0);
             }
             catch (Exception)
             {
