@@ -65,7 +65,7 @@ namespace UtilityUI
         // Windows 消息
         public const int WM_GETTEXT = 0x0D;
         public const int WM_SETTEXT = 0x0C;
-        public const int WM_SIZEING = 0x0214;
+        public const int WM_SIZING = 0x0214;
         public const int WM_COPYDATA = 0x004A;
         public const int WM_LBUTTONDBLCLK = 0x0203;
 
