@@ -351,7 +351,7 @@ namespace UtilityUI
                     string strOldVerPath = System.Windows.Forms.Application.StartupPath + "\\version.txt";
                     List<string> lstOldVer = bootCheckVersion.ReadVersion(strOldVerPath);
 
-                    bool bnc = Convert.ToInt16(GloObject.UpdateInfo["No_check_version"]) == 0 ? true : false;
+                    bool bnc = Convert.ToInt16(GloObject.UpdateInfo["No_check_version"]) == 0;
                     BootCheckVersion.No_check_version = bnc;
                     BootCheckVersion.Cur_Version = bootCheckVersion.GetVersion(lstOldVer[0]);
 
@@ -607,17 +607,17 @@ namespace UtilityUI
                         INI_Common.Write_Item("TestDongle", "lParam", " " + lParam.ToString(), gs_strIniPath);
                         INI_Common.Write_Item("TestDongle", "DongleFlag", "false", gs_strIniPath);
 
-                        msg = (int)WM_COPYDATA;
+                        msg = WM_COPYDATA;
                     }
                     if (m_iTestFlag <= 16)
                     {
-                        msg = (int)WM_COPYDATA;
+                        msg = WM_COPYDATA;
                     }
                     else
                     {
                         if (Convert.ToBoolean(INI_Common.Read_KeyValue("TestDongle", "DongleFlag", "false", gs_strIniPath)) == true)
                         {
-                            msg = (int)WM_COPYDATA;
+                            msg = WM_COPYDATA;
                         }
                         else
                         {
@@ -800,15 +800,15 @@ namespace UtilityUI
             if (Config_Common.Get_KeyValue("HideGarlaTorFlag") == "True")
             {
                 //选择 EasyInfinity 隐藏
-                gridRow_Blank.Height = new GridLength((double)0);
-                gridRow_GarlaTor.Height = new GridLength((double)0);
+                gridRow_Blank.Height = new GridLength(0);
+                gridRow_GarlaTor.Height = new GridLength(0);
                 lbxDeviceList.MaxHeight = lbxDeviceList.MaxHeight + 88;
             }
             else if (!Thread.CurrentThread.CurrentCulture.Name.Equals(currentCulturalName)
                 || !TimeZone.CurrentTimeZone.StandardName.Equals("中国标准时间"))
             {
-                gridRow_Blank.Height = new GridLength((double)0);
-                gridRow_GarlaTor.Height = new GridLength((double)0);
+                gridRow_Blank.Height = new GridLength(0);
+                gridRow_GarlaTor.Height = new GridLength(0);
                 lbxDeviceList.MaxHeight = lbxDeviceList.MaxHeight + 88;
             }
             Sub_ProcessLoadUI();

@@ -40,7 +40,7 @@ namespace UtilityUI.UserControls
                     object value = key.GetValue(VALUE_NAME);
                     if (value == null) return true;
 
-                    return Convert.ToInt16(key.GetValue(VALUE_NAME)) == 0 ? false : true;
+                    return Convert.ToInt16(key.GetValue(VALUE_NAME)) != 0;
 
                 }
             }
