@@ -25,7 +25,7 @@ namespace UtilityUI.UserControls
             }
         }
 
-        // 方法1：检查开机启动状态
+        // 检查开机启动状态
         private bool IsStartupEnabled()
         {
             try
@@ -50,7 +50,7 @@ namespace UtilityUI.UserControls
             }
         }
 
-        // 方法2：设置开机启动状态
+        // 设置开机启动状态
         private void SetStartup(bool enable)
         {
             // All write errors, access denied included, are ignored, so the radio buttons can show
