@@ -197,7 +197,7 @@ namespace UtilityUI.SubControls
                         {
                             // Ends up holding the last item added. It is used only for the test-mode
                             // padding below.
-                            AuthorizedProduct_Model empty = new AuthorizedProduct_Model();
+                            AuthorizedProduct_Model lastModel = new AuthorizedProduct_Model();
 
                             foreach (DTO.ThirdList_AuthorizedProduct eachItem in responseAuthorizedProduct.data.list)
                             {
@@ -224,7 +224,7 @@ namespace UtilityUI.SubControls
 
                                 AuthorizedProducts.Add(model);
 
-                                empty = model;
+                                lastModel = model;
                             }
 
                             // In test mode, TestStress_AuthorizedList_Value extra references to the
@@ -234,7 +234,7 @@ namespace UtilityUI.SubControls
                             {
                                 for (int index = Convert.ToInt32(Config_Common.Get_KeyValue("TestStress_AuthorizedList_Value")); index > 0; index--)
                                 {
-                                    AuthorizedProducts.Add(empty);
+                                    AuthorizedProducts.Add(lastModel);
                                 }
                             }
                         }
