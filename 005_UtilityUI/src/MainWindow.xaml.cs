@@ -338,7 +338,7 @@ namespace UtilityUI
             if (Config_Common.Get_KeyValue("UpdateProgram") == "True")
             {
                 string strUpdateMsg = "";
-                bootCheckVersion.Update_Event += Chkv_Update_Event;
+                bootCheckVersion.Update_Event += BootCheckVersion_Update_Event;
                 GloObject.UpdateInfo = bootCheckVersion.GetUpdateInfo(ref strUpdateMsg);
 
                 if (GloObject.UpdateInfo.ContainsKey("No_check_version") == false)
@@ -476,7 +476,7 @@ namespace UtilityUI
         {
             try
             {
-                // 与启动时相同的版本检查，结果经 Chkv_Update_Event（UpdateProgram 中已注册）标记更新按钮
+                // 与启动时相同的版本检查，结果经 BootCheckVersion_Update_Event（UpdateProgram 中已注册）标记更新按钮
                 List<string> lstOldVer = bootCheckVersion.ReadVersion(System.Windows.Forms.Application.StartupPath + "\\version.txt");
                 bootCheckVersion.CheckNew(bootCheckVersion.GetVersion(lstOldVer[0]), lstOldVer[1], false);
             }
@@ -1026,7 +1026,7 @@ namespace UtilityUI
         }
 
         // 版本检查结果回调
-        private void Chkv_Update_Event(VersionStatus status, bool update_flag)
+        private void BootCheckVersion_Update_Event(VersionStatus status, bool update_flag)
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
