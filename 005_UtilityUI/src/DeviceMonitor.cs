@@ -27,16 +27,16 @@ namespace UtilityUI
                 // Stays -1 when DEVICE_ENABLE is absent or has any value other than "0" or "1".
                 int device_enable = -1;
                 string device_id = "";
-                string[] a = str.Split(';');
+                string[] pairs = str.Split(';');
                 JObject json = new JObject();
-                for (int i = 0; i < a.Length; i++)
+                for (int i = 0; i < pairs.Length; i++)
                 {
                     // Segments without '=' are skipped, including the empty one after a trailing
                     // ';'. Text after a second '=' in a segment is dropped.
-                    if (a[i].Contains("="))
+                    if (pairs[i].Contains("="))
                     {
-                        string name = a[i].Split('=')[0].ToString().Trim();  //截取=前面字符，截取后面字符
-                        string value = a[i].Split('=')[1].ToString().Trim();
+                        string name = pairs[i].Split('=')[0].Trim();  //截取=前面字符，截取后面字符
+                        string value = pairs[i].Split('=')[1].Trim();
                         json.Add(name, value);
                         if (name == "DEVICE_ENABLE" && value == "0")
                         {
