@@ -91,7 +91,7 @@ namespace UtilityUI.SubControls
                     AuthorizedProduct_Model modelAuthorizedProduct = lbxAuthorizedProducts.SelectedItem as AuthorizedProduct_Model;
 
                     // 产品详情
-                    SkipWebProductDetail(modelAuthorizedProduct);
+                    OpenWebProductDetail(modelAuthorizedProduct);
                 }
             }
             catch (Exception ex)
@@ -197,7 +197,7 @@ namespace UtilityUI.SubControls
                         {
                             // Ends up holding the last item added. It is used only for the test-mode
                             // padding below.
-                            AuthorizedProduct_Model empty = new AuthorizedProduct_Model();
+                            AuthorizedProduct_Model lastModel = new AuthorizedProduct_Model();
 
                             foreach (DTO.ThirdList_AuthorizedProduct eachItem in responseAuthorizedProduct.data.list)
                             {
@@ -224,7 +224,7 @@ namespace UtilityUI.SubControls
 
                                 AuthorizedProducts.Add(model);
 
-                                empty = model;
+                                lastModel = model;
                             }
 
                             // In test mode, TestStress_AuthorizedList_Value extra references to the
@@ -234,7 +234,7 @@ namespace UtilityUI.SubControls
                             {
                                 for (int index = Convert.ToInt32(Config_Common.Get_KeyValue("TestStress_AuthorizedList_Value")); index > 0; index--)
                                 {
-                                    AuthorizedProducts.Add(empty);
+                                    AuthorizedProducts.Add(lastModel);
                                 }
                             }
                         }
@@ -259,7 +259,7 @@ namespace UtilityUI.SubControls
         /// 跳转到产品详情页
         /// </summary>
         /// <param name="modelAuthorizedProduct">授权产品</param>
-        private async void SkipWebProductDetail(AuthorizedProduct_Model modelAuthorizedProduct)
+        private async void OpenWebProductDetail(AuthorizedProduct_Model modelAuthorizedProduct)
         {
             try
             {

@@ -25,7 +25,7 @@ namespace UtilityUI.UserControls
             }
         }
 
-        // 方法1：检查开机启动状态
+        // 检查开机启动状态
         private bool IsStartupEnabled()
         {
             try
@@ -40,7 +40,7 @@ namespace UtilityUI.UserControls
                     object value = key.GetValue(VALUE_NAME);
                     if (value == null) return true;
 
-                    return Convert.ToInt16(key.GetValue(VALUE_NAME)) == 0 ? false : true;
+                    return Convert.ToInt16(key.GetValue(VALUE_NAME)) != 0;
 
                 }
             }
@@ -50,7 +50,7 @@ namespace UtilityUI.UserControls
             }
         }
 
-        // 方法2：设置开机启动状态
+        // 设置开机启动状态
         private void SetStartup(bool enable)
         {
             // All write errors, access denied included, are ignored, so the radio buttons can show

@@ -438,7 +438,7 @@ namespace UtilityUI.Views
                 }
             
                 //2.访问WebAPI
-                RegistInfo responseRegistInfo = await RegistInfoAPI.CreareUserInfo(Config_Common.Get_KeyValue("BaseURL") + "/user/create", m_requestRegistInfo);
+                RegistInfo responseRegistInfo = await RegistInfoAPI.CreateUserInfo(Config_Common.Get_KeyValue("BaseURL") + "/user/create", m_requestRegistInfo);
 
                 //3.判断返回结果
                 if (responseRegistInfo.status == Enum_WebAPI.status.success.ToString())
@@ -449,7 +449,7 @@ namespace UtilityUI.Views
                     // Closed has already set opacity to 1 at this point; this dims the main window
                     // again for the login step.
                     g_wpfMainWindow.Opacity = 0.5;
-                    g_wpfMainWindow.JudgeLoginInfo(responseRegistInfo.data.phone);
+                    g_wpfMainWindow.ShowLoginWindow(responseRegistInfo.data.phone);
                 }
                 else
                 {

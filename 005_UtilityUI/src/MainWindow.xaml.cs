@@ -65,7 +65,7 @@ namespace UtilityUI
         // Windows 消息
         public const int WM_GETTEXT = 0x0D;
         public const int WM_SETTEXT = 0x0C;
-        public const int WM_SIZEING = 0x0214;
+        public const int WM_SIZING = 0x0214;
         public const int WM_COPYDATA = 0x004A;
         public const int WM_LBUTTONDBLCLK = 0x0203;
 
@@ -174,7 +174,7 @@ namespace UtilityUI
 
             Refresh_devices += new MSG_FOR_InfinityCentral(MainWindow_Refresh_devices);
 
-            MainMode.Devices_msg += new MainMode.Devices_Msg(MainMode_Devices_msg);
+            DeviceMonitor.Devices_msg += new DeviceMonitor.Devices_Msg(DeviceMonitor_Devices_msg);
 
             this.StateChanged += (s, e) =>
             {
@@ -338,7 +338,7 @@ namespace UtilityUI
             if (Config_Common.Get_KeyValue("UpdateProgram") == "True")
             {
                 string strUpdateMsg = "";
-                bootCheckVersion.Update_Event += Chkv_Update_Event;
+                bootCheckVersion.Update_Event += BootCheckVersion_Update_Event;
                 GloObject.UpdateInfo = bootCheckVersion.GetUpdateInfo(ref strUpdateMsg);
 
                 if (GloObject.UpdateInfo.ContainsKey("No_check_version") == false)
@@ -351,7 +351,7 @@ namespace UtilityUI
                     string strOldVerPath = System.Windows.Forms.Application.StartupPath + "\\version.txt";
                     List<string> lstOldVer = bootCheckVersion.ReadVersion(strOldVerPath);
 
-                    bool bnc = Convert.ToInt16(GloObject.UpdateInfo["No_check_version"]) == 0 ? true : false;
+                    bool bnc = Convert.ToInt16(GloObject.UpdateInfo["No_check_version"]) == 0;
                     BootCheckVersion.No_check_version = bnc;
                     BootCheckVersion.Cur_Version = bootCheckVersion.GetVersion(lstOldVer[0]);
 
@@ -476,7 +476,7 @@ namespace UtilityUI
         {
             try
             {
-                // 与启动时相同的版本检查，结果经 Chkv_Update_Event（UpdateProgram 中已注册）标记更新按钮
+                // 与启动时相同的版本检查，结果经 BootCheckVersion_Update_Event（UpdateProgram 中已注册）标记更新按钮
                 List<string> lstOldVer = bootCheckVersion.ReadVersion(System.Windows.Forms.Application.StartupPath + "\\version.txt");
                 bootCheckVersion.CheckNew(bootCheckVersion.GetVersion(lstOldVer[0]), lstOldVer[1], false);
             }
@@ -507,13 +507,13 @@ namespace UtilityUI
         
 
             // 导入登录页面
-            public void JudgeLoginInfo(string strPhoneNumber)
+        public void ShowLoginWindow(string strPhoneNumber)
         {
             m_windowLogin = new LoginWindow(strPhoneNumber);
             m_windowLogin.g_wpfMainWindow = this;
             m_windowLogin.ShowDialog();
         }
-        public void JudgeRegistInfo()
+        public void ShowRegistWindow()
         {
             UtilityUI.Views.RegistWindow m_windowRegist = new UtilityUI.Views.RegistWindow();
             m_windowRegist.g_wpfMainWindow = this;
@@ -607,17 +607,17 @@ namespace UtilityUI
                         INI_Common.Write_Item("TestDongle", "lParam", " " + lParam.ToString(), gs_strIniPath);
                         INI_Common.Write_Item("TestDongle", "DongleFlag", "false", gs_strIniPath);
 
-                        msg = (int)WM_COPYDATA;
+                        msg = WM_COPYDATA;
                     }
                     if (m_iTestFlag <= 16)
                     {
-                        msg = (int)WM_COPYDATA;
+                        msg = WM_COPYDATA;
                     }
                     else
                     {
                         if (Convert.ToBoolean(INI_Common.Read_KeyValue("TestDongle", "DongleFlag", "false", gs_strIniPath)) == true)
                         {
-                            msg = (int)WM_COPYDATA;
+                            msg = WM_COPYDATA;
                         }
                         else
                         {
@@ -745,8 +745,8 @@ namespace UtilityUI
         }
 
         #region Device 监控功能
-        // 監控更新設備的方式.丟給mainMode 來做. 
-        void MainMode_Devices_msg(int DEVICE_ENABLE, string DEVICE_ID, JObject INFO)
+        // 監控更新設備的方式.丟給DeviceMonitor 來做. 
+        void DeviceMonitor_Devices_msg(int DEVICE_ENABLE, string DEVICE_ID, JObject INFO)
         {
             try
             {
@@ -764,7 +764,7 @@ namespace UtilityUI
         // 监听 Device 情况 Call Back
         private void MainWindow_Refresh_devices(string str)
         {
-            MainMode.Get_Device_Msg(str);
+            DeviceMonitor.Get_Device_Msg(str);
         }
 
         // 依照 DEVICE_ARRIVAL 加入或移除设备
@@ -800,15 +800,15 @@ namespace UtilityUI
             if (Config_Common.Get_KeyValue("HideGarlaTorFlag") == "True")
             {
                 //选择 EasyInfinity 隐藏
-                gridRow_Blank.Height = new GridLength((double)0);
-                gridRow_GarlaTor.Height = new GridLength((double)0);
+                gridRow_Blank.Height = new GridLength(0);
+                gridRow_GarlaTor.Height = new GridLength(0);
                 lbxDeviceList.MaxHeight = lbxDeviceList.MaxHeight + 88;
             }
             else if (!Thread.CurrentThread.CurrentCulture.Name.Equals(currentCulturalName)
                 || !TimeZone.CurrentTimeZone.StandardName.Equals("中国标准时间"))
             {
-                gridRow_Blank.Height = new GridLength((double)0);
-                gridRow_GarlaTor.Height = new GridLength((double)0);
+                gridRow_Blank.Height = new GridLength(0);
+                gridRow_GarlaTor.Height = new GridLength(0);
                 lbxDeviceList.MaxHeight = lbxDeviceList.MaxHeight + 88;
             }
             Sub_ProcessLoadUI();
@@ -822,13 +822,13 @@ namespace UtilityUI
             int iHandle = new WindowInteropHelper(this).Handle.ToInt32();
 
             int iMsg = RegisterWindowMessage("{D0D11D16-5AE9-4E4F-B777-BA7A4CA2F15C}");
-            IntPtr _ip = new IntPtr(0);
-            _ip = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
-            if (_ip == IntPtr.Zero)
+            IntPtr hWndService = new IntPtr(0);
+            hWndService = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
+            if (hWndService == IntPtr.Zero)
             {
                 return;
             }
-            PostMessage(_ip, iMsg, iHandle, 0);
+            PostMessage(hWndService, iMsg, iHandle, 0);
         }
 
         // -------------------------------------- 更新设备 --------------------------------
@@ -1026,7 +1026,7 @@ namespace UtilityUI
         }
 
         // 版本检查结果回调
-        private void Chkv_Update_Event(VersionStatus status, bool update_flag)
+        private void BootCheckVersion_Update_Event(VersionStatus status, bool update_flag)
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
@@ -1055,12 +1055,12 @@ namespace UtilityUI
         //--------------------從ListView來的動作----------------------------
 
         //Device UI相關：實際透過反射來呼叫設備UI
-        private void Sub_DynLoadDeviceUI(string dllName, string classname, object jobj, string DEVICE_WORKSAPCE_PATH)
+        private void Sub_DynLoadDeviceUI(string dllName, string classname, object objDevice, string DEVICE_WORKSAPCE_PATH)
         {
             try
             {
 
-                DeviceCLS clsDevice = (DeviceCLS)jobj;
+                DeviceCLS clsDevice = (DeviceCLS)objDevice;
 
                 // 已经存在当前设备对应的UI
                 if (m_dicDeviceUI.Keys.Contains(clsDevice.DEVICE_ID.ToString()))
@@ -1104,23 +1104,23 @@ namespace UtilityUI
                         string _strUI = "DeviceUI";
                         string _strClassName = classname;
 
-                        int iSheepTime = Convert.ToInt32(UNI.AppCommon5.Config_Common.Get_KeyValue("LoadDeviceUI_Delay"));
-                        Thread.Sleep(iSheepTime * 1000);
+                        int iSleepTime = Convert.ToInt32(UNI.AppCommon5.Config_Common.Get_KeyValue("LoadDeviceUI_Delay"));
+                        Thread.Sleep(iSleepTime * 1000);
 
                         // 设备的 UI 装入com接口 DLL
                         Assembly assembly = Assembly.LoadFile(_strTargetDir + "\\" + _strDllName);
                         Type type = assembly.GetType(_strUI + "." + _strClassName);
                         object obj = assembly.CreateInstance(_strUI + "." + _strClassName);
                         IDeviceAction initComponent = (IDeviceAction)obj;
-                        System.Windows.Controls.UserControl newData = (System.Windows.Controls.UserControl)m_clsDeviceUIFactory.CreateUIObject(obj);
+                        System.Windows.Controls.UserControl newDeviceUI = (System.Windows.Controls.UserControl)m_clsDeviceUIFactory.CreateUIObject(obj);
                         // 如果取得新的DeviceUI
                         if (!m_dicDeviceUI.Keys.Contains(clsDevice.DEVICE_ID.ToString()))
                         {
-                            m_dicDeviceUI.Add(clsDevice.DEVICE_ID, newData);
+                            m_dicDeviceUI.Add(clsDevice.DEVICE_ID, newDeviceUI);
                             m_lstDeviceID_Key.Add(clsDevice.DEVICE_ID);
 
                             m_lstCurrentShowDeviceUI.Clear();
-                            m_lstCurrentShowDeviceUI.Add(newData);
+                            m_lstCurrentShowDeviceUI.Add(newDeviceUI);
                         }
 
                         if (m_lstBeforeShowDeviceUI.Count > 0)
@@ -1129,12 +1129,12 @@ namespace UtilityUI
                         }
 
                         //新UI，取完之後直接給資訊
-                        initComponent.OnInitialize(jobj, "DarkTheme", "zh-Hans");
+                        initComponent.OnInitialize(objDevice, "DarkTheme", "zh-Hans");
                         ctrlContent.Content = m_dicDeviceUI.Where(dic => dic.Key == clsDevice.DEVICE_ID).Select(dic => dic.Value).First();
 
 
                         m_lstBeforeShowDeviceUI.Clear();
-                        m_lstBeforeShowDeviceUI.Add(newData);
+                        m_lstBeforeShowDeviceUI.Add(newDeviceUI);
 
                         initComponent.OnDeviceArrival(clsDevice.DEVICE_WORKSAPCE_PATH);
 
@@ -1219,14 +1219,14 @@ namespace UtilityUI
             {
                 int iHandle = new WindowInteropHelper(this).Handle.ToInt32();
                 int iMsg = RegisterWindowMessage("{10CE2DA8-24DF-44E4-ABD0-26761DD9204E}");
-                IntPtr _ip = new IntPtr(0);
-                _ip = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
+                IntPtr hWndService = new IntPtr(0);
+                hWndService = FindWindow("{D8CD46A1-4F67-421F-9731-C2ED258A7206}", null);
 
-                if (_ip == IntPtr.Zero)
+                if (hWndService == IntPtr.Zero)
                 {
                     return;
                 }
-                PostMessage(_ip, iMsg, iHandle, 0);
+                PostMessage(hWndService, iMsg, iHandle, 0);
             }
             catch (Exception)
             {
