@@ -201,7 +201,7 @@ namespace DeviceUI
         {
             if (ckSetting != null)
             {
-                byte cbIndex = 4;
+                byte cbFlag = 4;
                 List<CheckBox> KeySettingList2 = new List<CheckBox>();
                 // Layer 0 uses the main key list. Any other layer value uses the Fn list.
                 KeySettingList2 = AdvancedKeyList;
@@ -221,7 +221,7 @@ namespace DeviceUI
                             mRapidTriggerAllinfo[num4].Data.cbBreakPos = cbMakePos;
                             // Flag 4 sets only bit 2, so the rapid-trigger bits 0 and 1 are sent
                             // cleared.
-                            mRapidTriggerAllinfo[num4].Data.cbFlag = cbIndex;
+                            mRapidTriggerAllinfo[num4].Data.cbFlag = cbFlag;
                             mRapidTriggerAllinfo[num4].cbIndex = (byte)KeySettingList2.FindIndex(v => v == tempList[num4]);
                             num4 += 1;
                         }
@@ -246,7 +246,7 @@ namespace DeviceUI
                     byte num2 = (byte)(cbMakeDistance.Value * MakeRtPs);
                     mRapidTriggerAllinfo[0].Data.cbMakePos = num2;
                     mRapidTriggerAllinfo[0].Data.cbBreakPos = num2;
-                    mRapidTriggerAllinfo[0].Data.cbFlag = cbIndex;
+                    mRapidTriggerAllinfo[0].Data.cbFlag = cbFlag;
                     mRapidTriggerAllinfo[0].cbIndex = 0xff;
                     if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(mRapidTriggerAllinfo.Length), Device_SDK.KEYBOARD_ADVANCED_LAYER, 0xff))
                     {
@@ -269,29 +269,29 @@ namespace DeviceUI
             {
                 // Code passed as the last SDK argument to identify which slider was released. A
                 // slider with any other name leaves it at 0xff.
-                byte FN_Layer = 0xff;
+                byte SetIndex = 0xff;
                 Slider slider = sender as Slider;
                 switch (slider.Name)
                 {
                     case "cbMakeDistance":
-                        FN_Layer = 1;
+                        SetIndex = 1;
                         break;
 
                     case "sld_Trd":
-                        FN_Layer = 2;
+                        SetIndex = 2;
                         break;
 
                     case "sld_Mkd":
-                        FN_Layer = 4;
+                        SetIndex = 4;
                         break;
 
                     case "sld_Bkd":
-                        FN_Layer = 3;
+                        SetIndex = 3;
                         break;
                 }
                 List<CheckBox> KeySettingList2 = new List<CheckBox>();
                 KeySettingList2 = AdvancedKeyList;
-                byte cbIndex = 0;
+                byte cbFlag = 0;
                 // All three distances are taken from the current slider positions, whichever
                 // slider was released, so every write carries a complete set. The byte cast
                 // truncates the scaled value, so 35.9 is stored as 35.
@@ -300,16 +300,16 @@ namespace DeviceUI
                 byte cbTriggerDistance = (byte)((this.sld_Trd.Value) * this.MakeRtPs);
                 if (this.chk_OnOffRt.IsChecked.GetValueOrDefault())
                 {
-                    cbIndex = SetBitInByte(cbIndex, 0, true);
+                    cbFlag = SetBitInByte(cbFlag, 0, true);
                 }
                 if (this.chk_SwitchRtMode.IsChecked.GetValueOrDefault())
                 {
-                    cbIndex = SetBitInByte(cbIndex, 1, true);
+                    cbFlag = SetBitInByte(cbFlag, 1, true);
                 }
                 // Bit 2 is always set. The flag is therefore 4 with both boxes off, 5 with only
                 // rapid trigger on, 6 with only the mode box on, and 7 with both. The label
                 // updates further down test for exactly 5 and 7.
-                cbIndex = SetBitInByte(cbIndex, 2, true);
+                cbFlag = SetBitInByte(cbFlag, 2, true);
                 if (ckSetting.IsChecked.GetValueOrDefault())
                 {
                     // The write happens only while the released slider has keyboard focus.
@@ -331,7 +331,7 @@ namespace DeviceUI
                             byte cbMakePos = (byte)Convert.ToInt16((double)(cbMakeDistance.Value * this.MakeRtPs));
                             mRapidTriggerAllinfo[num6].Data.cbMakePos = cbMakePos;
                             mRapidTriggerAllinfo[num6].Data.cbBreakPos = cbMakePos;
-                            mRapidTriggerAllinfo[num6].Data.cbFlag = cbIndex;
+                            mRapidTriggerAllinfo[num6].Data.cbFlag = cbFlag;
                             mRapidTriggerAllinfo[num6].Data.cbTriggerDistance = cbTriggerDistance;
                             mRapidTriggerAllinfo[num6].Data.cbMakeDistance = makeDistance;
                             mRapidTriggerAllinfo[num6].Data.cbBreakDistance = cbBreakDistance;
@@ -341,7 +341,7 @@ namespace DeviceUI
                         // The profile, the key tags and the template labels are updated only when
                         // the device accepts the write. On failure, the screen keeps the old
                         // values.
-                        if (Device_SDK.SetTRIGGER_TRANSLATE_Single_79(mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(tempList.Count), Device_SDK.KEYBOARD_ADVANCED_LAYER, FN_Layer))
+                        if (Device_SDK.SetTRIGGER_TRANSLATE_Single_79(mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(tempList.Count), Device_SDK.KEYBOARD_ADVANCED_LAYER, SetIndex))
                         {
                             foreach (CheckBox box3 in tempList)
                             {
@@ -379,7 +379,7 @@ namespace DeviceUI
                                         break;
 
                                     case "sld_Trd":
-                                        if (cbIndex == 5)
+                                        if (cbFlag == 5)
                                         {
                                             templateRoot3.Text = (string)(this.sld_Trd.Value).ToString();
                                             textBlock.Text = "";
@@ -387,14 +387,14 @@ namespace DeviceUI
                                         break;
 
                                     case "sld_Mkd":
-                                        if (cbIndex == 7)
+                                        if (cbFlag == 7)
                                         {
                                             templateRoot3.Text = (string)(this.sld_Mkd.Value).ToString();
                                         }
                                         break;
 
                                     case "sld_Bkd":
-                                        if (cbIndex == 7)
+                                        if (cbFlag == 7)
                                         {
                                             textBlock.Text = (string)(this.sld_Bkd.Value).ToString();
                                         }
@@ -429,14 +429,14 @@ namespace DeviceUI
                     byte cbMakePos = (byte)(Convert.ToInt16((double)(cbMakeDistance.Value * this.MakeRtPs)));
                     mRapidTriggerAllinfo[0].Data.cbMakePos = cbMakePos;
                     mRapidTriggerAllinfo[0].Data.cbBreakPos = cbMakePos;
-                    mRapidTriggerAllinfo[0].Data.cbFlag = cbIndex;
+                    mRapidTriggerAllinfo[0].Data.cbFlag = cbFlag;
                     mRapidTriggerAllinfo[0].Data.cbTriggerDistance = cbTriggerDistance;
                     mRapidTriggerAllinfo[0].Data.cbMakeDistance = makeDistance;
                     mRapidTriggerAllinfo[0].Data.cbBreakDistance = cbBreakDistance;
                     mRapidTriggerAllinfo[0].cbIndex = 0xff;
                     // On success, the change is mirrored into the profile entry of every key in
                     // the active layer's list, not just ticked ones.
-                    if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(mRapidTriggerAllinfo.Count<Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO>()), Device_SDK.KEYBOARD_ADVANCED_LAYER, FN_Layer))
+                    if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(mRapidTriggerAllinfo.Count<Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO>()), Device_SDK.KEYBOARD_ADVANCED_LAYER, SetIndex))
                     {
                         for (int num6 = 0; num6 < KeySettingList2.Count; num6++)
                         {
@@ -472,7 +472,7 @@ namespace DeviceUI
                                     break;
 
                                 case "sld_Trd":
-                                    if (cbIndex == 5)
+                                    if (cbFlag == 5)
                                     {
                                         templateRoot3.Text = (string)(this.sld_Trd.Value).ToString();
                                         textBlock.Text = "";
@@ -480,14 +480,14 @@ namespace DeviceUI
                                     break;
 
                                 case "sld_Mkd":
-                                    if (cbIndex == 7)
+                                    if (cbFlag == 7)
                                     {
                                         templateRoot3.Text = (string)(this.sld_Mkd.Value).ToString();
                                     }
                                     break;
 
                                 case "sld_Bkd":
-                                    if (cbIndex == 7)
+                                    if (cbFlag == 7)
                                     {
                                         textBlock.Text = (string)(this.sld_Bkd.Value).ToString();
                                     }
@@ -539,12 +539,12 @@ namespace DeviceUI
             {
                 // Applybtn must be in KeyFunctionList, and its Tag must convert to a byte. An
                 // index of -1 makes Convert.ToByte throw OverflowException.
-                byte FN_Layer = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
-                byte num = Convert.ToByte(KeyFunctionList[(int)FN_Layer].Tag);
+                byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+                byte keyCode = Convert.ToByte(KeyFunctionList[keyIndex].Tag);
                 // While cbSocdstate is non-zero, these two keys may keep only their own function,
                 // so the other choices are hidden. They are hidden only when the button is
                 // checked.
-                if (((num == 0x41) || (num == 0x44)) && (mPROFILE_TYPE.cbSocdstate > 0))
+                if (((keyCode == 0x41) || (keyCode == 0x44)) && (mPROFILE_TYPE.cbSocdstate > 0))
                 {
                     if (Applybtn.IsChecked.GetValueOrDefault())
                     {
@@ -558,7 +558,7 @@ namespace DeviceUI
                         lb_TGL.Visibility = Visibility.Hidden;
                     }
                 }
-                else if (((num == 0x41) || (num == 0x44)) && (mPROFILE_TYPE.cbSocdstate == 0))
+                else if (((keyCode == 0x41) || (keyCode == 0x44)) && (mPROFILE_TYPE.cbSocdstate == 0))
                 {
                     if (Applybtn.IsChecked.GetValueOrDefault())
                     {
