@@ -245,9 +245,9 @@ namespace DeviceUI
                         if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[i].cbFunctionIndex == 0xda)
                         {
                             KeyFunctionList[i].Background = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#f25750"));
-                            var MyTgas = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, (byte)i);
+                            var keyInfo = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, (byte)i);
                             var dks = "DKS";
-                            switch (MyTgas.cbDKSMode)
+                            switch (keyInfo.cbDKSMode)
                             {
                                 case 0:
                                     dks = "Hold Tap";
@@ -426,11 +426,11 @@ namespace DeviceUI
                     try
                     {
                         //判斷DKS模式
-                        var MyTgas = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, Tag);
+                        var keyInfo = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, Tag);
 
                         // The mode numbering is the same as the one used for tooltips in
                         // InitKeyFunction.
-                        switch (MyTgas.cbDKSMode)
+                        switch (keyInfo.cbDKSMode)
                         {
                             case 0:
                                 // Each mode's block catches its own errors, so a failed device
@@ -445,11 +445,11 @@ namespace DeviceUI
                                     
                                     // BtnShow is indexed by function index; a missing entry throws
                                     // and is caught just below.
-                                    btn_Mt1.Tag = MyTgas.MT.MTKey.cbClickFunData.cbFunctionIndex;
-                                    btn_Mt1.Content = FunctionClass.BtnShow[MyTgas.MT.MTKey.cbClickFunData.cbFunctionIndex];
-                                    btn_Mt2.Tag = MyTgas.MT.MTKey.cbPressFunData.cbFunctionIndex;
-                                    btn_Mt2.Content = FunctionClass.BtnShow[MyTgas.MT.MTKey.cbPressFunData.cbFunctionIndex];
-                                    sl_SpanTime.Value = MyTgas.MT.MTKey.wPressTime;
+                                    btn_Mt1.Tag = keyInfo.MT.MTKey.cbClickFunData.cbFunctionIndex;
+                                    btn_Mt1.Content = FunctionClass.BtnShow[keyInfo.MT.MTKey.cbClickFunData.cbFunctionIndex];
+                                    btn_Mt2.Tag = keyInfo.MT.MTKey.cbPressFunData.cbFunctionIndex;
+                                    btn_Mt2.Content = FunctionClass.BtnShow[keyInfo.MT.MTKey.cbPressFunData.cbFunctionIndex];
+                                    sl_SpanTime.Value = keyInfo.MT.MTKey.wPressTime;
                                 }
                                 catch (Exception) { }
                                 break;
@@ -462,9 +462,9 @@ namespace DeviceUI
                                     ClearDKS();
                                     list_Functon.SelectedIndex = 8;
 
-                                    btn_TGL.Tag = MyTgas.TGL.TGLKey.FunData.cbFunctionIndex;
-                                    btn_TGL.Content = FunctionClass.BtnShow[MyTgas.TGL.TGLKey.FunData.cbFunctionIndex];
-                                    sl_SpanTime_TGL.Value = MyTgas.TGL.TGLKey.wPressTime;
+                                    btn_TGL.Tag = keyInfo.TGL.TGLKey.FunData.cbFunctionIndex;
+                                    btn_TGL.Content = FunctionClass.BtnShow[keyInfo.TGL.TGLKey.FunData.cbFunctionIndex];
+                                    sl_SpanTime_TGL.Value = keyInfo.TGL.TGLKey.wPressTime;
                                 }
                                 catch (Exception) { }
                                 break;
@@ -486,29 +486,29 @@ namespace DeviceUI
 
                                     // Trigger positions are stored in twentieths, so a raw value
                                     // of 30 shows as 1.5.
-                                    tbl_D1.Text = Math.Round(Convert.ToDouble(MyTgas.DKS.cbTriggerPos0 / 20d), 2).ToString();
-                                    tbl_D2.Text = Math.Round(Convert.ToDouble(MyTgas.DKS.cbTriggerPos1 / 20d), 2).ToString();
-                                    tbl_D3.Text = Math.Round(Convert.ToDouble(MyTgas.DKS.cbTriggerPos2 / 20d), 2).ToString();
-                                    tbl_D4.Text = Math.Round(Convert.ToDouble(MyTgas.DKS.cbTriggerPos3 / 20d), 2).ToString();
+                                    tbl_D1.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos0 / 20d), 2).ToString();
+                                    tbl_D2.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos1 / 20d), 2).ToString();
+                                    tbl_D3.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos2 / 20d), 2).ToString();
+                                    tbl_D4.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos3 / 20d), 2).ToString();
 
                                     //板機狀態
-                                    dks1.Setting(MyTgas.DKS.key1.wStatus);
-                                    dks2.Setting(MyTgas.DKS.key2.wStatus);
-                                    dks3.Setting(MyTgas.DKS.key3.wStatus);
-                                    dks4.Setting(MyTgas.DKS.key4.wStatus);
+                                    dks1.Setting(keyInfo.DKS.key1.wStatus);
+                                    dks2.Setting(keyInfo.DKS.key2.wStatus);
+                                    dks3.Setting(keyInfo.DKS.key3.wStatus);
+                                    dks4.Setting(keyInfo.DKS.key4.wStatus);
 
 
                                     // The function indexes are kept in the button Tags so the
                                     // chosen DKS actions can be saved again later.
-                                    btnDKS1.Tag = MyTgas.DKS.key1.cbFunData.cbFunctionIndex;
-                                    btnDKS2.Tag = MyTgas.DKS.key2.cbFunData.cbFunctionIndex;
-                                    btnDKS3.Tag = MyTgas.DKS.key3.cbFunData.cbFunctionIndex;
-                                    btnDKS4.Tag = MyTgas.DKS.key4.cbFunData.cbFunctionIndex;
+                                    btnDKS1.Tag = keyInfo.DKS.key1.cbFunData.cbFunctionIndex;
+                                    btnDKS2.Tag = keyInfo.DKS.key2.cbFunData.cbFunctionIndex;
+                                    btnDKS3.Tag = keyInfo.DKS.key3.cbFunData.cbFunctionIndex;
+                                    btnDKS4.Tag = keyInfo.DKS.key4.cbFunData.cbFunctionIndex;
 
-                                    btnDKS1.Content = FunctionClass.BtnShow[MyTgas.DKS.key1.cbFunData.cbFunctionIndex];
-                                    btnDKS2.Content = FunctionClass.BtnShow[MyTgas.DKS.key2.cbFunData.cbFunctionIndex];
-                                    btnDKS3.Content = FunctionClass.BtnShow[MyTgas.DKS.key3.cbFunData.cbFunctionIndex];
-                                    btnDKS4.Content = FunctionClass.BtnShow[MyTgas.DKS.key4.cbFunData.cbFunctionIndex];
+                                    btnDKS1.Content = FunctionClass.BtnShow[keyInfo.DKS.key1.cbFunData.cbFunctionIndex];
+                                    btnDKS2.Content = FunctionClass.BtnShow[keyInfo.DKS.key2.cbFunData.cbFunctionIndex];
+                                    btnDKS3.Content = FunctionClass.BtnShow[keyInfo.DKS.key3.cbFunData.cbFunctionIndex];
+                                    btnDKS4.Content = FunctionClass.BtnShow[keyInfo.DKS.key4.cbFunData.cbFunctionIndex];
 
                                     unCheck(rbDKS);
                                 }
