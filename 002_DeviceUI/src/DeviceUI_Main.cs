@@ -84,14 +84,14 @@ namespace DeviceUI
                 if (chk_SocdOnOff.IsChecked == true)
                 {
                     // The device ID is wrapped in a new StringBuilder for each call.
-                    bool CheckLight1 = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1);
-                    if (CheckLight1) mPROFILE_TYPE.cbSocdstate = 1;
+                    bool succeeded = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1);
+                    if (succeeded) mPROFILE_TYPE.cbSocdstate = 1;
                 }
                 else
                 {
                    // cbSocdstate is updated only when the switch succeeds.
-                   bool CheckLight2 = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 0);
-                   if (CheckLight2) mPROFILE_TYPE.cbSocdstate = 0;
+                   bool succeeded = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 0);
+                   if (succeeded) mPROFILE_TYPE.cbSocdstate = 0;
                 }
             }
         }
