@@ -731,16 +731,12 @@ namespace DeviceUI
             if (SldType == 1 || SldType == 4)
             {
                 Slider _sender = sender as Slider;
-                double D_Sender = _sender.Value;
-                double Max = MakeRtPs;
                 tbl_D1.Text = _sender.Value.ToString();
                 tbl_D4.Text = _sender.Value.ToString();
             }
             if (SldType == 2 || SldType == 3)
             {
                 Slider _sender = sender as Slider;
-                double D_Sender = _sender.Value;
-                double Max = MakeRtPs;
                 tbl_D2.Text = _sender.Value.ToString();
                 tbl_D3.Text = _sender.Value.ToString();
             }
