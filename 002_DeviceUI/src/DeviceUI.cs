@@ -138,9 +138,9 @@ namespace DeviceUI
                 {
                     box.IsEnabled = true;
                 }
-                foreach (CheckBox box2 in KeySettingList_Fn)
+                foreach (CheckBox box in KeySettingList_Fn)
                 {
-                    box2.IsEnabled = true;
+                    box.IsEnabled = true;
                 }
             }
         }
@@ -153,9 +153,9 @@ namespace DeviceUI
                 {
                     box.IsEnabled = true;
                 }
-                foreach (CheckBox box2 in KeySettingList_Fn)
+                foreach (CheckBox box in KeySettingList_Fn)
                 {
-                    box2.IsEnabled = true;
+                    box.IsEnabled = true;
                 }
             }
         }
@@ -627,9 +627,9 @@ namespace DeviceUI
                                 // Bit 0 is rapid trigger on or off, and it also shows or hides the
                                 // spl_Rt panel. Bit 1 selects the mode tab: 0 when clear, 1 when
                                 // set.
-                                bool isEnbled = GetBitInByte(info.Data.cbFlag, 0);
+                                bool isEnabled = GetBitInByte(info.Data.cbFlag, 0);
                                 bool method = GetBitInByte(info.Data.cbFlag, 1);
-                                chk_OnOffRt.IsChecked = isEnbled;
+                                chk_OnOffRt.IsChecked = isEnabled;
                                 chk_SwitchRtMode.IsChecked = method;
                                 if (chk_OnOffRt.IsChecked == false)
                                 {
