@@ -17,13 +17,13 @@ namespace DeviceUI.Function
             try
             {
 
-                string pdatUserName = Environment.UserName;
+                string userName = Environment.UserName;
 
                 string topLV1 = DeviceUILibrary.XmlConfigInfo.ProductNode; //XML第一層路徑, the node checked below
 
                 //檔案路徑
                 string strFilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-                                + "\\Corvane\\Keyboard\\eS HE 70\\Corvane Fusion\\" + pdatUserName + "\\Temp\\DeviceUI\\"
+                                + "\\Corvane\\Keyboard\\eS HE 70\\Corvane Fusion\\" + userName + "\\Temp\\DeviceUI\\"
                                 + "Configs.xml".Split('.')[0] + "_temp.xml";
                 // Create a new XmlDocument object
                 XmlDocument doc = new();
