@@ -42,26 +42,26 @@ namespace DeviceUI
                             Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)i, Device_SDK.KEYBOARD_ADVANCED_LAYER);
                             // 10.0 remains only when the slider name matches none of the cases
                             // below.
-                            double num3 = 10.0;
+                            double value = 10.0;
                             switch (slider.Name)
                             {
                                 case "cbMakeDistance":
-                                    num3 = info.Data.cbMakePos;
+                                    value = info.Data.cbMakePos;
                                     break;
 
                                 case "sld_Trd":
-                                    num3 = info.Data.cbTriggerDistance;
+                                    value = info.Data.cbTriggerDistance;
                                     break;
 
                                 case "sld_Mkd":
-                                    num3 = info.Data.cbMakeDistance;
+                                    value = info.Data.cbMakeDistance;
                                     break;
 
                                 case "sld_Bkd":
-                                    num3 = info.Data.cbBreakDistance;
+                                    value = info.Data.cbBreakDistance;
                                     break;
                             }
-                            this.KeySettingList[i].Tag = Math.Round((double)(num3 / this.MakeRtPs), 2).ToString();
+                            this.KeySettingList[i].Tag = Math.Round(value / this.MakeRtPs, 2).ToString();
                             this.KeySettingList[i].IsEnabled = false;
                         }
                         break;
@@ -69,27 +69,27 @@ namespace DeviceUI
                     case 1:
                         for (int j = 0; j < KeySettingList_Fn.Count; j++)
                         {
-                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info2 = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            double num5 = 10.0;
+                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
+                            double value = 10.0;
                             switch (slider.Name)
                             {
                                 case "cbMakeDistance":
-                                    num5 = info2.Data.cbMakePos;
+                                    value = info.Data.cbMakePos;
                                     break;
 
                                 case "sld_Trd":
-                                    num5 = info2.Data.cbTriggerDistance;
+                                    value = info.Data.cbTriggerDistance;
                                     break;
 
                                 case "sld_Mkd":
-                                    num5 = info2.Data.cbMakeDistance;
+                                    value = info.Data.cbMakeDistance;
                                     break;
 
                                 case "sld_Bkd":
-                                    num5 = info2.Data.cbBreakDistance;
+                                    value = info.Data.cbBreakDistance;
                                     break;
                             }
-                            this.KeySettingList_Fn[j].Tag = Math.Round((double)(num5 / this.MakeRtPs), 2).ToString();
+                            this.KeySettingList_Fn[j].Tag = Math.Round(value / this.MakeRtPs, 2).ToString();
                             this.KeySettingList_Fn[j].IsEnabled = false;
                         }
                         break;
@@ -118,8 +118,8 @@ namespace DeviceUI
                     case 1:
                         for (int j = 0; j < KeySettingList_Fn.Count; j++)
                         {
-                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info2 = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            this.KeySettingList_Fn[j].Tag = Math.Round(info2.Data.cbBreakDistance / MakeRtPs, 2).ToString();
+                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
+                            this.KeySettingList_Fn[j].Tag = Math.Round(info.Data.cbBreakDistance / MakeRtPs, 2).ToString();
                             this.KeySettingList_Fn[j].IsEnabled = false;
                         }
                         break;
