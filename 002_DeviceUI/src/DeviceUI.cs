@@ -368,20 +368,20 @@ namespace DeviceUI
                                         this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jjj].cbBreakDistance = (byte)(slider.Value * this.MakeRtPs);
                                         break;
                                 }
-                                KeySettingList2[jjj].Tag = (double)(Math.Round((double)(this.cbMakeDistance.Value), 2));
+                                KeySettingList2[jjj].Tag = Math.Round(this.cbMakeDistance.Value, 2);
                                 TextBlock templateRoot4 = KeySettingList2[jjj].Template.FindName("v1", KeySettingList2[jjj]) as TextBlock;
                                 TextBlock templateRoot3 = KeySettingList2[jjj].Template.FindName("v2", KeySettingList2[jjj]) as TextBlock;
                                 TextBlock textBlock = KeySettingList2[jjj].Template.FindName("v2_2", KeySettingList2[jjj]) as TextBlock;
                                 switch (slider.Name)
                                 {
                                     case "cbMakeDistance":
-                                        templateRoot4.Text = (string)(this.cbMakeDistance.Value).ToString();
+                                        templateRoot4.Text = this.cbMakeDistance.Value.ToString();
                                         break;
 
                                     case "sld_Trd":
                                         if (cbFlag == 5)
                                         {
-                                            templateRoot3.Text = (string)(this.sld_Trd.Value).ToString();
+                                            templateRoot3.Text = this.sld_Trd.Value.ToString();
                                             textBlock.Text = "";
                                         }
                                         break;
@@ -389,14 +389,14 @@ namespace DeviceUI
                                     case "sld_Mkd":
                                         if (cbFlag == 7)
                                         {
-                                            templateRoot3.Text = (string)(this.sld_Mkd.Value).ToString();
+                                            templateRoot3.Text = this.sld_Mkd.Value.ToString();
                                         }
                                         break;
 
                                     case "sld_Bkd":
                                         if (cbFlag == 7)
                                         {
-                                            textBlock.Text = (string)(this.sld_Bkd.Value).ToString();
+                                            textBlock.Text = this.sld_Bkd.Value.ToString();
                                         }
                                         break;
                                 }
@@ -459,22 +459,22 @@ namespace DeviceUI
                                     this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num6].cbBreakDistance = (byte)(slider.Value * this.MakeRtPs);
                                     break;
                             }
-                            KeySettingList2[num6].Tag = (double)(Math.Round((double)(this.cbMakeDistance.Value), 2));
+                            KeySettingList2[num6].Tag = Math.Round(this.cbMakeDistance.Value, 2);
                             TextBlock templateRoot4 = KeySettingList2[num6].Template.FindName("v1", KeySettingList2[num6]) as TextBlock;
                             TextBlock templateRoot3 = KeySettingList2[num6].Template.FindName("v2", KeySettingList2[num6]) as TextBlock;
                             TextBlock textBlock = KeySettingList2[num6].Template.FindName("v2_2", KeySettingList2[num6]) as TextBlock;
                             double num12 = Math.Round((double)(this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num6].cbMakePos / this.MakeRtPs), 2);
-                            templateRoot4.Text = (string)( num12).ToString();
+                            templateRoot4.Text = num12.ToString();
                             switch (slider.Name)
                             {
                                 case "cbMakeDistance":
-                                    templateRoot4.Text = (string)(this.cbMakeDistance.Value).ToString();
+                                    templateRoot4.Text = this.cbMakeDistance.Value.ToString();
                                     break;
 
                                 case "sld_Trd":
                                     if (cbFlag == 5)
                                     {
-                                        templateRoot3.Text = (string)(this.sld_Trd.Value).ToString();
+                                        templateRoot3.Text = this.sld_Trd.Value.ToString();
                                         textBlock.Text = "";
                                     }
                                     break;
@@ -482,14 +482,14 @@ namespace DeviceUI
                                 case "sld_Mkd":
                                     if (cbFlag == 7)
                                     {
-                                        templateRoot3.Text = (string)(this.sld_Mkd.Value).ToString();
+                                        templateRoot3.Text = this.sld_Mkd.Value.ToString();
                                     }
                                     break;
 
                                 case "sld_Bkd":
                                     if (cbFlag == 7)
                                     {
-                                        textBlock.Text = (string)(this.sld_Bkd.Value).ToString();
+                                        textBlock.Text = this.sld_Bkd.Value.ToString();
                                     }
                                     break;
                             }
