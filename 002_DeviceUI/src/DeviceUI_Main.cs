@@ -48,7 +48,7 @@ namespace DeviceUI
                         break;
 
                     case "btn_InvertSelection":
-                        int Allcount = 0;
+                        int uncheckedCount = 0;
 
                         for (int i = 0; i < keyList.Count; i++)
                         {
@@ -58,13 +58,13 @@ namespace DeviceUI
                                 keyList[i].IsChecked = false;
                             else if (keyList[i].IsChecked == false)
                                 keyList[i].IsChecked = true;
-                            if (keyList[i].IsChecked == false) Allcount++;
+                            if (keyList[i].IsChecked == false) uncheckedCount++;
                         }
 
                         // Single & evaluates both sides, with no short-circuit; harmless here
                         // because both operands are plain bools. The master box is cleared only
                         // when the inversion left every key unchecked.
-                        if (Allcount == keyList.Count & ckSetting.IsChecked == true)
+                        if (uncheckedCount == keyList.Count & ckSetting.IsChecked == true)
                         {
                             ckSetting.IsChecked = false;
                         }
