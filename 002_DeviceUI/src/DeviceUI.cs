@@ -42,26 +42,26 @@ namespace DeviceUI
                             Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)i, Device_SDK.KEYBOARD_ADVANCED_LAYER);
                             // 10.0 remains only when the slider name matches none of the cases
                             // below.
-                            double num3 = 10.0;
+                            double value = 10.0;
                             switch (slider.Name)
                             {
                                 case "cbMakeDistance":
-                                    num3 = info.Data.cbMakePos;
+                                    value = info.Data.cbMakePos;
                                     break;
 
                                 case "sld_Trd":
-                                    num3 = info.Data.cbTriggerDistance;
+                                    value = info.Data.cbTriggerDistance;
                                     break;
 
                                 case "sld_Mkd":
-                                    num3 = info.Data.cbMakeDistance;
+                                    value = info.Data.cbMakeDistance;
                                     break;
 
                                 case "sld_Bkd":
-                                    num3 = info.Data.cbBreakDistance;
+                                    value = info.Data.cbBreakDistance;
                                     break;
                             }
-                            this.KeySettingList[i].Tag = Math.Round((double)(num3 / this.MakeRtPs), 2).ToString();
+                            this.KeySettingList[i].Tag = Math.Round(value / this.MakeRtPs, 2).ToString();
                             this.KeySettingList[i].IsEnabled = false;
                         }
                         break;
@@ -69,27 +69,27 @@ namespace DeviceUI
                     case 1:
                         for (int j = 0; j < KeySettingList_Fn.Count; j++)
                         {
-                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info2 = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            double num5 = 10.0;
+                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
+                            double value = 10.0;
                             switch (slider.Name)
                             {
                                 case "cbMakeDistance":
-                                    num5 = info2.Data.cbMakePos;
+                                    value = info.Data.cbMakePos;
                                     break;
 
                                 case "sld_Trd":
-                                    num5 = info2.Data.cbTriggerDistance;
+                                    value = info.Data.cbTriggerDistance;
                                     break;
 
                                 case "sld_Mkd":
-                                    num5 = info2.Data.cbMakeDistance;
+                                    value = info.Data.cbMakeDistance;
                                     break;
 
                                 case "sld_Bkd":
-                                    num5 = info2.Data.cbBreakDistance;
+                                    value = info.Data.cbBreakDistance;
                                     break;
                             }
-                            this.KeySettingList_Fn[j].Tag = Math.Round((double)(num5 / this.MakeRtPs), 2).ToString();
+                            this.KeySettingList_Fn[j].Tag = Math.Round(value / this.MakeRtPs, 2).ToString();
                             this.KeySettingList_Fn[j].IsEnabled = false;
                         }
                         break;
@@ -118,8 +118,8 @@ namespace DeviceUI
                     case 1:
                         for (int j = 0; j < KeySettingList_Fn.Count; j++)
                         {
-                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info2 = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            this.KeySettingList_Fn[j].Tag = Math.Round(info2.Data.cbBreakDistance / MakeRtPs, 2).ToString();
+                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO info = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(this.mDeviceCLS.DEVICE_ID, (byte)j, Device_SDK.KEYBOARD_ADVANCED_LAYER);
+                            this.KeySettingList_Fn[j].Tag = Math.Round(info.Data.cbBreakDistance / MakeRtPs, 2).ToString();
                             this.KeySettingList_Fn[j].IsEnabled = false;
                         }
                         break;
@@ -138,9 +138,9 @@ namespace DeviceUI
                 {
                     box.IsEnabled = true;
                 }
-                foreach (CheckBox box2 in KeySettingList_Fn)
+                foreach (CheckBox box in KeySettingList_Fn)
                 {
-                    box2.IsEnabled = true;
+                    box.IsEnabled = true;
                 }
             }
         }
@@ -153,9 +153,9 @@ namespace DeviceUI
                 {
                     box.IsEnabled = true;
                 }
-                foreach (CheckBox box2 in KeySettingList_Fn)
+                foreach (CheckBox box in KeySettingList_Fn)
                 {
-                    box2.IsEnabled = true;
+                    box.IsEnabled = true;
                 }
             }
         }
@@ -201,7 +201,7 @@ namespace DeviceUI
         {
             if (ckSetting != null)
             {
-                byte cbIndex = 4;
+                byte cbFlag = 4;
                 List<CheckBox> KeySettingList2 = new List<CheckBox>();
                 // Layer 0 uses the main key list. Any other layer value uses the Fn list.
                 KeySettingList2 = AdvancedKeyList;
@@ -221,7 +221,7 @@ namespace DeviceUI
                             mRapidTriggerAllinfo[num4].Data.cbBreakPos = cbMakePos;
                             // Flag 4 sets only bit 2, so the rapid-trigger bits 0 and 1 are sent
                             // cleared.
-                            mRapidTriggerAllinfo[num4].Data.cbFlag = cbIndex;
+                            mRapidTriggerAllinfo[num4].Data.cbFlag = cbFlag;
                             mRapidTriggerAllinfo[num4].cbIndex = (byte)KeySettingList2.FindIndex(v => v == tempList[num4]);
                             num4 += 1;
                         }
@@ -246,7 +246,7 @@ namespace DeviceUI
                     byte num2 = (byte)(cbMakeDistance.Value * MakeRtPs);
                     mRapidTriggerAllinfo[0].Data.cbMakePos = num2;
                     mRapidTriggerAllinfo[0].Data.cbBreakPos = num2;
-                    mRapidTriggerAllinfo[0].Data.cbFlag = cbIndex;
+                    mRapidTriggerAllinfo[0].Data.cbFlag = cbFlag;
                     mRapidTriggerAllinfo[0].cbIndex = 0xff;
                     if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(mRapidTriggerAllinfo.Length), Device_SDK.KEYBOARD_ADVANCED_LAYER, 0xff))
                     {
@@ -269,29 +269,29 @@ namespace DeviceUI
             {
                 // Code passed as the last SDK argument to identify which slider was released. A
                 // slider with any other name leaves it at 0xff.
-                byte FN_Layer = 0xff;
+                byte SetIndex = 0xff;
                 Slider slider = sender as Slider;
                 switch (slider.Name)
                 {
                     case "cbMakeDistance":
-                        FN_Layer = 1;
+                        SetIndex = 1;
                         break;
 
                     case "sld_Trd":
-                        FN_Layer = 2;
+                        SetIndex = 2;
                         break;
 
                     case "sld_Mkd":
-                        FN_Layer = 4;
+                        SetIndex = 4;
                         break;
 
                     case "sld_Bkd":
-                        FN_Layer = 3;
+                        SetIndex = 3;
                         break;
                 }
                 List<CheckBox> KeySettingList2 = new List<CheckBox>();
                 KeySettingList2 = AdvancedKeyList;
-                byte cbIndex = 0;
+                byte cbFlag = 0;
                 // All three distances are taken from the current slider positions, whichever
                 // slider was released, so every write carries a complete set. The byte cast
                 // truncates the scaled value, so 35.9 is stored as 35.
@@ -300,16 +300,16 @@ namespace DeviceUI
                 byte cbTriggerDistance = (byte)((this.sld_Trd.Value) * this.MakeRtPs);
                 if (this.chk_OnOffRt.IsChecked.GetValueOrDefault())
                 {
-                    cbIndex = SetBitInByte(cbIndex, 0, true);
+                    cbFlag = SetBitInByte(cbFlag, 0, true);
                 }
                 if (this.chk_SwitchRtMode.IsChecked.GetValueOrDefault())
                 {
-                    cbIndex = SetBitInByte(cbIndex, 1, true);
+                    cbFlag = SetBitInByte(cbFlag, 1, true);
                 }
                 // Bit 2 is always set. The flag is therefore 4 with both boxes off, 5 with only
                 // rapid trigger on, 6 with only the mode box on, and 7 with both. The label
                 // updates further down test for exactly 5 and 7.
-                cbIndex = SetBitInByte(cbIndex, 2, true);
+                cbFlag = SetBitInByte(cbFlag, 2, true);
                 if (ckSetting.IsChecked.GetValueOrDefault())
                 {
                     // The write happens only while the released slider has keyboard focus.
@@ -331,7 +331,7 @@ namespace DeviceUI
                             byte cbMakePos = (byte)Convert.ToInt16((double)(cbMakeDistance.Value * this.MakeRtPs));
                             mRapidTriggerAllinfo[num6].Data.cbMakePos = cbMakePos;
                             mRapidTriggerAllinfo[num6].Data.cbBreakPos = cbMakePos;
-                            mRapidTriggerAllinfo[num6].Data.cbFlag = cbIndex;
+                            mRapidTriggerAllinfo[num6].Data.cbFlag = cbFlag;
                             mRapidTriggerAllinfo[num6].Data.cbTriggerDistance = cbTriggerDistance;
                             mRapidTriggerAllinfo[num6].Data.cbMakeDistance = makeDistance;
                             mRapidTriggerAllinfo[num6].Data.cbBreakDistance = cbBreakDistance;
@@ -341,7 +341,7 @@ namespace DeviceUI
                         // The profile, the key tags and the template labels are updated only when
                         // the device accepts the write. On failure, the screen keeps the old
                         // values.
-                        if (Device_SDK.SetTRIGGER_TRANSLATE_Single_79(mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(tempList.Count), Device_SDK.KEYBOARD_ADVANCED_LAYER, FN_Layer))
+                        if (Device_SDK.SetTRIGGER_TRANSLATE_Single_79(mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(tempList.Count), Device_SDK.KEYBOARD_ADVANCED_LAYER, SetIndex))
                         {
                             foreach (CheckBox box3 in tempList)
                             {
@@ -368,35 +368,35 @@ namespace DeviceUI
                                         this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[jjj].cbBreakDistance = (byte)(slider.Value * this.MakeRtPs);
                                         break;
                                 }
-                                KeySettingList2[jjj].Tag = (double)(Math.Round((double)(this.cbMakeDistance.Value), 2));
+                                KeySettingList2[jjj].Tag = Math.Round(this.cbMakeDistance.Value, 2);
                                 TextBlock templateRoot4 = KeySettingList2[jjj].Template.FindName("v1", KeySettingList2[jjj]) as TextBlock;
                                 TextBlock templateRoot3 = KeySettingList2[jjj].Template.FindName("v2", KeySettingList2[jjj]) as TextBlock;
                                 TextBlock textBlock = KeySettingList2[jjj].Template.FindName("v2_2", KeySettingList2[jjj]) as TextBlock;
                                 switch (slider.Name)
                                 {
                                     case "cbMakeDistance":
-                                        templateRoot4.Text = (string)(this.cbMakeDistance.Value).ToString();
+                                        templateRoot4.Text = this.cbMakeDistance.Value.ToString();
                                         break;
 
                                     case "sld_Trd":
-                                        if (cbIndex == 5)
+                                        if (cbFlag == 5)
                                         {
-                                            templateRoot3.Text = (string)(this.sld_Trd.Value).ToString();
+                                            templateRoot3.Text = this.sld_Trd.Value.ToString();
                                             textBlock.Text = "";
                                         }
                                         break;
 
                                     case "sld_Mkd":
-                                        if (cbIndex == 7)
+                                        if (cbFlag == 7)
                                         {
-                                            templateRoot3.Text = (string)(this.sld_Mkd.Value).ToString();
+                                            templateRoot3.Text = this.sld_Mkd.Value.ToString();
                                         }
                                         break;
 
                                     case "sld_Bkd":
-                                        if (cbIndex == 7)
+                                        if (cbFlag == 7)
                                         {
-                                            textBlock.Text = (string)(this.sld_Bkd.Value).ToString();
+                                            textBlock.Text = this.sld_Bkd.Value.ToString();
                                         }
                                         break;
                                 }
@@ -429,14 +429,14 @@ namespace DeviceUI
                     byte cbMakePos = (byte)(Convert.ToInt16((double)(cbMakeDistance.Value * this.MakeRtPs)));
                     mRapidTriggerAllinfo[0].Data.cbMakePos = cbMakePos;
                     mRapidTriggerAllinfo[0].Data.cbBreakPos = cbMakePos;
-                    mRapidTriggerAllinfo[0].Data.cbFlag = cbIndex;
+                    mRapidTriggerAllinfo[0].Data.cbFlag = cbFlag;
                     mRapidTriggerAllinfo[0].Data.cbTriggerDistance = cbTriggerDistance;
                     mRapidTriggerAllinfo[0].Data.cbMakeDistance = makeDistance;
                     mRapidTriggerAllinfo[0].Data.cbBreakDistance = cbBreakDistance;
                     mRapidTriggerAllinfo[0].cbIndex = 0xff;
                     // On success, the change is mirrored into the profile entry of every key in
                     // the active layer's list, not just ticked ones.
-                    if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(mRapidTriggerAllinfo.Count<Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO>()), Device_SDK.KEYBOARD_ADVANCED_LAYER, FN_Layer))
+                    if (Device_SDK.SetTRIGGER_TRANSLATE_Glo(this.mDeviceCLS.DEVICE_ID, mRapidTriggerAllinfo, (byte)(mRapidTriggerAllinfo.Count<Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO>()), Device_SDK.KEYBOARD_ADVANCED_LAYER, SetIndex))
                     {
                         for (int num6 = 0; num6 < KeySettingList2.Count; num6++)
                         {
@@ -459,37 +459,37 @@ namespace DeviceUI
                                     this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num6].cbBreakDistance = (byte)(slider.Value * this.MakeRtPs);
                                     break;
                             }
-                            KeySettingList2[num6].Tag = (double)(Math.Round((double)(this.cbMakeDistance.Value), 2));
+                            KeySettingList2[num6].Tag = Math.Round(this.cbMakeDistance.Value, 2);
                             TextBlock templateRoot4 = KeySettingList2[num6].Template.FindName("v1", KeySettingList2[num6]) as TextBlock;
                             TextBlock templateRoot3 = KeySettingList2[num6].Template.FindName("v2", KeySettingList2[num6]) as TextBlock;
                             TextBlock textBlock = KeySettingList2[num6].Template.FindName("v2_2", KeySettingList2[num6]) as TextBlock;
                             double num12 = Math.Round((double)(this.mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[num6].cbMakePos / this.MakeRtPs), 2);
-                            templateRoot4.Text = (string)( num12).ToString();
+                            templateRoot4.Text = num12.ToString();
                             switch (slider.Name)
                             {
                                 case "cbMakeDistance":
-                                    templateRoot4.Text = (string)(this.cbMakeDistance.Value).ToString();
+                                    templateRoot4.Text = this.cbMakeDistance.Value.ToString();
                                     break;
 
                                 case "sld_Trd":
-                                    if (cbIndex == 5)
+                                    if (cbFlag == 5)
                                     {
-                                        templateRoot3.Text = (string)(this.sld_Trd.Value).ToString();
+                                        templateRoot3.Text = this.sld_Trd.Value.ToString();
                                         textBlock.Text = "";
                                     }
                                     break;
 
                                 case "sld_Mkd":
-                                    if (cbIndex == 7)
+                                    if (cbFlag == 7)
                                     {
-                                        templateRoot3.Text = (string)(this.sld_Mkd.Value).ToString();
+                                        templateRoot3.Text = this.sld_Mkd.Value.ToString();
                                     }
                                     break;
 
                                 case "sld_Bkd":
-                                    if (cbIndex == 7)
+                                    if (cbFlag == 7)
                                     {
-                                        textBlock.Text = (string)(this.sld_Bkd.Value).ToString();
+                                        textBlock.Text = this.sld_Bkd.Value.ToString();
                                     }
                                     break;
                             }
@@ -539,12 +539,12 @@ namespace DeviceUI
             {
                 // Applybtn must be in KeyFunctionList, and its Tag must convert to a byte. An
                 // index of -1 makes Convert.ToByte throw OverflowException.
-                byte FN_Layer = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
-                byte num = Convert.ToByte(KeyFunctionList[(int)FN_Layer].Tag);
+                byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
+                byte keyCode = Convert.ToByte(KeyFunctionList[keyIndex].Tag);
                 // While cbSocdstate is non-zero, these two keys may keep only their own function,
                 // so the other choices are hidden. They are hidden only when the button is
                 // checked.
-                if (((num == 0x41) || (num == 0x44)) && (mPROFILE_TYPE.cbSocdstate > 0))
+                if (((keyCode == 0x41) || (keyCode == 0x44)) && (mPROFILE_TYPE.cbSocdstate > 0))
                 {
                     if (Applybtn.IsChecked.GetValueOrDefault())
                     {
@@ -558,7 +558,7 @@ namespace DeviceUI
                         lb_TGL.Visibility = Visibility.Hidden;
                     }
                 }
-                else if (((num == 0x41) || (num == 0x44)) && (mPROFILE_TYPE.cbSocdstate == 0))
+                else if (((keyCode == 0x41) || (keyCode == 0x44)) && (mPROFILE_TYPE.cbSocdstate == 0))
                 {
                     if (Applybtn.IsChecked.GetValueOrDefault())
                     {
@@ -627,9 +627,9 @@ namespace DeviceUI
                                 // Bit 0 is rapid trigger on or off, and it also shows or hides the
                                 // spl_Rt panel. Bit 1 selects the mode tab: 0 when clear, 1 when
                                 // set.
-                                bool isEnbled = GetBitInByte(info.Data.cbFlag, 0);
+                                bool isEnabled = GetBitInByte(info.Data.cbFlag, 0);
                                 bool method = GetBitInByte(info.Data.cbFlag, 1);
-                                chk_OnOffRt.IsChecked = isEnbled;
+                                chk_OnOffRt.IsChecked = isEnabled;
                                 chk_SwitchRtMode.IsChecked = method;
                                 if (chk_OnOffRt.IsChecked == false)
                                 {

@@ -48,7 +48,7 @@ namespace DeviceUI
                         break;
 
                     case "btn_InvertSelection":
-                        int Allcount = 0;
+                        int uncheckedCount = 0;
 
                         for (int i = 0; i < keyList.Count; i++)
                         {
@@ -58,13 +58,13 @@ namespace DeviceUI
                                 keyList[i].IsChecked = false;
                             else if (keyList[i].IsChecked == false)
                                 keyList[i].IsChecked = true;
-                            if (keyList[i].IsChecked == false) Allcount++;
+                            if (keyList[i].IsChecked == false) uncheckedCount++;
                         }
 
                         // Single & evaluates both sides, with no short-circuit; harmless here
                         // because both operands are plain bools. The master box is cleared only
                         // when the inversion left every key unchecked.
-                        if (Allcount == keyList.Count & ckSetting.IsChecked == true)
+                        if (uncheckedCount == keyList.Count & ckSetting.IsChecked == true)
                         {
                             ckSetting.IsChecked = false;
                         }
@@ -84,14 +84,14 @@ namespace DeviceUI
                 if (chk_SocdOnOff.IsChecked == true)
                 {
                     // The device ID is wrapped in a new StringBuilder for each call.
-                    bool CheckLight1 = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1);
-                    if (CheckLight1) mPROFILE_TYPE.cbSocdstate = 1;
+                    bool succeeded = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 1);
+                    if (succeeded) mPROFILE_TYPE.cbSocdstate = 1;
                 }
                 else
                 {
                    // cbSocdstate is updated only when the switch succeeds.
-                   bool CheckLight2 = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 0);
-                   if (CheckLight2) mPROFILE_TYPE.cbSocdstate = 0;
+                   bool succeeded = Device_SDK.SetSocd(new StringBuilder(mDeviceCLS.DEVICE_ID), 0);
+                   if (succeeded) mPROFILE_TYPE.cbSocdstate = 0;
                 }
             }
         }
