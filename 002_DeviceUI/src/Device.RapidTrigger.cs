@@ -18,7 +18,7 @@ namespace DeviceUI
 
     public partial class Device : UserControl, IDeviceAction, IComponentConnector, IStyleConnector
     {
-        // Read and used here, declared by 003's twin of this file (Device.3.xaml.cs), which 002 doesn't link.
+        // Read and used here, declared by 003's twin of this file (Device.RapidTrigger.cs), which 002 doesn't link.
         private Device_SDK.PROFILE_TYPE mPROFILE_TYPE;
         public DeviceCLS mDeviceCLS;
         private RadioButton Applybtn;
