@@ -3,7 +3,7 @@ using System.Windows.Data;
 
 namespace GalreLin.Class
 {
-    public class WidtchConverClass : IValueConverter
+    public class WidthConverter : IValueConverter
     {
 
         /// <summary>
@@ -12,7 +12,7 @@ namespace GalreLin.Class
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            double switchColor = 0;
+            double width = 0;
 
 
             if (value.ToString() == "NaN")
@@ -24,9 +24,9 @@ namespace GalreLin.Class
             {
                 // The value's text is parsed with the current culture, so it must be numeric text
                 // in that culture's format.
-                switchColor = double.Parse(value.ToString()) - 20;
+                width = double.Parse(value.ToString()) - 20;
             }
-            return switchColor;
+            return width;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
