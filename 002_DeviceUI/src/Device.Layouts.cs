@@ -592,7 +592,7 @@ namespace DeviceUI
         private void tbl_ReCover(object sender, RoutedEventArgs e)
         {
             Button btn_Sender = sender as Button;
-            var wd_CV = new ConverProfile();
+            var wd_CV = new CoverProfile();
             if (wd_CV.ShowDialog() == true)
             {
                 // Profile_Index counts from 1, so values of 0 or below mean nothing was chosen.

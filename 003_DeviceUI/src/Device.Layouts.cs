@@ -604,20 +604,20 @@ namespace DeviceUI
         private void tbl_ReCover(object sender, RoutedEventArgs e)
         {
             System.Windows.Controls.Button tbl = sender as System.Windows.Controls.Button;
-            ConverProfile changePorfile = new ConverProfile();
-            if (changePorfile.ShowDialog() == true)
+            CoverProfile dialog = new CoverProfile();
+            if (dialog.ShowDialog() == true)
             {
                 // A Profile_Index of 0 or less means nothing was picked, and no device call is
                 // made. The button's Tag supplies the source profile, the onboard one under the
                 // daemon's name.
                 string source = tbl.Tag.ToString() == Internationalization.FindString("Utility.Profile.Onboard") ? "板载配置" : tbl.Tag.ToString();
-                if (changePorfile.Profile_Index > 0 && Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + changePorfile.Profile_Index.ToString(), source))
+                if (dialog.Profile_Index > 0 && Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + dialog.Profile_Index.ToString(), source))
                 {
                     // check if exporting the selected profile
                     int tmpIdx = this.comPofile.SelectedIndex;
                     // comPofile.SelectedIndex is 0-based while Profile_Index is 1-based, hence the
                     // +1.
-                    if (changePorfile.Profile_Index == this.comPofile.SelectedIndex + 1)
+                    if (dialog.Profile_Index == this.comPofile.SelectedIndex + 1)
                     {
                         // Setting the same index again raises no SelectionChanged. Clearing it to
                         // -1 and restoring it makes the page reload the profile that was just

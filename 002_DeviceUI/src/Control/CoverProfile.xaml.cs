@@ -5,16 +5,16 @@ using System.Windows.Controls;
 namespace DeviceUI.Control
 {
     /// <summary>
-    /// ConverProfile.xaml 的互動邏輯
+    /// CoverProfile.xaml 的互動邏輯
     /// </summary>
-    public partial class ConverProfile : Window
+    public partial class CoverProfile : Window
     {
         /// <summary>
         /// 0 means no profile is chosen yet; a choice sets it to that button's Tag, 1 to 4.
         /// </summary>
         public int Profile_Index = 0;
 
-        public ConverProfile()
+        public CoverProfile()
         {
             InitializeComponent();
 

@@ -4,16 +4,16 @@ using System.Windows.Controls;
 namespace DeviceUI.Control
 {
     /// <summary>
-    /// ConverProfile.xaml 的互動邏輯
+    /// CoverProfile.xaml 的互動邏輯
     /// </summary>
-    public partial class ConverProfile : Window
+    public partial class CoverProfile : Window
     {
         /// <summary>
         /// Tag of the checked radio button, 1 to 4 in the XAML. It stays 0 until one is checked.
         /// </summary>
         public int Profile_Index;
 
-        public ConverProfile()
+        public CoverProfile()
         {
             InitializeComponent();
         }
