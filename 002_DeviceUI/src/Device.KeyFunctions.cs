@@ -88,10 +88,10 @@ namespace DeviceUI
                                     sl_SpanTime_TGL.Value = KeyDks.TGL.TGLKey.wPressTime;
                                     break;
                                 case 3:
-                                    // This runs before the tab switch to 6 below, so DSKEnabled
+                                    // This runs before the tab switch to 6 below, so EnableDKS
                                     // sees the previously selected tab and only acts if that was
                                     // 5.
-                                    DSKEnabled();
+                                    EnableDKS();
                                     ClearDKS();
                                     ClearTGL();
                                     ClearMT();
@@ -244,7 +244,7 @@ namespace DeviceUI
             sl_SpanTime_TGL.Value = 200;
             tbl_SpanTime_TGL.Text = "200 ms";
         }
-        private void DSKEnabled()
+        private void EnableDKS()
         {
             if (Applybtn != null)
             {

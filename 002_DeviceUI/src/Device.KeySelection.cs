@@ -472,7 +472,7 @@ namespace DeviceUI
                                 try
                                 {
                                     //DKS
-                                    DSKEnabled();
+                                    EnableDKS();
                                     ClearDKS();
                                     ClearTGL();
                                     ClearMT();

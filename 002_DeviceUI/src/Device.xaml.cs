@@ -37,11 +37,11 @@ namespace DeviceUI
         List<System.Windows.Controls.RadioButton> RabKeySetting = new List<System.Windows.Controls.RadioButton>();
         List<System.Windows.Controls.RadioButton> RabLightSetting = new List<System.Windows.Controls.RadioButton>();
         private int m_iAbbr_DeviceName = 30;
-        public string ConfigReadDe_SupportVestion = string.Empty;
-        public string ConfigReadDe_Vestion = string.Empty;
+        public string ConfigReadDe_SupportVersion = string.Empty;
+        public string ConfigReadDe_Version = string.Empty;
         public string fw_update_elapsed_time = string.Empty;
         public string ConfigReadDePath = string.Empty;
-        public string DeviceReadVestion = string.Empty;
+        public string DeviceReadVersion = string.Empty;
         public List<System.Windows.Controls.RadioButton> LabelsList = new List<System.Windows.Controls.RadioButton>();
         public List<System.Windows.Controls.RadioButton> KeyFunctionList = new List<System.Windows.Controls.RadioButton>();
         public List<System.Windows.Controls.RadioButton> radiosAll = new List<System.Windows.Controls.RadioButton>();
@@ -654,7 +654,7 @@ namespace DeviceUI
                             string fileName = System.IO.Path.GetFileNameWithoutExtension(openFileDialog.FileName);
                             if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, fileName))
                             {
-                                InitProfle();
+                                InitProfile();
                             }
                         }
                     }

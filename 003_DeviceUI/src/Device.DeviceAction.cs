@@ -230,7 +230,7 @@ namespace DeviceUI
         #region 初化设备 ( 错误提示)
         /// <summary>
         /// Opens the device and loads its profiles, shows its name, then checks for a firmware
-        /// update. The return value is bFlag, which InitProfle sets only after the profile list has
+        /// update. The return value is bFlag, which InitProfile sets only after the profile list has
         /// loaded.
         /// </summary>
         public bool OnDeviceArrival(string strDevicePath)
@@ -295,7 +295,7 @@ namespace DeviceUI
             // previous contents.
             if (DeviceApi_OpenDevice(new StringBuilder(mDeviceCLS.DEVICE_ID), _lpfnDeviceDataProc))
             {
-                InitProfle();
+                InitProfile();
             }
         }
 
@@ -308,7 +308,7 @@ namespace DeviceUI
             DeviceVer = GetFirmwareVersion(mDeviceCLS.DEVICE_ID, ref strFWVer);
             txbDeviceVer.Text = String.Format(Internationalization.FindString("Utility.FW.Version"), strFWVer);
         }
-        private void InitProfle()
+        private void InitProfile()
         {
             try
             {
@@ -400,7 +400,7 @@ namespace DeviceUI
                         {
                             // The color number is used directly as an index into LabelsList, so it
                             // must be below LabelsList.Count.
-                            setttingColorGrid(managedArray[3]);
+                            settingColorGrid(managedArray[3]);
                         }
                         break;
                     case 0x96://设置灯亮度
@@ -467,7 +467,7 @@ namespace DeviceUI
             }
             );
         }
-        public void setttingColorGrid(int index)
+        public void settingColorGrid(int index)
         {
             // Checking a swatch is what marks it as the active color. DragDelta later paints the
             // checked swatch.
@@ -702,7 +702,7 @@ namespace DeviceUI
 
         private void comPofile_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // bFlag stays false until InitProfle has filled the list. Before that, selection
+            // bFlag stays false until InitProfile has filled the list. Before that, selection
             // changes are not sent to the device.
             if (comPofile.SelectedItem != null && bFlag && comPofile.SelectedIndex != -1)
             {

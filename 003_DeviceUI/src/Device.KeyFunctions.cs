@@ -120,10 +120,10 @@ namespace DeviceUI
 
                                     break;
                                 case 3://DKS
-                                    // DSKEnabled runs before the Clear calls and only acts while
+                                    // EnableDKS runs before the Clear calls and only acts while
                                     // list_Functon is still on page 5. The page switch to 6 comes
                                     // after it.
-                                    DSKEnabled();
+                                    EnableDKS();
                                     ClearTGL();
                                     ClearDKS();
                                     ClearMT();
@@ -298,7 +298,7 @@ namespace DeviceUI
         /// <summary>
         /// 啟動DKS 設定
         /// </summary>
-        private void DSKEnabled()
+        private void EnableDKS()
         {
             // This only runs while list_Functon is on page 5.
             if (Applybtn != null && list_Functon.SelectedIndex == 5)

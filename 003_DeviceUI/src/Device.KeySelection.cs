@@ -365,9 +365,9 @@ namespace DeviceUI
                                 break;
                             case 3://DKS
                                 {
-                                    // DSKEnabled runs before the clears, so the clears act on the
+                                    // EnableDKS runs before the clears, so the clears act on the
                                     // enabled DKS controls.
-                                    DSKEnabled();
+                                    EnableDKS();
                                     ClearDKS();
                                     ClearTGL();
                                     ClearMT();

@@ -498,13 +498,13 @@ namespace DeviceUI
         /// returns true. Because the comparison is symmetric, the argument order does not affect
         /// the result.
         /// </summary>
-        public bool CheckMacro(MacroUI.MacroAPI.MACRO_DATA_EX loaclMacro, MacroUI.MacroAPI.MACRO_DATA_EX DeviceMacro)
+        public bool CheckMacro(MacroUI.MacroAPI.MACRO_DATA_EX localMacro, MacroUI.MacroAPI.MACRO_DATA_EX DeviceMacro)
         {
             bool flag = true;
-            if (loaclMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize &&
-                loaclMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) && loaclMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) &&
-                loaclMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag &&
-                loaclMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
+            if (localMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize &&
+                localMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) && localMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) &&
+                localMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag &&
+                localMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
             {
                 flag = false;
             }

@@ -44,11 +44,11 @@ namespace DeviceUI
         List<RadioButton> RabLightSetting = new List<RadioButton>();
         int m_iAbbr_DeviceName = 30;
 
-        public string ConfigReadDe_SupportVestion = string.Empty;
-        public string ConfigReadDe_Vestion = string.Empty;
+        public string ConfigReadDe_SupportVersion = string.Empty;
+        public string ConfigReadDe_Version = string.Empty;
         public string fw_update_elapsed_time = string.Empty;
         public string ConfigReadDePath = string.Empty;
-        public string DeviceReadVestion = string.Empty;
+        public string DeviceReadVersion = string.Empty;
 
         public List<RadioButton> LabelsList = new List<RadioButton>();
         public List<RadioButton> KeyFunctionList = new List<RadioButton>();
@@ -673,7 +673,7 @@ namespace DeviceUI
                             // failed import leaves the current list as it is.
                             if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, fileDialog.FileName, Name))
                             {
-                                InitProfle();
+                                InitProfile();
                             }
                         }
                     }

@@ -63,7 +63,7 @@ namespace DeviceUI
         /// layout but adds no keys. On any exception a message box is shown and the grid built so
         /// far is returned.
         /// </summary>
-        public static Grid GetLayoutGrid(string Layout, Style styly, int Type = 0)
+        public static Grid GetLayoutGrid(string Layout, Style style, int Type = 0)
         {
             var mm = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             Grid LayoutGrid = new Grid();
@@ -199,11 +199,11 @@ namespace DeviceUI
                             {
                                 if (Type == 0)
                                 {
-                                    SetKey(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, styly, w_W, h_H);
+                                    SetKey(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, style, w_W, h_H);
                                 }
                                 else if (Type == 1)
                                 {
-                                    SetKey_chk(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, styly, w_W, h_H);
+                                    SetKey_chk(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, style, w_W, h_H);
                                 }
                                 h_flag = false;
                                 h_H = 1;
@@ -214,11 +214,11 @@ namespace DeviceUI
                             {
                                 if (Type == 0)
                                 {
-                                    SetKey(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, styly, 1, 1);
+                                    SetKey(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, style, 1, 1);
                                 }
                                 else if (Type == 1)
                                 {
-                                    SetKey_chk(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, styly, 1, 1);
+                                    SetKey_chk(key["KeyName"].ToString(), ref X, ref Y, ref LayoutGrid, style, 1, 1);
                                 }
                             }
                         }
