@@ -230,7 +230,7 @@ namespace DeviceUI
         #region 初化设备 ( 错误提示)
         /// <summary>
         /// Opens the device and loads its profiles, shows its name, then checks for a firmware
-        /// update. The return value is bFlag, which InitProfile sets only after the profile list has
+        /// update. The return value is profilesLoaded, which InitProfile sets only after the profile list has
         /// loaded.
         /// </summary>
         public bool OnDeviceArrival(string strDevicePath)
@@ -245,7 +245,7 @@ namespace DeviceUI
             {
                 throw ex;
             }
-            return bFlag;
+            return profilesLoaded;
         }
         #endregion
         /// <summary>
@@ -321,10 +321,10 @@ namespace DeviceUI
                 this.comPofile.ItemsSource = this.ProfileList;
                 string CurrentPro = GetCurrentProfile(mDeviceCLS.DEVICE_ID);
                 CurrentPro = FindOnBoard(CurrentPro);
-                // bFlag is set before the index is assigned, so this selection goes through
+                // profilesLoaded is set before the index is assigned, so this selection goes through
                 // comPofile_SelectionChanged and loads the profile. If no name matches, FindIndex
                 // returns -1 and nothing is selected.
-                bFlag = true;
+                profilesLoaded = true;
                 this.comPofile.SelectedIndex = this.ProfileList.ToList().FindIndex(v => v.Name == CurrentPro);
                 ReCheckRt();
             }
@@ -702,9 +702,9 @@ namespace DeviceUI
 
         private void comPofile_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // bFlag stays false until InitProfile has filled the list. Before that, selection
+            // profilesLoaded stays false until InitProfile has filled the list. Before that, selection
             // changes are not sent to the device.
-            if (comPofile.SelectedItem != null && bFlag && comPofile.SelectedIndex != -1)
+            if (comPofile.SelectedItem != null && profilesLoaded && comPofile.SelectedIndex != -1)
             {
                 // The profile is switched on the device first. The local views are reloaded only
                 // if the device accepts the switch.

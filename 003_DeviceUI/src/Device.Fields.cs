@@ -17,7 +17,7 @@ namespace DeviceUI
         /// <summary>The firmware version as the daemon gives it, e.g. 0x0123.</summary>
         int DeviceVer;
         /// <summary>Set once the profile list is loaded; until then selections aren't sent.</summary>
-        bool bFlag;
+        bool profilesLoaded;
         ObservableCollection<ProfileName> ProfileList;
         /// <summary>The key layer shown: 0 normal, 1 Fn.</summary>
         int FnType;
