@@ -702,7 +702,7 @@ namespace DeviceUI
                             var model = DeviceUI.SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
                             // The raw make distance is stored unscaled here, unlike InitControl,
                             // which divides by MakeRtPs.
-                            KeySettingList[i].Tag = (object)model.Data.cbMakeDistance;
+                            KeySettingList[i].Tag = model.Data.cbMakeDistance;
                             KeySettingList[i].IsEnabled = false;
                         }
                         break;
@@ -710,7 +710,7 @@ namespace DeviceUI
                         for (int i = 0; i < KeySettingList_Fn.Count; i++)
                         {
                             var model = DeviceUI.SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            KeySettingList_Fn[i].Tag = (object)model.Data.cbMakeDistance;
+                            KeySettingList_Fn[i].Tag = model.Data.cbMakeDistance;
                             KeySettingList_Fn[i].IsEnabled = false;
                         }
                         break;

@@ -304,7 +304,7 @@ namespace DeviceUI
             X += keyButton.Width;
             keyButton.HorizontalAlignment = HorizontalAlignment.Left;
             keyButton.VerticalAlignment = VerticalAlignment.Top;
-            keyButton.Background = (Brush)new SolidColorBrush((Color)ColorConverter.ConvertFromString("#404040"));
+            keyButton.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#404040"));
 
             keyButton.Style = style;
             LayoutGrid.Children.Add(keyButton);
@@ -334,7 +334,7 @@ namespace DeviceUI
             X += (keyButton.Width + 1);
             keyButton.HorizontalAlignment = HorizontalAlignment.Left;
             keyButton.VerticalAlignment = VerticalAlignment.Top;
-            keyButton.Background = (Brush)new SolidColorBrush((Color)ColorConverter.ConvertFromString("#404040"));
+            keyButton.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#404040"));
             keyButton.Style = style;
             LayoutGrid.Children.Add(keyButton);
         }

@@ -255,15 +255,15 @@ namespace DeviceUI.Control
                         // Stretched over one slot x counts as 3, over two slots 31, and over three
                         // 255. Example: x at 80 with x3 on gives 3 + 512 = 515, which Setting maps
                         // back.
-                        value = (ushort)3;
+                        value = 3;
                     }
                     if (bx.Tag.ToString() == "1" && bx.Width == 160)
                     {
-                        value = (ushort)31;
+                        value = 31;
                     }
                     if (bx.Tag.ToString() == "1" && bx.Width == 240)
                     {
-                        value = (ushort)255;
+                        value = 255;
                     }
                 }
                 if (bx.Name == "x1")
