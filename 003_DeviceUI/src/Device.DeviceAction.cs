@@ -38,7 +38,7 @@ namespace DeviceUI
         /// </summary>
         public void InitcbMakeDistance()
         {
-            double a = 1.2;
+            double makeDistance = 1.2;
             cbMakeDistance.Value = 1.2;
             sld_Trd.Value = 0.4;
             sld_Mkd.Value = 0.4;
@@ -49,7 +49,7 @@ namespace DeviceUI
             for (int i = 0; i < KeySettingList.Count; i++)
             {
                 this.KeySettingList[i].IsChecked = false;
-                this.KeySettingList[i].Tag = a.ToString();
+                this.KeySettingList[i].Tag = makeDistance.ToString();
                 // ApplyTemplate must run before FindName, or the template parts do not exist yet
                 // and every lookup returns null.
                 this.KeySettingList[i].ApplyTemplate();
@@ -62,7 +62,7 @@ namespace DeviceUI
                 // because they come from the same template.
                 if (t1 != null)
                 {
-                    t1.Text = a.ToString();
+                    t1.Text = makeDistance.ToString();
                     t2.Text = "";
                     t2_2.Text = "";
                 }

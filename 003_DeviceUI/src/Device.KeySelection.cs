@@ -286,14 +286,14 @@ namespace DeviceUI
             string TempColorIndex = LabelsList.Find(v => v.IsChecked == true)?.Tag.ToString();
             if (TempColorIndex != null) { mPROFILE_TYPE.LightInfo.cbCurrentledColorIndexe = Convert.ToByte(TempColorIndex); }
 
-            for (int IO = 0; IO < LabelsList.Count; IO++)
+            for (int i = 0; i < LabelsList.Count; i++)
             {
                 // Every label background must be a SolidColorBrush. Only R, G and B are stored, so
                 // alpha is dropped.
-                SolidColorBrush TempBrush = (SolidColorBrush)LabelsList[IO].Background;
-                mPROFILE_TYPE.LightInfo.LedColor[IO].cbRed = TempBrush.Color.R;
-                mPROFILE_TYPE.LightInfo.LedColor[IO].cbGreen = TempBrush.Color.G;
-                mPROFILE_TYPE.LightInfo.LedColor[IO].cbBlue = TempBrush.Color.B;
+                SolidColorBrush TempBrush = (SolidColorBrush)LabelsList[i].Background;
+                mPROFILE_TYPE.LightInfo.LedColor[i].cbRed = TempBrush.Color.R;
+                mPROFILE_TYPE.LightInfo.LedColor[i].cbGreen = TempBrush.Color.G;
+                mPROFILE_TYPE.LightInfo.LedColor[i].cbBlue = TempBrush.Color.B;
             }
 
             // The whole profile is sent, so any pending edits elsewhere in mPROFILE_TYPE go out

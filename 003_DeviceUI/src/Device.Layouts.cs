@@ -52,11 +52,11 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj2 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj2 is RadioButton)
+                        if (child is RadioButton)
                         {
-                            RadioButton btnElement = obj2 as RadioButton;
+                            RadioButton btnElement = child as RadioButton;
                             btnElement.Click += RadioButton_Click;
                             btnElement.Tag = Relation_Table.Normal_KeyBox[btnElement.Content];
                             // A failure while resolving one key is ignored, so the remaining keys
@@ -101,11 +101,11 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj2 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj2 is RadioButton)
+                        if (child is RadioButton)
                         {
-                            RadioButton btnElement = obj2 as RadioButton;
+                            RadioButton btnElement = child as RadioButton;
                             btnElement.Click += RadioButton_Click;
                             btnElement.Tag = Relation_Table.Fn_KeyBox[btnElement.Content];
                             btnElement.ToolTip = btnElement.Content;
@@ -154,12 +154,12 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj3 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj3 is CheckBox)
+                        if (child is CheckBox)
                         {
 
-                            CheckBox btnM = (CheckBox)obj3;
+                            CheckBox btnM = (CheckBox)child;
                             // Keys can only be ticked while setting mode (ckSetting) is on. Any
                             // other check is undone at once.
                             btnM.Checked += delegate (object s, RoutedEventArgs e)
@@ -260,12 +260,12 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj4 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj4 is CheckBox)
+                        if (child is CheckBox)
                         {
 
-                            CheckBox btnM = (CheckBox)obj4;
+                            CheckBox btnM = (CheckBox)child;
                             btnM.Checked += delegate (object s, RoutedEventArgs e)
                             {
                                 if (this.ckSetting.IsChecked == false)

@@ -56,9 +56,9 @@ namespace DeviceUI.Control
                     radioButtons.Add(item as RadioButton);
                 else if (item is WrapPanel)
                 {
-                    foreach (var item1 in (item as WrapPanel).Children)
-                        if (item1 is RadioButton)
-                            radioButtons.Add(item1 as RadioButton);
+                    foreach (var child in (item as WrapPanel).Children)
+                        if (child is RadioButton)
+                            radioButtons.Add(child as RadioButton);
                 }
             }
         }
