@@ -538,9 +538,9 @@ namespace DeviceUI
                 var model = GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
                 mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = model.Data;
                 // The mode is the key's flag byte, as ShowDistance reads it.
-                byte cbMakePos = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag;
+                byte cbFlag = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag;
                 // Raw distances are divided by MakeRtPs and rounded to 2 decimals for display.
-                double result0 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos / MakeRtPs, 2);
+                double result0 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag / MakeRtPs, 2);
                 double result1 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance / MakeRtPs, 2);
                 double result2 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance / MakeRtPs, 2);
                 double result3 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance / MakeRtPs, 2);
@@ -559,12 +559,12 @@ namespace DeviceUI
                     vTxt.Text = result0.ToString();
                     // Mode 0x05 shows a single trigger distance. Mode 0x07 shows separate make and
                     // break distances. Other modes leave the second line as it was.
-                    if (cbMakePos == 0x05)
+                    if (cbFlag == 0x05)
                     {
                         v2Txt.Text = result1.ToString();
                         v2_2Txt.Text = "";
                     }
-                    if (cbMakePos == 0x07)
+                    if (cbFlag == 0x07)
                     {
                         v2Txt.Text = result2.ToString();
                         v2_2Txt.Text = result3.ToString();

@@ -30,8 +30,8 @@ namespace DeviceUI {
                 Slider mSlider = (Slider)sender;
                 // Layer 0 uses KeySettingList and layer 1 uses KeySettingList_Fn. For any other
                 // layer value neither branch runs.
-                byte checkSwtich = SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER;
-                switch (checkSwtich)
+                byte layer = SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER;
+                switch (layer)
                 {
                     case 0:
                         for (int i = 0; i < KeySettingList.Count; i++)
@@ -101,8 +101,8 @@ namespace DeviceUI {
 
             if (ckSetting.IsChecked == false)
             {
-                byte checkSwtich = DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER;
-                switch (checkSwtich)
+                byte layer = DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER;
+                switch (layer)
                 {
                     case 0:
                         for (int i = 0; i < KeySettingList.Count; i++)
@@ -352,21 +352,19 @@ namespace DeviceUI {
                 // The flag byte is built from three bits. Bit 0 is set when rapid trigger is on,
                 // bit 1 when the switch-mode checkbox is on, and bit 2 is always set. So the only
                 // possible values are 0x04, 0x05, 0x06 and 0x07.
-                byte islvalue = 0;
-                var vv = _Slider.Value;
-                var mm = MakeRtPs;
+                byte cbFlag = 0;
                 byte mkd = (byte)(sld_Mkd.Value * MakeRtPs);
                 byte bkd = (byte)(sld_Bkd.Value * MakeRtPs);
                 byte trd = (byte)(sld_Trd.Value * MakeRtPs);
                 if (chk_OnOffRt.IsChecked.Value)
                 {
-                    islvalue = SetBitInByte(islvalue, 0, true);
+                    cbFlag = SetBitInByte(cbFlag, 0, true);
                 }
                 if (chk_SwitchRtMode.IsChecked.Value)
                 {
-                    islvalue = SetBitInByte(islvalue, 1, true);
+                    cbFlag = SetBitInByte(cbFlag, 1, true);
                 }
-                islvalue = SetBitInByte(islvalue, 2, true);
+                cbFlag = SetBitInByte(cbFlag, 2, true);
 
                 if (ckSetting.IsChecked.Value)
                 {
@@ -386,7 +384,7 @@ namespace DeviceUI {
                          
                             mKeyStickField[i].Data.cbMakePos = v;
                             mKeyStickField[i].Data.cbBreakPos = v;
-                            mKeyStickField[i].Data.cbFlag = islvalue;
+                            mKeyStickField[i].Data.cbFlag = cbFlag;
                             mKeyStickField[i].Data.cbTriggerDistance = trd;
                             mKeyStickField[i].Data.cbMakeDistance = mkd;
                             mKeyStickField[i].Data.cbBreakDistance = bkd;
@@ -430,43 +428,42 @@ namespace DeviceUI {
 
                                 item.Tag = Math.Round(cbMakeDistance.Value, 2);
 
-                                // The names are crossed: nn1_2 looks up "v1" and nn1 looks up
-                                // "v1_2". Only nn1_2, nn2 and nn2_2 get written. The as-cast
-                                // returns null when the template lacks a part, and then the Text
+                                // Only v1Txt, v2Txt and v2_2Txt get written. The as-cast returns
+                                // null when the template lacks a part, and then the Text
                                 // assignment throws.
-                                TextBlock nn1_2 = item.Template.FindName("v1", item) as TextBlock;
-                                TextBlock nn1 = item.Template.FindName("v1_2", item) as TextBlock;
-                                TextBlock nn2 = item.Template.FindName("v2", item) as TextBlock;
-                                TextBlock nn2_2 = item.Template.FindName("v2_2", item) as TextBlock;
+                                TextBlock v1Txt = item.Template.FindName("v1", item) as TextBlock;
+                                TextBlock v1_2Txt = item.Template.FindName("v1_2", item) as TextBlock;
+                                TextBlock v2Txt = item.Template.FindName("v2", item) as TextBlock;
+                                TextBlock v2_2Txt = item.Template.FindName("v2_2", item) as TextBlock;
 
                                 switch (_Slider.Name)
                                 {
                                     case "cbMakeDistance":
-                                        nn1_2.Text = cbMakeDistance.Value.ToString();
+                                        v1Txt.Text = cbMakeDistance.Value.ToString();
                                         break;
                                     case "sld_Trd":
                                         // 0x05 means rapid trigger is on with bit 1 clear. Only in
                                         // that state does the trigger distance fill v2, and v2_2
                                         // is cleared.
-                                        if (islvalue == (0x05))
+                                        if (cbFlag == (0x05))
                                         {
-                                            nn2.Text = sld_Trd.Value.ToString();
-                                            nn2_2.Text = "";
+                                            v2Txt.Text = sld_Trd.Value.ToString();
+                                            v2_2Txt.Text = "";
                                         }
                                         break;
                                     case "sld_Mkd":
                                         // 0x07 means rapid trigger and switch mode are both on.
                                         // Only then do the make and break distances go to v2 and
                                         // v2_2.
-                                        if (islvalue == (0x07))
+                                        if (cbFlag == (0x07))
                                         {
-                                            nn2.Text = sld_Mkd.Value.ToString();
+                                            v2Txt.Text = sld_Mkd.Value.ToString();
                                         }
                                         break;
                                     case "sld_Bkd":
-                                        if (islvalue == (0x07))
+                                        if (cbFlag == (0x07))
                                         {
-                                            nn2_2.Text = sld_Bkd.Value.ToString();
+                                            v2_2Txt.Text = sld_Bkd.Value.ToString();
                                         }
                                         break;
                                    
@@ -507,7 +504,7 @@ namespace DeviceUI {
 
                     mKeyStickField[0].Data.cbMakePos = v;
                     mKeyStickField[0].Data.cbBreakPos = v;
-                    mKeyStickField[0].Data.cbFlag = islvalue;
+                    mKeyStickField[0].Data.cbFlag = cbFlag;
                     mKeyStickField[0].Data.cbTriggerDistance = trd;
                     mKeyStickField[0].Data.cbMakeDistance = mkd;
                     mKeyStickField[0].Data.cbBreakDistance = bkd;
@@ -544,35 +541,35 @@ namespace DeviceUI {
 
                             checkedList[i].Tag = Math.Round(cbMakeDistance.Value, 2);
 
-                            TextBlock nn1_2 = checkedList[i].Template.FindName("v1", checkedList[i]) as TextBlock;
-                            TextBlock nn1 = checkedList[i].Template.FindName("v1_2", checkedList[i]) as TextBlock;
-                            TextBlock nn2 = checkedList[i].Template.FindName("v2", checkedList[i]) as TextBlock;
-                            TextBlock nn2_2 = checkedList[i].Template.FindName("v2_2", checkedList[i]) as TextBlock;
+                            TextBlock v1Txt = checkedList[i].Template.FindName("v1", checkedList[i]) as TextBlock;
+                            TextBlock v1_2Txt = checkedList[i].Template.FindName("v1_2", checkedList[i]) as TextBlock;
+                            TextBlock v2Txt = checkedList[i].Template.FindName("v2", checkedList[i]) as TextBlock;
+                            TextBlock v2_2Txt = checkedList[i].Template.FindName("v2_2", checkedList[i]) as TextBlock;
 
-                            nn1_2.Text = dArow.ToString();
+                            v1Txt.Text = dArow.ToString();
 
                             switch (_Slider.Name)
                             {
                                 case "cbMakeDistance":
-                                    nn1_2.Text = cbMakeDistance.Value.ToString();
+                                    v1Txt.Text = cbMakeDistance.Value.ToString();
                                     break;
                                 case "sld_Trd":
-                                    if (islvalue == (0x05))
+                                    if (cbFlag == (0x05))
                                     {
-                                        nn2.Text = sld_Trd.Value.ToString();
-                                        nn2_2.Text = "";
+                                        v2Txt.Text = sld_Trd.Value.ToString();
+                                        v2_2Txt.Text = "";
                                     }
                                     break;
                                 case "sld_Mkd":
-                                    if (islvalue == (0x07))
+                                    if (cbFlag == (0x07))
                                     {
-                                        nn2.Text = sld_Mkd.Value.ToString();
+                                        v2Txt.Text = sld_Mkd.Value.ToString();
                                     }
                                     break;
                                 case "sld_Bkd":
-                                    if (islvalue == (0x07))
+                                    if (cbFlag == (0x07))
                                     {
-                                        nn2_2.Text = sld_Bkd.Value.ToString();
+                                        v2_2Txt.Text = sld_Bkd.Value.ToString();
                                     }
                                     break;
                             }
