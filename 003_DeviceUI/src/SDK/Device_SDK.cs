@@ -336,8 +336,8 @@ namespace DeviceUI.SDK
         /// 得到固件 版本
         /// </summary>
         /// <param name="DEVID"></param>
-        /// <param name="FwVerson"></param>
-        public static ushort GetFirmwareVersion(string DEVID, ref string FwVerson)
+        /// <param name="FwVersion"></param>
+        public static ushort GetFirmwareVersion(string DEVID, ref string FwVersion)
         {
             // The daemon returns the version packed into a 16-bit value, which is shown as hex
             // digits.
@@ -349,20 +349,20 @@ namespace DeviceUI.SDK
 
             if (tml.Length == 1)
             {
-                FwVerson = "V" + "0" + "." + tml[0];
+                FwVersion = "V" + "0" + "." + tml[0];
             }
             else if (tml.Length > 2)
             {
                 // The first hex digit is dropped, the second becomes the major part and the third
                 // the minor part. A non-zero fourth digit is appended. For example, 0x0123 gives
                 // "0123" and then "V1.23", while 0x0120 gives "V1.2".
-                FwVerson = "V" + tml[1] + "." + tml[2] + (tml[3] != '0' ? tml[3].ToString() : "");
+                FwVersion = "V" + tml[1] + "." + tml[2] + (tml[3] != '0' ? tml[3].ToString() : "");
             }
             else
             {
-                FwVerson = "V" + tml;
+                FwVersion = "V" + tml;
             }
-            // The text goes out through FwVerson, the number as the result.
+            // The text goes out through FwVersion, the number as the result.
             return b;
         }
 
@@ -711,22 +711,22 @@ namespace DeviceUI.SDK
         }
 
         /// <summary>
-        /// Copies the settings of the source profile (sou) over the target profile (tar).
+        /// Copies the settings of the source profile over the target profile.
         /// </summary>
-        public static bool CoverProfile(string DEVID, string tar, string sou)
+        public static bool CoverProfile(string DEVID, string target, string source)
         {
             bool flag =
-            DeviceApi_ApplyToTargetProfile(new StringBuilder(DEVID), new StringBuilder(tar), new StringBuilder(sou));
+            DeviceApi_ApplyToTargetProfile(new StringBuilder(DEVID), new StringBuilder(target), new StringBuilder(source));
             return flag;
         }
 
         /// <summary>
-        /// functon is passed through as the restore type byte.
+        /// type is passed through as the restore type byte (_cbType).
         /// </summary>
-        public static bool All_RestoreFactory(string ID, byte functon)
+        public static bool All_RestoreFactory(string ID, byte type)
         {
             bool flag =
-            DeviceApi_RestoreFactory(new StringBuilder(ID), functon);
+            DeviceApi_RestoreFactory(new StringBuilder(ID), type);
             return flag;
 
         }
@@ -743,7 +743,7 @@ namespace DeviceUI.SDK
         /// <summary>
         /// Always returns false without calling the device.
         /// </summary>
-        public static bool SetAllRapidTriggle(string ID, byte cbMakeDistance, byte cbBreakDistance, byte Layout_Index = 0)
+        public static bool SetAllRapidTrigger(string ID, byte cbMakeDistance, byte cbBreakDistance, byte Layout_Index = 0)
         {
             return false;
         }
