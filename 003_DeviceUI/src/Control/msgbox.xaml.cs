@@ -14,13 +14,13 @@ namespace DeviceUI.Control
         }
 
         /// <summary>
-        /// Shows st2 with a localized OK caption; the parameterless constructor leaves both empty.
+        /// Shows text with a localized OK caption; the parameterless constructor leaves both empty.
         /// </summary>
-        public MsgBox(string st2)
+        public MsgBox(string text)
         {
             InitializeComponent();
             this.btnOK.Content = Internationalization.FindString("Utility.SwUpdate.OK");
-            this.str2.Text = st2;
+            this.str2.Text = text;
         }
 
 
