@@ -3,7 +3,7 @@ using System.Windows.Data;
 
 namespace DeviceUI
 {
-    public class KeyValueConvent : IValueConverter
+    public class KeyValueConverter : IValueConverter
     {
         /// <summary>
         /// Formats the number with the current culture and appends "mm", for example 1.5 becomes
@@ -21,11 +21,11 @@ namespace DeviceUI
             return null;
         }
     }
-    public class KeyShowValueConvent : IValueConverter
+    public class KeyShowValueConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Same formatting as KeyValueConvent, without the unit.
+            // Same formatting as KeyValueConverter, without the unit.
             return System.Convert.ToDouble(value).ToString();
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
