@@ -246,15 +246,15 @@ namespace DeviceUI
         {
             // Only 0x01 counts as on, and any other byte shows the switch as off.
             ckSwitchLight.IsChecked = mPROFILE_TYPE.LightInfo.cbLightOn == 0x01 ? true : false;
-            for (int SIndex = 0; SIndex < LabelsList.Count; SIndex++)
+            for (int i = 0; i < LabelsList.Count; i++)
             {
                 // Alpha is always forced to 0xff. LedColor must hold at least as many entries as
                 // LabelsList.
-                LabelsList[SIndex].Background = new SolidColorBrush(
+                LabelsList[i].Background = new SolidColorBrush(
                     Color.FromArgb(0xff,
-                    mPROFILE_TYPE.LightInfo.LedColor[SIndex].cbRed,
-                    mPROFILE_TYPE.LightInfo.LedColor[SIndex].cbGreen,
-                    mPROFILE_TYPE.LightInfo.LedColor[SIndex].cbBlue));
+                    mPROFILE_TYPE.LightInfo.LedColor[i].cbRed,
+                    mPROFILE_TYPE.LightInfo.LedColor[i].cbGreen,
+                    mPROFILE_TYPE.LightInfo.LedColor[i].cbBlue));
             }
             // A label whose Tag equals the stored colour index must exist. If none matches, temp
             // is null and setting IsChecked throws.
