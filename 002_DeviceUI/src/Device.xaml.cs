@@ -1,667 +1,705 @@
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Data;
-using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using UNI.AppCommon5;
-using Newtonsoft.Json.Linq;
-using DeviceUILibrary;
-using MacroUI;
 using System.Windows.Shapes;
-using System.Windows.Threading;
-using DeviceUI.SDK;
-using DeviceUI.Function;
+using Microsoft.Win32;
+using DeviceUI;
 using DeviceUI.Control;
-
-
+using System.Windows.Markup;
+using System.Security.Cryptography;
+using System.Collections.ObjectModel;
+using DeviceUI.SDK;
+using DeviceUILibrary;
 
 namespace DeviceUI
 {
-    public partial class Device : UserControl,IDeviceAction
+    /// <summary>
+    /// Interaction logic for Device.xaml
+    /// </summary>
+    /// 
+    public partial class Device : UserControl, IDeviceAction
     {
-        #region 自定義函數
-
-        void Reviewfunction(byte keyIndex_Re, byte cbFunctionIndex_Re, byte FUNCTION_PARAM_INDEXe_Re)
+        /// <summary>
+        /// Divisor from raw travel units to the displayed distance, e.g. raw 40 / 20 = 2.
+        /// </summary>
+        public double MakeRtPs = 20;
+        public int DKSCount = 20;
+        List<System.Windows.Controls.CheckBox> KeySettingList = new List<System.Windows.Controls.CheckBox>();
+        List<System.Windows.Controls.CheckBox> KeySettingList_Fn = new List<System.Windows.Controls.CheckBox>();
+        List<System.Windows.Controls.RadioButton> RabMediaList = new List<System.Windows.Controls.RadioButton>();
+        List<System.Windows.Controls.RadioButton> RabMouseList = new List<System.Windows.Controls.RadioButton>();
+        List<System.Windows.Controls.RadioButton> RabKeySetting = new List<System.Windows.Controls.RadioButton>();
+        List<System.Windows.Controls.RadioButton> RabLightSetting = new List<System.Windows.Controls.RadioButton>();
+        private int m_iAbbr_DeviceName = 30;
+        public string ConfigReadDe_SupportVersion = string.Empty;
+        public string ConfigReadDe_Version = string.Empty;
+        public string fw_update_elapsed_time = string.Empty;
+        public string ConfigReadDePath = string.Empty;
+        public string DeviceReadVersion = string.Empty;
+        public List<System.Windows.Controls.RadioButton> LabelsList = new List<System.Windows.Controls.RadioButton>();
+        public List<System.Windows.Controls.RadioButton> KeyFunctionList = new List<System.Windows.Controls.RadioButton>();
+        public List<System.Windows.Controls.RadioButton> radiosAll = new List<System.Windows.Controls.RadioButton>();
+        ObservableCollection<ProfileNameEditClass> profileNameEdit = new ObservableCollection<ProfileNameEditClass>();
+        private string LastType = "";
+        List<System.Windows.Controls.CheckBox> radiosSpeed = new List<System.Windows.Controls.CheckBox>();
+        List<System.Windows.Controls.CheckBox> radiosBrightness = new List<System.Windows.Controls.CheckBox>();
+        private int rdFocusMode = -1;
+        private int SldType = 1;
+        public Device()
         {
-            // The table for the selected layer is updated for keyIndex_Re even when a different
-            // key is the one being shown.
-            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex_Re].cbFunctionIndex = cbFunctionIndex_Re;
-            if (Applybtn != null)
+            // The lookups below, and any handler the XAML raises, need the strings loaded first.
+            Internationalization.Initialize("DeviceUI", "Multilanguage");
+            InitializeComponent();
+
+            tbi_Keyset.Header = Internationalization.FindString("Utility.KB.Settings");
+            tbi_Light.Header = Internationalization.FindString("Utility.KB.LightEffect");
+            tbi_Advanced.Header = Internationalization.FindString("Utility.KB.Advanced");
+            lb_Category.Text = Internationalization.FindString("Utility.Main.Category");
+            lbi_Media.Content = Internationalization.FindString("Utility.Main.Multimedia");
+            MacroItem.Content = Internationalization.FindString("Utility.Main.Macro");
+            lbi_KeyBoard.Content = Internationalization.FindString("Utility.Main.Keyboard");
+            lbi_Mouse.Content = Internationalization.FindString("Utility.Main.Mouse");
+            lbi_default.Content = Internationalization.FindString("Utility.Main.Default");
+            rb_MediaPlayer.Content = Internationalization.FindString("Utility.Main.MediaPlayer"); rb_MediaPlayer.ToolTip = Internationalization.FindString("Utility.Main.MediaPlayer");
+            rb_PlayPause.Content = Internationalization.FindString("Utility.Main.PlayPause"); rb_PlayPause.ToolTip = Internationalization.FindString("Utility.Main.PlayPause");
+            rb_Shang.Content = Internationalization.FindString("Utility.Main.Previous"); rb_Shang.ToolTip = Internationalization.FindString("Utility.Main.Previous");
+            rb_Xia.Content = Internationalization.FindString("Utility.Main.Next"); rb_Xia.ToolTip = Internationalization.FindString("Utility.Main.Next");
+            rb_VolUp.Content = Internationalization.FindString("Utility.Main.VolUp"); rb_VolUp.ToolTip = Internationalization.FindString("Utility.Main.VolUp");
+            rb_VolDown.Content = Internationalization.FindString("Utility.Main.VolDown"); rb_VolDown.ToolTip = Internationalization.FindString("Utility.Main.VolDown");
+            rb_VolMute.Content = Internationalization.FindString("Utility.Main.Mute"); rb_VolMute.ToolTip = Internationalization.FindString("Utility.Main.Mute");
+            rb_Left.Content = Internationalization.FindString("Utility.Main.LeftButton"); rb_Left.ToolTip = Internationalization.FindString("Utility.Main.LeftButton");
+            rb_Right.Content = Internationalization.FindString("Utility.Main.RightButton"); rb_Right.ToolTip = Internationalization.FindString("Utility.Main.RightButton");
+            rb_Mid.Content = Internationalization.FindString("Utility.Main.MidButton"); rb_Mid.ToolTip = Internationalization.FindString("Utility.Main.MidButton");
+            rb_Forward.Content = Internationalization.FindString("Utility.Main.Forward"); rb_Forward.ToolTip = Internationalization.FindString("Utility.Main.Forward");
+            rb_Backward.Content = Internationalization.FindString("Utility.Main.Backward"); rb_Backward.ToolTip = Internationalization.FindString("Utility.Main.Backward");
+            rbKeyReset.Content = Internationalization.FindString("Utility.Main.DefaultSetting"); rbKeyReset.ToolTip = Internationalization.FindString("Utility.Main.DefaultSetting");
+            
+
+            tb_LightType.Text = Internationalization.FindString("Utility.Light.Effect"); tb_LightType.ToolTip = Internationalization.FindString("Utility.Light.Effect");
+            ckSwitchLight.Content = Internationalization.FindString("Utility.Light.EffectOn"); ckSwitchLight.ToolTip = Internationalization.FindString("Utility.Light.EffectOn");
+            lb_LightSetting.Text = Internationalization.FindString("Utility.Light.LightSettings");
+            lb_Speed.Text = Internationalization.FindString("Utility.Light.Speed");
+            lb_Brightness.Text = Internationalization.FindString("Utility.Light.Brightness");
+            lbi_1.Content = Internationalization.FindString("Utility.Light.SpectralCycle");
+            lbi_2.Content = Internationalization.FindString("Utility.Light.AlwaysOn");
+            lbi_3.Content = Internationalization.FindString("Utility.Light.SurfLeft");
+            lbi_4.Content = Internationalization.FindString("Utility.Light.Breathing");
+            lbi_5.Content = Internationalization.FindString("Utility.Light.Snake");
+            lbi_6.Content = Internationalization.FindString("Utility.Light.Magnetic");
+            lbi_7.Content = Internationalization.FindString("Utility.Light.Rotating");
+            lbi_8.Content = Internationalization.FindString("Utility.Light.SurfMid");
+            lbi_9.Content = Internationalization.FindString("Utility.Light.Colorful");
+            lbi_10.Content = Internationalization.FindString("Utility.Light.Laser");
+
+            lb_SetDownKeyValue.Text = Internationalization.FindString("Utility.Main.Pressed");
+            lb_Tips.Text = Internationalization.FindString("Utility.Main.PleaseMove"); lb_Tips.ToolTip = Internationalization.FindString("Utility.Main.PleaseMove");
+            ckSetting.Content = Internationalization.FindString("Utility.Main.SetRelaxKey"); ckSetting.ToolTip = Internationalization.FindString("Utility.Main.SetRelaxKey");
+            btnDIYReset.Content = Internationalization.FindString("Utility.Main.Restore");
+            btnLightReset.Content = Internationalization.FindString("Utility.Main.Restore");
+            btnKeyReset.Content = Internationalization.FindString("Utility.Main.Restore");
+            lb_Select.Text = Internationalization.FindString("Utility.Main.Select");
+
+
+            btnDKS_Save.Content = Internationalization.FindString("Utility.DKS.Save");
+            btnMt_Save.Content = Internationalization.FindString("Utility.DKS.Save");
+            btnTGL_Save.Content = Internationalization.FindString("Utility.DKS.Save");
+            tbl_ShortClick.Text = Internationalization.FindString("Utility.MT.Tap");
+            tbl_LongClick.Text = Internationalization.FindString("Utility.MT.Hold");
+            tbl_HoldTime.Text = Internationalization.FindString("Utility.MT.Duration");
+            tbl_TGL.Text = Internationalization.FindString("Utility.TGL.Key");
+            tbl_TimeTile_TGL.Text = Internationalization.FindString("Utility.MT.Duration");
+
+            rdo_LightInc.Content = Internationalization.FindString("Utility.Main.BrigInc");
+            rdo_LightDec.Content = Internationalization.FindString("Utility.Main.BrigDec");
+            rdo_SpeedInc.Content = Internationalization.FindString("Utility.Main.SpeedInc");
+            rdo_SpeedDec.Content = Internationalization.FindString("Utility.Main.SpeedDec");
+
+            rdo_LightMode.Content = Internationalization.FindString("Utility.Main.Lampeffect");
+            rdo_LightColor.Content = Internationalization.FindString("Utility.Main.LightColor");
+            lb_Light.Content = Internationalization.FindString("Utility.Main.Lightsetting");
+            lb_1.Content = Internationalization.FindString("Utility.Main.Normal");
+            lb_12.Content = Internationalization.FindString("Utility.Main.Normal");
+            lb_Heightdown.Text = Internationalization.FindString("Utility.Main.High");
+            lb_Lowdown.Text = Internationalization.FindString("Utility.Main.Low");
+            lb_RgihtLow2.Text = Internationalization.FindString("Utility.Main.Low");
+            lb_RgihtLow3.Text = Internationalization.FindString("Utility.Main.Low");
+            lb_RgihtLow23.Text = Internationalization.FindString("Utility.Main.Low");
+            lb_RightHei2.Text = Internationalization.FindString("Utility.Main.High");
+            lb_RightHei3.Text = Internationalization.FindString("Utility.Main.High");
+            lb_RightHei23.Text = Internationalization.FindString("Utility.Main.High");
+
+            lb_RtTips.Text = Internationalization.FindString("Utility.RT.RtTips");
+            chk_OnOffRt.Content = Internationalization.FindString("Utility.RT.OnOff"); chk_OnOffRt.ToolTip = Internationalization.FindString("Utility.RT.OnOff");
+            chk_SwitchRtMode.Content = Internationalization.FindString("Utility.RT.Mode"); chk_SwitchRtMode.ToolTip = Internationalization.FindString("Utility.RT.Mode");
+            lb_Tips3.Text = Internationalization.FindString("Utility.RT.SwTips"); lb_Tips3.ToolTip = Internationalization.FindString("Utility.RT.SwTips");
+            tbl_Sensitivity.Text = Internationalization.FindString("Utility.RT.Sensitivity");
+            tbl_Press.Text = Internationalization.FindString("Utility.RT.Press");
+            tbl_Release.Text = Internationalization.FindString("Utility.RT.Release");
+
+            tbl_Mt.Text = Internationalization.FindString("Utility.CV.MTDesc"); tbl_Mt.ToolTip = Internationalization.FindString("Utility.CV.MTDesc");
+            tbl_TGL_Descr.Text = Internationalization.FindString("Utility.CV.TGLDesc"); tbl_TGL_Descr.ToolTip = Internationalization.FindString("Utility.CV.TGLDesc");
+
+            btn_SelectAll.Content = Internationalization.FindString("Utility.Advanced.SelectAll");
+            btn_InvertSelection.Content = Internationalization.FindString("Utility.Advanced.InvertSelection");
+            btn_DeselectAll.Content = Internationalization.FindString("Utility.Advanced.DeselectAll");
+            chk_SocdOnOff.Content = Internationalization.FindString("Utility.Socd.OnOff");
+
+            // CultureName is read from the resources. "zh-Hans" gets narrower 20-wide columns;
+            // every other value, including the bare key returned when the entry is missing, gets
+            // 40.
+            switch (Internationalization.FindString("CultureName"))
             {
-                // Applybtn must be in KeyFunctionList. Otherwise FindIndex returns -1 and
-                // Convert.ToByte throws OverflowException.
-                byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
-                // The panel is refreshed only when the changed key is the one currently selected.
-                if (keyIndex_Re == keyIndex)
-                {
-                    if (cbFunctionIndex_Re == 0x98)
-                    {
-                        try
-                        {
-                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex_Re].cbFunctionParam = FUNCTION_PARAM_INDEXe_Re;
-                            list_Functon.SelectedIndex = 5;
-                            ShowMacroList(Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID, keyIndex, mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
-                        }
-                        catch (Exception ex)
-                        {
-                            MessageBox.Show(ex.Message);
-                        }
-                    }
-                    else if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0xDA)
-                    {
-                        // A failure while reading the DKS data is shown in a message box; the panel
-                        // may be left partly filled.
-                        try
-                        {
-                            Device_SDK.KEY_MAGNETISM_INFO KeyDks = Device_SDK.GetKeyDKSFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, keyIndex);
-                            // Mode 0 fills the MT tab, 2 the TGL tab and 3 the DKS tab. Any other
-                            // mode leaves the panel as it was.
-                            switch (KeyDks.cbDKSMode)
-                            {
-                                // The MT, TGL and DKS controls are all cleared first, so values
-                                // from another key never remain.
-                                case 0:                                  
-                                    ClearTGL();
-                                    ClearMT();
-                                    ClearDKS();
-                                    list_Functon.SelectedIndex = 7;
-                                    btn_Mt1.Tag = KeyDks.MT.MTKey.cbClickFunData.cbFunctionIndex;
-                                    btn_Mt1.Content = FunctionClass.BtnShow[KeyDks.MT.MTKey.cbClickFunData.cbFunctionIndex];
-                                    btn_Mt2.Tag = KeyDks.MT.MTKey.cbPressFunData.cbFunctionIndex;
-                                    btn_Mt2.Content = FunctionClass.BtnShow[KeyDks.MT.MTKey.cbPressFunData.cbFunctionIndex];
-                                    sl_SpanTime.Value = KeyDks.MT.MTKey.wPressTime;
-                                    break;
-                                case 2:
-                                    ClearTGL();
-                                    ClearMT();
-                                    ClearDKS();
-                                    list_Functon.SelectedIndex = 8;
-                                    btn_TGL.Tag = KeyDks.TGL.TGLKey.FunData.cbFunctionIndex;
-                                    btn_TGL.Content = FunctionClass.BtnShow[KeyDks.TGL.TGLKey.FunData.cbFunctionIndex];
-                                    sl_SpanTime_TGL.Value = KeyDks.TGL.TGLKey.wPressTime;
-                                    break;
-                                case 3:
-                                    // This runs before the tab switch to 6 below, so DSKEnabled
-                                    // sees the previously selected tab and only acts if that was
-                                    // 5.
-                                    DSKEnabled();
-                                    ClearDKS();
-                                    ClearTGL();
-                                    ClearMT();
-                                    list_Functon.SelectedIndex = 6;
-                                    rbDKS.IsChecked = true;
-                                    dks1.defaultDKS();
-                                    dks2.defaultDKS();
-                                    dks3.defaultDKS();
-                                    dks4.defaultDKS();
-                                    dks1.Setting(KeyDks.DKS.key1.wStatus);
-                                    dks2.Setting(KeyDks.DKS.key2.wStatus);
-                                    dks3.Setting(KeyDks.DKS.key3.wStatus);
-                                    dks4.Setting(KeyDks.DKS.key4.wStatus);
-                                    // Tag keeps the raw function index, while Content holds its
-                                    // display text.
-                                    btnDKS1.Tag = KeyDks.DKS.key1.cbFunData.cbFunctionIndex;
-                                    btnDKS2.Tag = KeyDks.DKS.key2.cbFunData.cbFunctionIndex;
-                                    btnDKS3.Tag = KeyDks.DKS.key3.cbFunData.cbFunctionIndex;
-                                    btnDKS4.Tag = KeyDks.DKS.key4.cbFunData.cbFunctionIndex;
-                                    btnDKS1.Content = FunctionClass.BtnShow[KeyDks.DKS.key1.cbFunData.cbFunctionIndex];
-                                    btnDKS2.Content = FunctionClass.BtnShow[KeyDks.DKS.key2.cbFunData.cbFunctionIndex];
-                                    btnDKS3.Content = FunctionClass.BtnShow[KeyDks.DKS.key3.cbFunData.cbFunctionIndex];
-                                    btnDKS4.Content = FunctionClass.BtnShow[KeyDks.DKS.key4.cbFunData.cbFunctionIndex];
-                                    unCheck(rbDKS);
-                                    break;
-                            }
-                        }
-                        catch (Exception ex)
-                        {
-                            MessageBox.Show(ex.Message);
-                        }
-                    }
-                    else
-                    {
-                        int index = 0;
-                        // MediaList maps a function index to the category tab that shows it.
-                        if (FunctionClass.MediaList.TryGetValue(mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex, out index))
-                        {
-                            list_Functon.SelectedIndex = index;
-                            // Tags are parsed as hexadecimal when matching against the function
-                            // index.
-                            if (RabMediaList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
-                            {
-                                unCheck(RabMediaList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
-                                RabMediaList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
-                            }
-                            if (RabMouseList.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
-                            {
-                                unCheck(RabMouseList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
-                                RabMouseList.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
-                            }
-                            if (RabLightSetting.Exists(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex))
-                            {
-                                unCheck(RabLightSetting.ToList().Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex));
-                                RabLightSetting.Find(v => Convert.ToByte(v.Tag.ToString(), 16) == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex).IsChecked = true;
-                            }
-                        }
-                        else if (RabKeySetting.ToList().Exists(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()))
-                        {
-                            list_Functon.SelectedIndex = 2;
-                            unCheck(RabKeySetting.ToList().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()));
-                            RabKeySetting.ToList().Find(v => v.Tag.ToString() == mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex.ToString()).IsChecked = true;
-                        }
-                    }
-                    // For keys tagged 0x41 or 0x44, a nonzero cbSocdstate hides every function
-                    // category. Every other key always gets them all back.
-                    if (Convert.ToByte(KeyFunctionList[keyIndex].Tag) == 0x41 || Convert.ToByte(KeyFunctionList[keyIndex].Tag) == 0x44)
-                    {
-                        if (mPROFILE_TYPE.cbSocdstate > 0)
-                        {
-                            lbi_Media.Visibility = Visibility.Collapsed;
-                            lb_Light.Visibility = Visibility.Collapsed;
-                            lbi_KeyBoard.Visibility = Visibility.Collapsed;
-                            lbi_Mouse.Visibility = Visibility.Collapsed;
-                            MacroItem.Visibility = Visibility.Collapsed;
-                            lb_DKS.Visibility = Visibility.Collapsed;
-                            lb_MT.Visibility = Visibility.Collapsed;
-                            lb_TGL.Visibility = Visibility.Collapsed;
-
-                        }
-                        else
-                        {
-                            lbi_Media.Visibility = Visibility.Visible;
-                            lb_Light.Visibility = Visibility.Visible;
-                            lbi_KeyBoard.Visibility = Visibility.Visible;
-                            lbi_Mouse.Visibility = Visibility.Visible;
-                            MacroItem.Visibility = Visibility.Visible;
-                            lb_DKS.Visibility = Visibility.Visible;
-                            lb_MT.Visibility = Visibility.Visible;
-                            lb_TGL.Visibility = Visibility.Visible;
-                        }
-                    }
-                    else
-                    {
-                        lbi_Media.Visibility = Visibility.Visible;
-                        lb_Light.Visibility = Visibility.Visible;
-                        lbi_KeyBoard.Visibility = Visibility.Visible;
-                        lbi_Mouse.Visibility = Visibility.Visible;
-                        MacroItem.Visibility = Visibility.Visible;
-                        lb_DKS.Visibility = Visibility.Visible;
-                        lb_MT.Visibility = Visibility.Visible;
-                        lb_TGL.Visibility = Visibility.Visible;
-                    }
-                }
-                // When the stored function equals the key's own Tag byte, tab 4 is selected. This
-                // runs last and for any selected key, so it overrides the tab chosen above.
-                if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == Convert.ToByte(KeyFunctionList[keyIndex].Tag))
-                {
-                    list_Functon.SelectedIndex = 4;
-                }
-
-
+                case "en":
+                    BoLeft_High.Width = 40;
+                    BoLeft_Low.Width = 40;
+                    break;
+                case "zh-Hans":
+                    BoLeft_High.Width = 20;
+                    BoLeft_Low.Width = 20;
+                    break;
+                default:
+                    BoLeft_High.Width = 40;
+                    BoLeft_Low.Width = 40;
+                    break;
             }
-        }
 
-        private void ClearDKS()
-        {
-            btnDKS1.Tag = null;
-            btnDKS2.Tag = null;
-            btnDKS3.Tag = null;
-            btnDKS4.Tag = null;
-            btnDKS1.Content = null;
-            btnDKS2.Content = null;
-            btnDKS3.Content = null;
-            btnDKS4.Content = null;
-            dks1.defaultDKS();
-            dks2.defaultDKS();
-            dks3.defaultDKS();
-            dks4.defaultDKS();
-            // These are the default DKS distances shown when no data is loaded.
-            tbl_D1.Text = "1.0";
-            tbl_D2.Text = "3.6";
-            tbl_D3.Text = "3.6";
-            tbl_D4.Text = "1.0";
-        }
-        private void ClearMT()
-        {
-            btn_Mt1.Tag = null;
-            btn_Mt2.Tag = null;
-            btn_Mt1.Content = null;
-            btn_Mt2.Content = null;
-            // The label and slider are reset together so both show the same 200 ms.
-            tbl_SpanTime.Text = "200 ms";
-            sl_SpanTime.Value = 200;
-        }
-        private void ClearTGL()
-        {
-            btn_TGL.Tag = null;
-            btn_TGL.Content = null;
-            sl_SpanTime_TGL.Value = 200;
-            tbl_SpanTime_TGL.Text = "200 ms";
-        }
-        private void DSKEnabled()
-        {
-            if (Applybtn != null)
+
+            // Any exception while wiring shows the full exception text and leaves the remaining
+            // controls without their handlers.
+            try
             {
-                if (list_Functon.SelectedIndex == 5)
+                // rbKeyReset and rbMacro are added first. Each function group below appends its
+                // buttons to radiosAll as well.
+                radiosAll.Add(rbKeyReset);
+                radiosAll.Add(rbMacro);
+                rbKeyReset.Click += (s, e) =>
                 {
-                    byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
-                    // A key that already holds 0xDA is let through without checking the DKS count,
-                    // so editing an existing one is not blocked by the limit.
-                    if (mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex == 0xDA)
+                    // With no key picked the click is undone, so no function button stays checked
+                    // without a target.
+                    if (Applybtn != null)
                     {
-                        ControlDKS(keyIndex);
+                        unCheck(s as System.Windows.Controls.RadioButton);
+                        // Reset acts only when the click leaves the button checked.
+                        if ((s as System.Windows.Controls.RadioButton).IsChecked.GetValueOrDefault())
+                        {
+                            // The key index is Applybtn's position in KeyFunctionList. If Applybtn
+                            // is not in the list, FindIndex returns -1 and Convert.ToByte throws.
+                            byte KeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((v => v == Applybtn)));
+                            // Reset sends the key's own tag, which is the default code assigned
+                            // from Normal_KeyBox when the layout was built.
+                            int FuncIndex = Convert.ToInt16(Applybtn.Tag);
+                            if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, KeyIndex, Convert.ToByte(FuncIndex)))
+                            {
+                                // The local profile copy changes only after SetKeyFunction reports
+                                // success, so it mirrors what the device accepted. The first index
+                                // is the layer chosen in list_KeyModel.
+                                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex = Convert.ToByte(FuncIndex);
+                                // Grey #404040 marks a key that is back on its default. Remapped
+                                // keys are painted #f25750 below.
+                                Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#404040"));
+                                Applybtn.ToolTip = null;
+                                lbMacroName.Text = "";
+                                lbMacroName.Tag = null;
+                            }
+                        }
                     }
                     else
                     {
-                        List<RadioButton> list = KeyFunctionList.ToList().FindAll(v => v.ToolTip != null);
-                        dksEnabled.Visibility = Visibility.Collapsed;
-                        if (list.Count > 0)
+                        (s as System.Windows.Controls.RadioButton).IsChecked = false;
+                    }
+                };
+
+                //Function (Apx_LayoutStr)
+                gd_function.Children.Add(Layout_Box.GetLayoutGrid(Layout_Box.Apx_LayoutStr, (this.FindResource("KeyFuntonStyle")) as Style, 0)); KeyFunctionList.Clear();
+                // KeyFunctionList follows the order in which the layout grid lists its buttons.
+                // Each button's position there is the key index that every SetKeyFunction call
+                // below sends.
+                foreach (var item in gd_function.Children)
+                {
+                    if (item is Grid)
+                    {
+                        foreach (var child in ((Grid)item).Children)
                         {
-                            // Only keys whose ToolTip is "DKS" count toward the limit. Keys with a
-                            // null ToolTip were filtered out above, so ToString is never called on
-                            // null here. At DKSCount or more, the dksEnabled panel is shown and
-                            // ControlDKS is not called.
-                            if (list.ToList().FindAll(v => v.ToolTip.ToString() == "DKS").Count >= DKSCount)
+                            if (child is RadioButton)
                             {
-                                dksEnabled.Visibility = Visibility.Visible;
+                                RadioButton box = (RadioButton)child;
+                                box.Click += RadioButton_Click;
+                                // The tag is the key's default function code, looked up by the
+                                // key's label, trimmed ("|\" has a trailing space). Reset writes it back.
+                                box.Tag = Relation_Table.Normal_KeyBox[box.Content.ToString().Trim()];
+                                // 閃燈按鍵不可更改
+                                if (box.Tag.ToString() == "245")
+                                {
+                                    box.IsEnabled = false;
+                                }
+                                // Keeps each button only once, so positions and therefore key
+                                // indexes stay aligned.
+                                if (!KeyFunctionList.Contains(box))
+                                {
+                                    KeyFunctionList.Add(box);
+                                }
+                            }
+                        }
+                    }
+                }
+
+                //LightKeySetting (Apx_LayoutStr)
+                gd_lightKey.Children.Add(Layout_Box.GetLayoutGrid(Layout_Box.Apx_LayoutStr, (this.FindResource("KeyFuntonStyle")) as Style, 0));
+                // This second copy of the layout is only tagged. Its buttons uncheck themselves on
+                // click and are not added to KeyFunctionList.
+                foreach (var item in gd_lightKey.Children)
+                {
+                    if (item is Grid)
+                    {
+                        foreach (var child in ((Grid)item).Children)
+                        {
+                            if (child is RadioButton)
+                            {
+                                RadioButton box = (RadioButton)child;
+                                box.Tag = Relation_Table.Normal_KeyBox[box.Content];
+                                box.Click += (s, e) => { (s as System.Windows.Controls.RadioButton).IsChecked = false; };
+
+                            }
+                        }
+                    }
+                }
+
+                //AdvancedKeySetting (Apx_Cus_LayoutStr)
+                gd_Advanced.Children.Add(Layout_Box.GetLayoutGrid(Layout_Box.Apx_Cus_LayoutStr, (this.FindResource("CheckBoxStyle2")) as Style,1));
+
+                foreach (var item in gd_Advanced.Children)
+                {
+                    if (item is Grid)
+                    {
+                        Grid g = (Grid)item;
+                        // The list is rebuilt for each Grid child. A box's position in it is the
+                        // key index sent to GetKEY_RAPID_TRIGGER_INFO, so the layout order must
+                        // match the device's key order.
+                        KeySettingList.Clear();
+                        foreach (var child in g.Children)
+                        {
+                            if (child is CheckBox)
+                            {
+                                CheckBox box = (CheckBox)child;
+                                // A box may only be checked while ckSetting is on. Otherwise it is
+                                // cleared as soon as it becomes checked.
+                                box.Checked += (s, e) => { if (ckSetting.IsChecked == false) { (s as System.Windows.Controls.CheckBox).IsChecked = false; } };
+                                box.MouseEnter += ((s, e) =>
+                                {
+                                    // Moving onto a box with the left button held selects it too.
+                                    // Dragging across keys therefore selects each one, and the
+                                    // panel ends up showing the last key entered.
+                                    if (e.LeftButton == MouseButtonState.Pressed)
+                                    {
+                                        if (ckSetting.IsChecked.GetValueOrDefault())
+                                        {
+                                            {
+                                                (s as System.Windows.Controls.CheckBox).IsChecked = true;
+                                                int index = (KeySettingList.ToList().FindIndex(v => v == (s as System.Windows.Controls.CheckBox)));
+                                                Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidTriggerInfo = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, Convert.ToByte(index), 0);
+                                                // Raw travel is divided by MakeRtPs and rounded to
+                                                // two places. With MakeRtPs at 20, a raw 37 shows as
+                                                // 1.85.
+                                                cbMakeDistance.Value = Math.Round(RapidTriggerInfo.Data.cbMakePos / MakeRtPs, 2);
+                                                // Bit 0 of cbFlag drives the on/off box and bit 1
+                                                // drives the mode box.
+                                                bool cbOnOff = GetBitInByte(RapidTriggerInfo.Data.cbFlag, 0);
+                                                bool cbSwitchMode = GetBitInByte(RapidTriggerInfo.Data.cbFlag, 1);
+                                                chk_OnOffRt.IsChecked = GetBitInByte(RapidTriggerInfo.Data.cbFlag, 0);
+                                                chk_SwitchRtMode.IsChecked = cbSwitchMode;
+                                                // With rapid trigger off, the three sliders keep
+                                                // whatever values the previously loaded key left in
+                                                // them.
+                                                if (cbOnOff)
+                                                {
+                                                    sld_Bkd.Value = Math.Round(RapidTriggerInfo.Data.cbBreakDistance / MakeRtPs, 2);
+                                                    sld_Mkd.Value = Math.Round(RapidTriggerInfo.Data.cbMakeDistance / MakeRtPs, 2);
+                                                    sld_Trd.Value = Math.Round(RapidTriggerInfo.Data.cbTriggerDistance / MakeRtPs, 2);
+                                                }
+                                                // The tag keeps the displayed actuation value as
+                                                // text.
+                                                KeySettingList.ToList()[index].Tag = cbMakeDistance.Value.ToString();
+                                                // The check box template must define parts named v1,
+                                                // v2 and v2_2. FindName returns null otherwise, and
+                                                // the text assignments below then throw.
+                                                var v1 = KeySettingList.ToList()[index].Template.FindName("v1", KeySettingList.ToList()[index]) as TextBlock;
+                                                var v2 = KeySettingList.ToList()[index].Template.FindName("v2", KeySettingList.ToList()[index]) as TextBlock;
+                                                var v2_2 = KeySettingList.ToList()[index].Template.FindName("v2_2", KeySettingList.ToList()[index]) as TextBlock;
+                                                v1.Text = cbMakeDistance.Value.ToString();
+                                                if (cbOnOff)
+                                                {
+                                                    // With the mode bit set, the make and break
+                                                    // distances and the second tab are shown. Otherwise
+                                                    // the trigger distance and the first tab are shown,
+                                                    // but only when the second tab is showing; if the
+                                                    // first tab already shows, v2 and v2_2 keep their
+                                                    // old text.
+                                                    if (cbSwitchMode)
+                                                    {
+                                                        v2.Text = sld_Mkd.Value.ToString();
+                                                        v2_2.Text = sld_Bkd.Value.ToString();
+                                                        tab_Switch_Mode.SelectedIndex = 1;
+                                                    }
+                                                    else
+                                                    {
+                                                        if (tab_Switch_Mode.SelectedIndex == 1)
+                                                        {
+                                                            v2.Text = sld_Trd.Value.ToString();
+                                                            v2_2.Text = "";
+                                                            tab_Switch_Mode.SelectedIndex = 0;
+                                                        }
+                                                    }
+                                                }
+
+                                            }
+                                        }
+                                    }
+                                });
+                               
+                                // In selection mode this handler toggles the box itself and marks
+                                // the press handled, so the CheckBox's own click toggle does not
+                                // reverse it.
+                                box.PreviewMouseLeftButtonDown += ((s, e) =>
+                                {
+                                    if (ckSetting.IsChecked.GetValueOrDefault())
+                                    {
+                                        // Clearing a selection reads nothing from the device. Only
+                                        // newly selected keys load their values.
+                                        if ((s as System.Windows.Controls.CheckBox).IsChecked.GetValueOrDefault())
+                                        {
+                                            (s as System.Windows.Controls.CheckBox).IsChecked = false;
+                                        }
+                                        else
+                                        {
+                                            (s as System.Windows.Controls.CheckBox).IsChecked = true;
+                                            int index = (KeySettingList.ToList().FindIndex(v => v == (s as System.Windows.Controls.CheckBox)));
+                                            // These are the same read-and-display steps as in the
+                                            // drag handler above and in the branch below, so the
+                                            // three copies must change together.
+                                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidTriggerInfo = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, Convert.ToByte(index), 0);
+                                            cbMakeDistance.Value = Math.Round(RapidTriggerInfo.Data.cbMakePos / MakeRtPs, 2);
+                                            bool cbOnOff = GetBitInByte(RapidTriggerInfo.Data.cbFlag, 0);
+                                            bool cbSwitchMode = GetBitInByte(RapidTriggerInfo.Data.cbFlag, 1);
+                                            chk_OnOffRt.IsChecked = cbOnOff;
+                                            chk_SwitchRtMode.IsChecked = cbSwitchMode;
+                                            if(cbOnOff)
+                                            {
+                                                sld_Bkd.Value = Math.Round(RapidTriggerInfo.Data.cbBreakDistance / MakeRtPs, 2);
+                                                sld_Mkd.Value = Math.Round(RapidTriggerInfo.Data.cbMakeDistance / MakeRtPs, 2);
+                                                sld_Trd.Value = Math.Round(RapidTriggerInfo.Data.cbTriggerDistance / MakeRtPs, 2);
+                                            }
+                                            KeySettingList.ToList()[index].Tag = cbMakeDistance.Value.ToString();
+                                            var v1 = KeySettingList.ToList()[index].Template.FindName("v1", KeySettingList.ToList()[index]) as TextBlock;
+                                            var v2 = KeySettingList.ToList()[index].Template.FindName("v2", KeySettingList.ToList()[index]) as TextBlock;
+                                            var v2_2 = KeySettingList.ToList()[index].Template.FindName("v2_2", KeySettingList.ToList()[index]) as TextBlock;
+                                            v1.Text = cbMakeDistance.Value.ToString();
+                                            if (cbOnOff)
+                                            {
+                                                if (cbSwitchMode)
+                                                {
+                                                    v2.Text = sld_Mkd.Value.ToString();
+                                                    v2_2.Text = sld_Bkd.Value.ToString();
+                                                    tab_Switch_Mode.SelectedIndex = 1;
+                                                }
+                                                else
+                                                {
+                                                    v2.Text = sld_Trd.Value.ToString();
+                                                    v2_2.Text = "";
+                                                    tab_Switch_Mode.SelectedIndex = 0;
+
+                                                }
+                                            }
+                                        }
+                                        e.Handled = true;
+                                    }
+                                    else
+                                    {
+                                        // The outer branch covers both false and null, but only
+                                        // false enters here. With ckSetting indeterminate, the
+                                        // press is left unhandled.
+                                        if (ckSetting.IsChecked == false)
+                                        {
+                                            // ckSetting must be switched on before the box is
+                                            // checked. Otherwise the Checked handler attached
+                                            // above would clear the box again at once.
+                                            ckSetting.IsChecked = true;
+                                            (s as System.Windows.Controls.CheckBox).IsChecked = true;
+                                            int index = (KeySettingList.ToList().FindIndex(v => v == (s as System.Windows.Controls.CheckBox)));
+                                            Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidTriggerInfo = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, Convert.ToByte(index), 0);
+                                            cbMakeDistance.Value = Math.Round(RapidTriggerInfo.Data.cbMakePos / MakeRtPs, 2);
+                                            bool cbOnOff = GetBitInByte(RapidTriggerInfo.Data.cbFlag, 0);
+                                            bool cbSwitchMode = GetBitInByte(RapidTriggerInfo.Data.cbFlag, 1);
+                                            chk_OnOffRt.IsChecked = cbOnOff;
+                                            chk_SwitchRtMode.IsChecked = cbSwitchMode;
+                                            if (cbOnOff)
+                                            {
+                                                sld_Bkd.Value = Math.Round(RapidTriggerInfo.Data.cbBreakDistance / MakeRtPs, 2);
+                                                sld_Mkd.Value = Math.Round(RapidTriggerInfo.Data.cbMakeDistance / MakeRtPs, 2);
+                                                sld_Trd.Value = Math.Round(RapidTriggerInfo.Data.cbTriggerDistance / MakeRtPs, 2);
+                                            }
+                                            KeySettingList.ToList()[index].Tag = cbMakeDistance.Value.ToString();
+                                            var v1 = KeySettingList.ToList()[index].Template.FindName("v1", KeySettingList.ToList()[index]) as TextBlock;
+                                            var v2 = KeySettingList.ToList()[index].Template.FindName("v2", KeySettingList.ToList()[index]) as TextBlock;
+                                            var v2_2 = KeySettingList.ToList()[index].Template.FindName("v2_2", KeySettingList.ToList()[index]) as TextBlock;
+                                            v1.Text = cbMakeDistance.Value.ToString();
+                                            if (cbOnOff)
+                                            {
+                                                if (cbSwitchMode)
+                                                {
+                                                    v2.Text = sld_Mkd.Value.ToString();
+                                                    v2_2.Text = sld_Bkd.Value.ToString();
+                                                    tab_Switch_Mode.SelectedIndex = 1;
+                                                }
+                                                else
+                                                {
+                                                    if (tab_Switch_Mode.SelectedIndex == 1)
+                                                    {
+                                                        v2.Text = sld_Trd.Value.ToString();
+                                                        v2_2.Text = "";
+                                                        tab_Switch_Mode.SelectedIndex = 0;
+                                                    }
+                                                }
+                                            }
+                                            e.Handled = true;
+                                        }
+                                    }
+
+
+                                });
+                                // The box is added after its handlers are attached. They look up
+                                // its index only when an event fires.
+                                KeySettingList.Add(box);
+                            }
+                        }
+                    }
+                }
+
+                foreach (var item in spKeyBoard.Children)
+                {
+                    if (item is WrapPanel)
+                    {
+                        foreach (var child in ((WrapPanel)item).Children)
+                        {
+                            if (child is RadioButton)
+                            {
+                                RadioButton box = child as RadioButton;
+                                RabKeySetting.Add(box);
+                                radiosAll.Add(box);
+                                box.Click += (s, e) =>
+                                {
+                                    if (Applybtn != null)
+                                    {
+                                        //Key Funtion
+
+                                        unCheck(s as System.Windows.Controls.RadioButton);
+                                        byte KeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((v => v == Applybtn)));
+                                        // Keyboard-function tags are parsed as decimal, while the
+                                        // light, mouse and media groups below parse theirs as
+                                        // hexadecimal. A tag "10" means code 10 here but 16 there,
+                                        // and any value above 255 makes Convert.ToByte throw.
+                                        int FuncIndex = Convert.ToByte((s as System.Windows.Controls.RadioButton).Tag.ToString());
+                                        if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, KeyIndex, Convert.ToByte(FuncIndex)))
+                                        {
+                                            mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex = Convert.ToByte(FuncIndex);
+                                            Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#f25750"));
+                                            // Keyboard functions take their tooltip from the
+                                            // button's text. The other groups look the name up by
+                                            // function code.
+                                            Applybtn.ToolTip = (s as System.Windows.Controls.RadioButton).Content.ToString();
+
+                                        }
+                                    }
+                                    else
+                                    {
+                                        (s as System.Windows.Controls.RadioButton).IsChecked = false;
+                                    }
+                                };
+
+                            }
+                        }
+                    }
+                }
+
+                foreach (var item in wpLight.Children)
+                {
+                    if (item is RadioButton)
+                    {
+                        RadioButton box = item as RadioButton;
+                        RabLightSetting.Add(box);
+                        radiosAll.Add(box);
+                        box.Click += (s, e) =>
+                        {
+                            if (Applybtn != null)
+                            {
+                                //Light Setting
+
+                                unCheck(s as System.Windows.Controls.RadioButton);
+
+                                byte KeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((v => v == Applybtn)));
+                                // The tag is hexadecimal here, e.g. "A5" gives function code 165,
+                                // which also indexes GetFunctionName for the tooltip.
+                                int FuncIndex = Convert.ToByte((s as System.Windows.Controls.RadioButton).Tag.ToString(), 16);
+                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, KeyIndex, Convert.ToByte(FuncIndex)))
+                                {
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex = Convert.ToByte(FuncIndex);
+                                    Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#f25750"));
+                                    Applybtn.ToolTip = DeviceUI.Function.FunctionClass.GetFunctionName[FuncIndex];
+                                }
                             }
                             else
                             {
-                                ControlDKS(keyIndex);
+                                (s as System.Windows.Controls.RadioButton).IsChecked = false;
                             }
-                        }
-                        else
-                        {
-                            ControlDKS(keyIndex);
-                        }
+                        };
                     }
                 }
-            }
-        }
-        public void ShowMacroList(MacroUI.MacroAPI.MACRO_DATA_EX MACRO_DATA)
-        {
-            // An empty KeyTable leaves the macro panel untouched, including the loop options and
-            // the selected macro.
-            // The macro shown is the one btnStartMacro_Click writes back with the loop mode.
-            this.MACRO_DATA = MACRO_DATA;
-            if (MACRO_DATA.MacroData.Data.KeyTable.Length != 0)
-            {
-                unCheck(rbMacro);
-                rbMacro.IsChecked = true;
-                labRunCount.Text = "1";
-                Macro macro = new Macro();
-                lbMacroName.Text = BitCalc.GetStrID(MACRO_DATA.MacroData.Head.chName);
-                lbMacroName.Tag = BitCalc.GetStrID(MACRO_DATA.Head.szMacroID);
-                macro.MacroID = lbMacroName.Tag.ToString();
-                macro.Name = lbMacroName.Text;
-                // 0xFE and 0xFF are reserved loop modes. Any other value is the run count itself.
-                if (MACRO_DATA.MacroData.Data.cbFlag == 0xFE)
+                foreach (var item in wpMouse.Children)
                 {
-                    ck1.IsChecked = true;//厂商循环
-                }
-                else if (MACRO_DATA.MacroData.Data.cbFlag == 0xFF)
-                {
-                    ck2.IsChecked = true;////无限循环
-                }
-                else
-                {
-                    ckRunCoun.IsChecked = true;
-                    labRunCount.Text = MACRO_DATA.MacroData.Data.cbFlag.ToString();
-                }
-                // The list is bound before it is filled, so rows appear as they are added.
-                macro.MacroItemList = new ObservableCollection<Macro.MacroUIItem>();
-                lb_Macro.ItemsSource = macro.MacroItemList;
-                for (int i = 0; i < lb_ApplyMacro.Items.Count; i++)
-                {
-                    // Matching is by display name, and the first macro with that name is selected.
-                    if ((lb_ApplyMacro.Items[i] as MacroUI.MacroData).Name == lbMacroName.Text)
+                    if (item is RadioButton)
                     {
-                        lb_ApplyMacro.SelectedIndex = i;
-                        break;
-                    }
-                }
-                for (int i = 0; i < MACRO_DATA.MacroData.Data.KeyTable.Length; i++)
-                {
-                    // Entries with a zero code are skipped entirely, including any delay they
-                    // carry.
-                    if (MACRO_DATA.MacroData.Data.KeyTable[i].cbVkCode > 0)
-                    {
-                        byte cbCode = MACRO_DATA.MacroData.Data.KeyTable[i].cbVkCode;
-                        // The column name is the code in two-digit uppercase hex; for example,
-                        // code 0x1E reads column "CODE_1E" of the first row.
-                        string sCode = cbCode != 0 ? WinSDK.DataTable.Rows[0]["CODE_" + cbCode.ToString("X2")].ToString() : "";
-                        // Bit 15 of the word is the key state and the low 15 bits are the delay in
-                        // 5 ms steps. For example, 0x8014 is a press (bit 15 set) with 0x14 = 20
-                        // steps, so 100 ms. The cast to UInt16 keeps only the low 16 bits, so a
-                        // raw delay above 13107 wraps around.
-                        UInt16 HeigSpanTime = (UInt16)((MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState & 0x7FFF) * 5);
-                        byte cbLowKeyState = (byte)((MACRO_DATA.MacroData.Data.KeyTable[i].wHeigSpanTime_LowKeyState >> 15) & 0x01);
-                        if (cbLowKeyState == 1)
+                        RadioButton box = item as RadioButton;
+                        RabMouseList.Add(box);
+                        radiosAll.Add(box);
+                        box.Click += (s, e) =>
                         {
-                            macro.MacroItemList.Add(new Macro.MacroUIItem
+                            if (Applybtn != null)
                             {
-                                ID = macro.MacroItemList.Count,
-                                ItemAction = "KeyDown",
-                                ItemType = Internationalization.FindString("Utility.Macro.Pressed"),
-                                KeyCode = cbCode,
-                                ItemTxt = sCode,
-                            });
-                            // A delay of 5 ms or less (raw 0 or 1) adds no Delay row, so short
-                            // gaps vanish from the displayed list.
-                            if (HeigSpanTime > 5)
-                            {
-                                macro.MacroItemList.Add(new Macro.MacroUIItem
+                                //Mouse Funtion
+                                unCheck(s as System.Windows.Controls.RadioButton);
+                                byte KeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((v => v == Applybtn)));
+                                // Hexadecimal tag, as in the light group.
+                                int FuncIndex = Convert.ToByte((s as System.Windows.Controls.RadioButton).Tag.ToString(), 16);
+                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, KeyIndex, Convert.ToByte(FuncIndex)))
                                 {
-                                    ID = macro.MacroItemList.Count,
-                                    ItemAction = "Delay",
-                                    ItemType = Internationalization.FindString("Utility.Macro.ms"),
-                                    ItemTxt = HeigSpanTime.ToString(),
-                                    Delay = HeigSpanTime,
-                                });
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex = Convert.ToByte(FuncIndex);
+                                    Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#f25750"));
+                                    Applybtn.ToolTip = DeviceUI.Function.FunctionClass.GetFunctionName[FuncIndex];
+                                }
                             }
-                        }
-                        if (cbLowKeyState == 0)
+                            else
+                            {
+                                (s as System.Windows.Controls.RadioButton).IsChecked = false;
+                            }
+                        };
+                    }
+                }
+                foreach (var item in wpMedia.Children)
+                {
+                    if (item is RadioButton)
+                    {
+                        RadioButton box = item as RadioButton;
+                        RabMediaList.Add(box);
+                        radiosAll.Add(box);
+                        box.Click += (s, e) =>
                         {
-                            macro.MacroItemList.Add(new Macro.MacroUIItem
+                            if (Applybtn != null)
                             {
-                                ID = macro.MacroItemList.Count,
-                                ItemAction = "KeyUp",
-                                ItemType = Internationalization.FindString("Utility.Macro.Released"),
-                                KeyCode = cbCode,
-                                ItemTxt = sCode,
-                            });
-                            if (HeigSpanTime > 5)
-                            {
-                                macro.MacroItemList.Add(new Macro.MacroUIItem
+                                //Media Funtion
+                                unCheck(s as System.Windows.Controls.RadioButton);
+                                byte KeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((v => v == Applybtn)));
+                                // Hexadecimal tag, as in the light group.
+                                int FuncIndex = Convert.ToByte((s as System.Windows.Controls.RadioButton).Tag.ToString(), 16);
+                                if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, list_KeyModel.SelectedIndex, KeyIndex, Convert.ToByte(FuncIndex)))
                                 {
-                                    ID = macro.MacroItemList.Count,
-                                    ItemAction = "Delay",
-                                    ItemType = Internationalization.FindString("Utility.Macro.ms"),
-                                    ItemTxt = HeigSpanTime.ToString(),
-                                    Delay = HeigSpanTime,
-                                });
+                                    mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[KeyIndex].cbFunctionIndex = Convert.ToByte(FuncIndex);
+                                    Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#f25750"));
+                                    Applybtn.ToolTip = DeviceUI.Function.FunctionClass.GetFunctionName[FuncIndex];
+                                }
+                            }
+                            else
+                            {
+                                (s as System.Windows.Controls.RadioButton).IsChecked = false;
+                            }
+                        };
+                    }
+                }
+               
+                //Light Key Setting
+                foreach (var item in lightKey.Children)
+                {
+                    // These buttons uncheck themselves on click and so only display state.
+                    if (item is RadioButton)
+                    {
+                        (item as System.Windows.Controls.RadioButton).Click += (s, e) => { (s as System.Windows.Controls.RadioButton).IsChecked = false; };
+                    }
+                }
+               
+
+                //Key Profile
+
+                btnProfileOut.Click += (s, e) =>
+                {
+                    // Imports a profile file, but only after the Msg dialog returns true. The file
+                    // name without extension becomes the profile name, e.g. "Game.dat" gives
+                    // "Game". Profiles reload only if the import succeeds.
+                    Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
+                    openFileDialog.DefaultExt = ".dat";
+                    openFileDialog.Title = Internationalization.FindString("Utility.Profile.Import");
+                    openFileDialog.Filter = "dat files(.dat)|*.dat"; // Filter files by extension
+                                                                     // Show open file dialog box
+                    bool? result = openFileDialog.ShowDialog();
+                    if (result.GetValueOrDefault())
+                    {
+                        Msg msg = new Msg();
+                        msg.ShowDialog();
+
+                        if (msg.DialogResult.GetValueOrDefault())
+                        {
+                            string fileName = System.IO.Path.GetFileNameWithoutExtension(openFileDialog.FileName);
+                            if (Device_SDK.ImportProfile(mDeviceCLS.DEVICE_ID, openFileDialog.FileName, fileName))
+                            {
+                                InitProfile();
                             }
                         }
                     }
-                }
-            }
+                };
 
-        }
-        private void btnStartMacro_Click(object sender, RoutedEventArgs e)
-        {
-            // The checks run in order, so if several options are checked, the last one wins. If
-            // none is checked, cbFlag keeps its previous value.
-            if (ck1.IsChecked == true)
-            {
-                MACRO_DATA.MacroData.Data.cbFlag = 0xFE;
-            }
-            if (ck2.IsChecked == true)
-            {
-                MACRO_DATA.MacroData.Data.cbFlag = 0xFF;
-            }
-            if (ckRunCoun.IsChecked == true)
-            {
-                // The text must parse as 0..255, or Convert.ToByte throws.
-                MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
-            }
-            byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn));
-            // The local table and the button colour change only after the device accepts the
-            // macro.
-            if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, keyIndex, 0x98, MACRO_DATA))
-            {
-                Applybtn.Background = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#f25750"));
-                mPROFILE_TYPE.KeyTableFN[list_KeyModel.SelectedIndex].KeyTable[keyIndex].cbFunctionIndex = 0x98;
-                MessageBox.Show("修改成功");
-            }
-            else
-            {
-                MessageBox.Show("修改失败");
-            }
-        }
-        private void InitMacro()
-        {
-            macroSDK = new MacroSDK();
-            lb_ApplyMacro.ItemsSource = macroSDK.Get_MACRO_DATA_EX_All();
-        }
-        #endregion
-        public void InitControl()
-        {
-            // All tab items start hidden, and other code must make the needed ones visible.
-            foreach (object tabObject in tabFunction_Icon.Items)
-            {
-                TabItem item = tabObject as TabItem;
-                if (item != null)
+                //Export
+                btnProfileIn.Click += (s, e) =>
                 {
-                    item.Visibility = Visibility.Collapsed;
-                }
-            }
-            foreach (object tabObject in tab_Switch_Mode.Items)
-            {
-                TabItem item = tabObject as TabItem;
-                if (item != null)
-                {
-                    item.Visibility = Visibility.Collapsed;
-                }
-            }
-            // The comparison is exact and case-sensitive, so only "True" enables the option.
-            if (Config_Common.Get_KeyValue("FWProgram") == "True")
-            {
-                lbShow.Visibility = Visibility.Visible;
-            }
-            else
-            {
-                lbShow.Visibility = Visibility.Collapsed;
-            }
-            if (Config_Common.Get_KeyValue("Macro_Flag") == "True")
-            {
-                MacroItem.Visibility = Visibility.Visible;
-            }
-            else
-            {
-                MacroItem.Visibility = Visibility.Collapsed;
-            }
-
-            List<CheckBox> keyList = AdvancedKeyList;
-            for (int i = 0; i < keyList.Count; i++)
-            {
-                Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidShow = Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i] = RapidShow.Data;
-
-                // The mode is the key's flag byte (bit 0 on, bit 1 mode, bit 2 always set).
-                byte cbMode = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag;
-                // Raw bytes are divided by MakeRtPs and rounded to two decimals. With a divisor of
-                // 10, for example, a raw 36 shows as 3.6.
-                double s1 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos) / MakeRtPs, 2);
-                double s2 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance) / MakeRtPs, 2);
-                double s3 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance) / MakeRtPs, 2);
-                double s4 = Math.Round((double)(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance) / MakeRtPs, 2);
-                keyList[i].Tag = s1.ToString();
-
-                // The template must be applied before FindName, or the named parts are not created
-                // yet and come back null.
-                keyList[i].ApplyTemplate();
-                var txtBox = keyList[i].Template.FindName("v1", keyList[i]) as TextBlock;
-                var txt_V2 = keyList[i].Template.FindName("v2", keyList[i]) as TextBlock;
-                var txt_V2_one = keyList[i].Template.FindName("v2_2", keyList[i]) as TextBlock;
-
-                // Only v1 is checked for null, so v2 and v2_2 must exist in the same template.
-                if (txtBox != null)
-                {
-
-                    txtBox.Text = s1.ToString();
-                    // Mode 0x05 shows only the trigger distance. Mode 0x07 shows make and break
-                    // distances. Any other mode leaves v2 and v2_2 with their earlier text.
-                    if (cbMode == 0x05)
+                    // The profile box text is both the suggested file name and the name of the
+                    // profile exported. The result of ExportProfile is not checked.
+                    string currentName = comPofile.Text;
+                    SaveFileDialog saveFileDialog = new SaveFileDialog();
+                    saveFileDialog.Title = Internationalization.FindString("Utility.Profile.Export");
+                    saveFileDialog.RestoreDirectory = true;
+                    saveFileDialog.FileName = currentName;
+                    saveFileDialog.Filter = "dat files (*.dat)|*.dat"; // Filter files by extension
+                    bool? result = saveFileDialog.ShowDialog();
+                    if (result.GetValueOrDefault())
                     {
-                        txt_V2.Text = s2.ToString();
-                        txt_V2_one.Text = "";
+                        Device_SDK.ExportProfile(mDeviceCLS.DEVICE_ID, saveFileDialog.FileName, currentName);
                     }
-                    if (cbMode == 0x07)
-                    {
-                        txt_V2.Text = s3.ToString();
+                };
 
-                        txt_V2_one.Text = s4.ToString();
-                    }
+                // Clicking any of c1 to c7 into the checked state calls LightSetting.
+                LabelsList.Add(c1);
+                LabelsList.Add(c2);
+                LabelsList.Add(c3);
+                LabelsList.Add(c4);
+                LabelsList.Add(c5);
+                LabelsList.Add(c6);
+                LabelsList.Add(c7);
+                foreach (System.Windows.Controls.RadioButton tabitem in LabelsList)
+                {
+                    tabitem.Click += (s, e) => { if ((s as System.Windows.Controls.RadioButton).IsChecked.GetValueOrDefault()) { LightSetting(); } };
                 }
-            }
-
-        }
-        private void ucDeviceUI_Loaded(object sender, RoutedEventArgs e)
-        {
-            try
-            {
-                InitControl();
-                InitMacro();
-                Application.Current.MainWindow.DpiChanged -= MainWindow_DpiChanged;
-                Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
-                System.Windows.Media.Imaging.BitmapSource ser = (System.Windows.Media.Imaging.BitmapSource)ii.Source;
-                System.Drawing.Bitmap a = new System.Drawing.Bitmap(ser.PixelWidth, ser.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
-                System.Drawing.Imaging.BitmapData bitmapData = a.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, a.Size), System.Drawing.Imaging.ImageLockMode.WriteOnly, a.PixelFormat);
-                // Int32Rect.Empty copies the whole image into a buffer of Height * Stride bytes.
-                // The bytes are copied as-is, so the layout matches only when the source is 32
-                // bits per pixel.
-                ser.CopyPixels(Int32Rect.Empty, bitmapData.Scan0, bitmapData.Height * bitmapData.Stride, bitmapData.Stride);
-                // The bits must be unlocked before the bitmap is stored in Map and used.
-                a.UnlockBits(bitmapData);
-                Map = a;
-                
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show("LoadMap:" + ex.ToString());
+
+                // Shows ex.ToString(), so the message includes the stack trace.
+                MessageBox.Show(ex.ToString());
             }
-        }
 
 
-
-
-
-
-        private void edit_Click(object sender, RoutedEventArgs e)
-        {
-            Button button = sender as Button;
-            // Edit and delete share this handler. The button Name picks the action, and Tag holds
-            // the profile name.
-            if (button.Name == "edit")
-            {
-                EditProfileName editProfileName = new EditProfileName(comPofile, mDeviceCLS.DEVICE_ID, button.Tag.ToString(), (ObservableCollection<ProfileName>)comPofile.ItemsSource)
-                {
-                    Owner = System.Windows.Application.Current.MainWindow
-                };
-                editProfileName.ShowDialog();
-            }
-            else
-            {
-                // The profile currently selected cannot be deleted.
-                if ((comPofile.SelectedItem as ProfileName).Name != button.Tag.ToString())
-                {
-                    ObservableCollection<ProfileName> profileNames = (ObservableCollection<ProfileName>)comPofile.ItemsSource;
-                    var cur = profileNames.ToList().Find(v => v.Name == button.Tag.ToString());
-                    // The entry is removed from the list only when the device deletes it.
-                    if (Device_SDK.DeleteProfile(mDeviceCLS.DEVICE_ID, button.Tag.ToString())) profileNames.Remove(cur);
-                }
-                else
-                {
-                    var box = new MsgBox(Internationalization.FindString("Utility.Profile.NoCanTitile"));
-                    box.ShowDialog();
-                }
-
-            }
 
         }
-
-
-        private void Button_Click(object sender, RoutedEventArgs e)
-        {
-            ObservableCollection<ProfileName> profileNames = (ObservableCollection<ProfileName>)comPofile.ItemsSource;
-            // Names are tried from 1 to 100 using the localized format, and the first ConventName
-            // not already present wins. If all 100 exist, nothing is added.
-            for (int i = 1; i <= 100; i++)
-            {
-                string ProfileNameNew = string.Format(Internationalization.FindString("Utility.Profile.Profile"), i);
-
-                if (profileNames.ToList().Exists(v => v.ConventName == ProfileNameNew) == false)
-                {
-                    int index = 0;
-                    // The new profile takes the lowest Index in 0..99 that is not in use. If all
-                    // are taken, index stays 0.
-                    for (int k = 0; k < 100; k++)
-                    {
-                        if (profileNames.ToList().Exists(v => v.Index == k) == false)
-                        {
-                            index = k;
-                            break;
-                        }
-                    }
-                    ProfileName profileName = new ProfileName()
-                    {
-                        Index = index,
-                        Name = ProfileNameNew,
-                        ConventName = ProfileNameNew,
-                        Add = Visibility.Collapsed,
-                        ShowTxt = Visibility.Visible,
-                        Edit = Visibility.Visible,
-                        Delete = Visibility.Visible,
-                    };
-                    // The device is asked first. On failure the loop stops and the list is left
-                    // unchanged.
-                    if (Device_SDK.AddProfile(mDeviceCLS.DEVICE_ID, profileName.Name) == false)
-                    {
-                        break;
-                    }
-                    // Inserting at Count - 1 keeps the existing last entry at the end of the list.
-                    // The list must therefore hold at least one item, or the index is -1 and
-                    // Insert throws.
-                    profileNames.Insert(profileNames.Count - 1, profileName);
-                    comPofile.ItemsSource = profileNames;
-                    break;
-                }
-            }
-        }
-
-
-
-
-
-        private void cbMakeDistance_MouseEnter_Old(object sender, MouseEventArgs e)
-        {
-            // This only applies while ckSetting is unchecked. Layers other than Normal and
-            // Function do nothing.
-            if (ckSetting.IsChecked == false)
-            {
-                switch (DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER)
-                {
-                    case (byte)Device_SDK.KeyBoardAdvanced.Normal:
-                        for (int i = 0; i < KeySettingList.Count; i++)
-                        {
-                            DeviceUI.SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidShow = DeviceUI.SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            // Tag receives the raw byte here, not the scaled distance, and every
-                            // key is disabled.
-                            KeySettingList[i].Tag = RapidShow.Data.cbMakeDistance;
-                            KeySettingList[i].IsEnabled = false;
-                        }
-                        break;
-                    case (byte)Device_SDK.KeyBoardAdvanced.Function:
-                        for (int i = 0; i < KeySettingList_Fn.Count; i++)
-                        {
-                            DeviceUI.SDK.Device_SDK.RAPID_TRIGGER_TRANSLATE_INFO RapidShow = DeviceUI.SDK.Device_SDK.GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, (byte)i, DeviceUI.SDK.Device_SDK.KEYBOARD_ADVANCED_LAYER);
-                            KeySettingList_Fn[i].Tag = RapidShow.Data.cbMakeDistance;
-                            KeySettingList_Fn[i].IsEnabled = false;
-                        }
-                        break;
-                }
-            }
-        }
-
-
     }
-
-
-
 }

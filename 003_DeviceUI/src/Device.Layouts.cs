@@ -52,11 +52,11 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj2 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj2 is RadioButton)
+                        if (child is RadioButton)
                         {
-                            RadioButton btnElement = obj2 as RadioButton;
+                            RadioButton btnElement = child as RadioButton;
                             btnElement.Click += RadioButton_Click;
                             btnElement.Tag = Relation_Table.Normal_KeyBox[btnElement.Content];
                             // A failure while resolving one key is ignored, so the remaining keys
@@ -101,11 +101,11 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj2 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj2 is RadioButton)
+                        if (child is RadioButton)
                         {
-                            RadioButton btnElement = obj2 as RadioButton;
+                            RadioButton btnElement = child as RadioButton;
                             btnElement.Click += RadioButton_Click;
                             btnElement.Tag = Relation_Table.Fn_KeyBox[btnElement.Content];
                             btnElement.ToolTip = btnElement.Content;
@@ -154,12 +154,12 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj3 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj3 is CheckBox)
+                        if (child is CheckBox)
                         {
 
-                            CheckBox btnM = (CheckBox)obj3;
+                            CheckBox btnM = (CheckBox)child;
                             // Keys can only be ticked while setting mode (ckSetting) is on. Any
                             // other check is undone at once.
                             btnM.Checked += delegate (object s, RoutedEventArgs e)
@@ -260,12 +260,12 @@ namespace DeviceUI
             {
                 if (obj is Grid)
                 {
-                    foreach (object obj4 in ((Grid)obj).Children)
+                    foreach (object child in ((Grid)obj).Children)
                     {
-                        if (obj4 is CheckBox)
+                        if (child is CheckBox)
                         {
 
-                            CheckBox btnM = (CheckBox)obj4;
+                            CheckBox btnM = (CheckBox)child;
                             btnM.Checked += delegate (object s, RoutedEventArgs e)
                             {
                                 if (this.ckSetting.IsChecked == false)
@@ -604,20 +604,20 @@ namespace DeviceUI
         private void tbl_ReCover(object sender, RoutedEventArgs e)
         {
             System.Windows.Controls.Button tbl = sender as System.Windows.Controls.Button;
-            ConverProfile changePorfile = new ConverProfile();
-            if (changePorfile.ShowDialog() == true)
+            CoverProfile dialog = new CoverProfile();
+            if (dialog.ShowDialog() == true)
             {
                 // A Profile_Index of 0 or less means nothing was picked, and no device call is
                 // made. The button's Tag supplies the source profile, the onboard one under the
                 // daemon's name.
                 string source = tbl.Tag.ToString() == Internationalization.FindString("Utility.Profile.Onboard") ? "板载配置" : tbl.Tag.ToString();
-                if (changePorfile.Profile_Index > 0 && Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + changePorfile.Profile_Index.ToString(), source))
+                if (dialog.Profile_Index > 0 && Device_SDK.CoverProfile(mDeviceCLS.DEVICE_ID, "Profile " + dialog.Profile_Index.ToString(), source))
                 {
                     // check if exporting the selected profile
                     int tmpIdx = this.comPofile.SelectedIndex;
                     // comPofile.SelectedIndex is 0-based while Profile_Index is 1-based, hence the
                     // +1.
-                    if (changePorfile.Profile_Index == this.comPofile.SelectedIndex + 1)
+                    if (dialog.Profile_Index == this.comPofile.SelectedIndex + 1)
                     {
                         // Setting the same index again raises no SelectionChanged. Clearing it to
                         // -1 and restoring it makes the page reload the profile that was just

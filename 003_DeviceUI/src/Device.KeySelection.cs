@@ -246,15 +246,15 @@ namespace DeviceUI
         {
             // Only 0x01 counts as on, and any other byte shows the switch as off.
             ckSwitchLight.IsChecked = mPROFILE_TYPE.LightInfo.cbLightOn == 0x01 ? true : false;
-            for (int SIndex = 0; SIndex < LabelsList.Count; SIndex++)
+            for (int i = 0; i < LabelsList.Count; i++)
             {
                 // Alpha is always forced to 0xff. LedColor must hold at least as many entries as
                 // LabelsList.
-                LabelsList[SIndex].Background = new SolidColorBrush(
+                LabelsList[i].Background = new SolidColorBrush(
                     Color.FromArgb(0xff,
-                    mPROFILE_TYPE.LightInfo.LedColor[SIndex].cbRed,
-                    mPROFILE_TYPE.LightInfo.LedColor[SIndex].cbGreen,
-                    mPROFILE_TYPE.LightInfo.LedColor[SIndex].cbBlue));
+                    mPROFILE_TYPE.LightInfo.LedColor[i].cbRed,
+                    mPROFILE_TYPE.LightInfo.LedColor[i].cbGreen,
+                    mPROFILE_TYPE.LightInfo.LedColor[i].cbBlue));
             }
             // A label whose Tag equals the stored colour index must exist. If none matches, temp
             // is null and setting IsChecked throws.
@@ -286,14 +286,14 @@ namespace DeviceUI
             string TempColorIndex = LabelsList.Find(v => v.IsChecked == true)?.Tag.ToString();
             if (TempColorIndex != null) { mPROFILE_TYPE.LightInfo.cbCurrentledColorIndexe = Convert.ToByte(TempColorIndex); }
 
-            for (int IO = 0; IO < LabelsList.Count; IO++)
+            for (int i = 0; i < LabelsList.Count; i++)
             {
                 // Every label background must be a SolidColorBrush. Only R, G and B are stored, so
                 // alpha is dropped.
-                SolidColorBrush TempBrush = (SolidColorBrush)LabelsList[IO].Background;
-                mPROFILE_TYPE.LightInfo.LedColor[IO].cbRed = TempBrush.Color.R;
-                mPROFILE_TYPE.LightInfo.LedColor[IO].cbGreen = TempBrush.Color.G;
-                mPROFILE_TYPE.LightInfo.LedColor[IO].cbBlue = TempBrush.Color.B;
+                SolidColorBrush TempBrush = (SolidColorBrush)LabelsList[i].Background;
+                mPROFILE_TYPE.LightInfo.LedColor[i].cbRed = TempBrush.Color.R;
+                mPROFILE_TYPE.LightInfo.LedColor[i].cbGreen = TempBrush.Color.G;
+                mPROFILE_TYPE.LightInfo.LedColor[i].cbBlue = TempBrush.Color.B;
             }
 
             // The whole profile is sent, so any pending edits elsewhere in mPROFILE_TYPE go out
@@ -365,9 +365,9 @@ namespace DeviceUI
                                 break;
                             case 3://DKS
                                 {
-                                    // DSKEnabled runs before the clears, so the clears act on the
+                                    // EnableDKS runs before the clears, so the clears act on the
                                     // enabled DKS controls.
-                                    DSKEnabled();
+                                    EnableDKS();
                                     ClearDKS();
                                     ClearTGL();
                                     ClearMT();

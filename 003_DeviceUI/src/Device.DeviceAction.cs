@@ -38,7 +38,7 @@ namespace DeviceUI
         /// </summary>
         public void InitcbMakeDistance()
         {
-            double a = 1.2;
+            double makeDistance = 1.2;
             cbMakeDistance.Value = 1.2;
             sld_Trd.Value = 0.4;
             sld_Mkd.Value = 0.4;
@@ -49,7 +49,7 @@ namespace DeviceUI
             for (int i = 0; i < KeySettingList.Count; i++)
             {
                 this.KeySettingList[i].IsChecked = false;
-                this.KeySettingList[i].Tag = a.ToString();
+                this.KeySettingList[i].Tag = makeDistance.ToString();
                 // ApplyTemplate must run before FindName, or the template parts do not exist yet
                 // and every lookup returns null.
                 this.KeySettingList[i].ApplyTemplate();
@@ -62,7 +62,7 @@ namespace DeviceUI
                 // because they come from the same template.
                 if (t1 != null)
                 {
-                    t1.Text = a.ToString();
+                    t1.Text = makeDistance.ToString();
                     t2.Text = "";
                     t2_2.Text = "";
                 }
@@ -230,7 +230,7 @@ namespace DeviceUI
         #region 初化设备 ( 错误提示)
         /// <summary>
         /// Opens the device and loads its profiles, shows its name, then checks for a firmware
-        /// update. The return value is bFlag, which InitProfle sets only after the profile list has
+        /// update. The return value is profilesLoaded, which InitProfile sets only after the profile list has
         /// loaded.
         /// </summary>
         public bool OnDeviceArrival(string strDevicePath)
@@ -245,7 +245,7 @@ namespace DeviceUI
             {
                 throw ex;
             }
-            return bFlag;
+            return profilesLoaded;
         }
         #endregion
         /// <summary>
@@ -295,7 +295,7 @@ namespace DeviceUI
             // previous contents.
             if (DeviceApi_OpenDevice(new StringBuilder(mDeviceCLS.DEVICE_ID), _lpfnDeviceDataProc))
             {
-                InitProfle();
+                InitProfile();
             }
         }
 
@@ -308,7 +308,7 @@ namespace DeviceUI
             DeviceVer = GetFirmwareVersion(mDeviceCLS.DEVICE_ID, ref strFWVer);
             txbDeviceVer.Text = String.Format(Internationalization.FindString("Utility.FW.Version"), strFWVer);
         }
-        private void InitProfle()
+        private void InitProfile()
         {
             try
             {
@@ -321,10 +321,10 @@ namespace DeviceUI
                 this.comPofile.ItemsSource = this.ProfileList;
                 string CurrentPro = GetCurrentProfile(mDeviceCLS.DEVICE_ID);
                 CurrentPro = FindOnBoard(CurrentPro);
-                // bFlag is set before the index is assigned, so this selection goes through
+                // profilesLoaded is set before the index is assigned, so this selection goes through
                 // comPofile_SelectionChanged and loads the profile. If no name matches, FindIndex
                 // returns -1 and nothing is selected.
-                bFlag = true;
+                profilesLoaded = true;
                 this.comPofile.SelectedIndex = this.ProfileList.ToList().FindIndex(v => v.Name == CurrentPro);
                 ReCheckRt();
             }
@@ -400,7 +400,7 @@ namespace DeviceUI
                         {
                             // The color number is used directly as an index into LabelsList, so it
                             // must be below LabelsList.Count.
-                            setttingColorGrid(managedArray[3]);
+                            settingColorGrid(managedArray[3]);
                         }
                         break;
                     case 0x96://设置灯亮度
@@ -467,7 +467,7 @@ namespace DeviceUI
             }
             );
         }
-        public void setttingColorGrid(int index)
+        public void settingColorGrid(int index)
         {
             // Checking a swatch is what marks it as the active color. DragDelta later paints the
             // checked swatch.
@@ -702,9 +702,9 @@ namespace DeviceUI
 
         private void comPofile_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // bFlag stays false until InitProfle has filled the list. Before that, selection
+            // profilesLoaded stays false until InitProfile has filled the list. Before that, selection
             // changes are not sent to the device.
-            if (comPofile.SelectedItem != null && bFlag && comPofile.SelectedIndex != -1)
+            if (comPofile.SelectedItem != null && profilesLoaded && comPofile.SelectedIndex != -1)
             {
                 // The profile is switched on the device first. The local views are reloaded only
                 // if the device accepts the switch.
