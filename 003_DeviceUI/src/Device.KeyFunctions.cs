@@ -540,7 +540,7 @@ namespace DeviceUI
                 // The mode is the key's flag byte, as ShowDistance reads it.
                 byte cbFlag = mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag;
                 // Raw distances are divided by MakeRtPs and rounded to 2 decimals for display.
-                double result0 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbFlag / MakeRtPs, 2);
+                double result0 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakePos / MakeRtPs, 2);
                 double result1 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbTriggerDistance / MakeRtPs, 2);
                 double result2 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbMakeDistance / MakeRtPs, 2);
                 double result3 = Math.Round(mPROFILE_TYPE.RapidTriggerTable.RapidTriggerTable[i].cbBreakDistance / MakeRtPs, 2);
