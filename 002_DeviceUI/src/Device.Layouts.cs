@@ -399,17 +399,17 @@ namespace DeviceUI
         private void btnMT_Save_Click(object sender, RoutedEventArgs e)
         {
             ConvertNumberToByteArray(Convert.ToUInt16(sl_SpanTime.Value), 2);
-            Device_SDK.KEY_MAGNETISM_INFO _RT = new Device_SDK.KEY_MAGNETISM_INFO();
-            _RT.cbDKSMode = 0;
-            _RT.MT.MTKey.cbMakePos = 10;
-            _RT.MT.MTKey.cbBreakPos = 10;
+            Device_SDK.KEY_MAGNETISM_INFO magnet = new Device_SDK.KEY_MAGNETISM_INFO();
+            magnet.cbDKSMode = 0;
+            magnet.MT.MTKey.cbMakePos = 10;
+            magnet.MT.MTKey.cbBreakPos = 10;
             // Convert.ToUInt16 throws if the slider value is outside 0..65535.
-            _RT.MT.MTKey.wPressTime = Convert.ToUInt16(sl_SpanTime.Value);
-            _RT.MT.MTKey.cbClickFunData.cbFunctionIndex = Convert.ToByte(btn_Mt1.Tag);
-            _RT.MT.MTKey.cbPressFunData.cbFunctionIndex = Convert.ToByte(btn_Mt2.Tag);
+            magnet.MT.MTKey.wPressTime = Convert.ToUInt16(sl_SpanTime.Value);
+            magnet.MT.MTKey.cbClickFunData.cbFunctionIndex = Convert.ToByte(btn_Mt1.Tag);
+            magnet.MT.MTKey.cbPressFunData.cbFunctionIndex = Convert.ToByte(btn_Mt2.Tag);
             // The Applybtn null test comes first, so no key lookup runs when no key is selected.
             // The key index is the button's position in KeyFunctionList.
-            if (Applybtn != null && Device_SDK.SetDKS(_RT, list_KeyModel.SelectedIndex, mDeviceCLS.DEVICE_ID, Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn)), 218))
+            if (Applybtn != null && Device_SDK.SetDKS(magnet, list_KeyModel.SelectedIndex, mDeviceCLS.DEVICE_ID, Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn)), 218))
             {
                 KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].ToolTip = "Hold Tap";
                 KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#f25750"));
@@ -445,13 +445,13 @@ namespace DeviceUI
         {
 
             ConvertNumberToByteArray(200, 2);
-            Device_SDK.KEY_MAGNETISM_INFO _RT = new Device_SDK.KEY_MAGNETISM_INFO();
-            _RT.cbDKSMode = 2;
-            _RT.TGL.TGLKey.cbMakePos = 10;
-            _RT.TGL.TGLKey.cbBreakPos = 10;
-            _RT.TGL.TGLKey.wPressTime = Convert.ToUInt16(sl_SpanTime_TGL.Value);
-            _RT.TGL.TGLKey.FunData.cbFunctionIndex = Convert.ToByte(btn_TGL.Tag);
-            if (Applybtn != null && Device_SDK.SetDKS(_RT, list_KeyModel.SelectedIndex, mDeviceCLS.DEVICE_ID, Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn)), 218))
+            Device_SDK.KEY_MAGNETISM_INFO magnet = new Device_SDK.KEY_MAGNETISM_INFO();
+            magnet.cbDKSMode = 2;
+            magnet.TGL.TGLKey.cbMakePos = 10;
+            magnet.TGL.TGLKey.cbBreakPos = 10;
+            magnet.TGL.TGLKey.wPressTime = Convert.ToUInt16(sl_SpanTime_TGL.Value);
+            magnet.TGL.TGLKey.FunData.cbFunctionIndex = Convert.ToByte(btn_TGL.Tag);
+            if (Applybtn != null && Device_SDK.SetDKS(magnet, list_KeyModel.SelectedIndex, mDeviceCLS.DEVICE_ID, Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => v == Applybtn)), 218))
             {
                 KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].ToolTip = "TGL";
                 KeyFunctionList[KeyFunctionList.ToList().FindIndex(v => v == Applybtn)].Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#f25750"));
