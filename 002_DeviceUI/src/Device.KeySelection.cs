@@ -486,10 +486,10 @@ namespace DeviceUI
 
                                     // Trigger positions are stored in twentieths, so a raw value
                                     // of 30 shows as 1.5.
-                                    tbl_D1.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos0 / 20d), 2).ToString();
-                                    tbl_D2.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos1 / 20d), 2).ToString();
-                                    tbl_D3.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos2 / 20d), 2).ToString();
-                                    tbl_D4.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos3 / 20d), 2).ToString();
+                                    tbl_D1.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos0 / MakeRtPs), 2).ToString();
+                                    tbl_D2.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos1 / MakeRtPs), 2).ToString();
+                                    tbl_D3.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos2 / MakeRtPs), 2).ToString();
+                                    tbl_D4.Text = Math.Round(Convert.ToDouble(keyInfo.DKS.cbTriggerPos3 / MakeRtPs), 2).ToString();
 
                                     //板機狀態
                                     dks1.Setting(keyInfo.DKS.key1.wStatus);

@@ -379,10 +379,10 @@ namespace DeviceUI
                                     dks4.defaultDKS();
                                     // Stored trigger positions are in twentieths, so a raw value
                                     // of 30 is shown as 1.5.
-                                    tbl_D1.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos0 / 20.0)), 2).ToString();
-                                    tbl_D2.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos1 / 20.0)), 2).ToString();
-                                    tbl_D3.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos2 / 20.0)), 2).ToString();
-                                    tbl_D4.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos3 / 20.0)), 2).ToString();
+                                    tbl_D1.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos0 / MakeRtPs)), 2).ToString();
+                                    tbl_D2.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos1 / MakeRtPs)), 2).ToString();
+                                    tbl_D3.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos2 / MakeRtPs)), 2).ToString();
+                                    tbl_D4.Text = Math.Round((Convert.ToDouble(tempDKS.DKS.cbTriggerPos3 / MakeRtPs)), 2).ToString();
                                     dks1.Setting(tempDKS.DKS.key1.wStatus);
                                     dks2.Setting(tempDKS.DKS.key2.wStatus);
                                     dks3.Setting(tempDKS.DKS.key3.wStatus);

@@ -617,12 +617,12 @@ namespace DeviceUI
                 dks2.calcValue();
                 dks3.calcValue();
                 dks4.calcValue();
-                // Stage text is multiplied by 20 and cut to a byte. For example, "1.5" becomes 30,
+                // Stage text is multiplied by MakeRtPs (20) and cut to a byte. For example, "1.5" becomes 30,
                 // and values above 12.75 wrap around. Text that is not numeric throws.
-                byte tri1 = (byte)(Convert.ToDouble(tbl_D1.Text) * 20);
-                byte tri2 = (byte)(Convert.ToDouble(tbl_D2.Text) * 20);
-                byte tri3 = (byte)(Convert.ToDouble(tbl_D3.Text) * 20);
-                byte tri4 = (byte)(Convert.ToDouble(tbl_D4.Text) * 20);
+                byte tri1 = (byte)(Convert.ToDouble(tbl_D1.Text) * MakeRtPs);
+                byte tri2 = (byte)(Convert.ToDouble(tbl_D2.Text) * MakeRtPs);
+                byte tri3 = (byte)(Convert.ToDouble(tbl_D3.Text) * MakeRtPs);
+                byte tri4 = (byte)(Convert.ToDouble(tbl_D4.Text) * MakeRtPs);
                 KEY_MAGNETISM_INFO magnet = new KEY_MAGNETISM_INFO();
                 magnet.cbDKSMode = 3;
                 magnet.DKS.cbTriggerPos0 = tri1;
