@@ -54,7 +54,6 @@ namespace DeviceUI
                 // and every lookup returns null.
                 this.KeySettingList[i].ApplyTemplate();
                 TextBlock t1 = (KeySettingList[i].Template.FindName("v1", this.KeySettingList[i])) as TextBlock;
-                TextBlock t1_2 = (KeySettingList[i].Template.FindName("v1_2", this.KeySettingList[i])) as TextBlock;
                 TextBlock t2 = (KeySettingList[i].Template.FindName("v2", this.KeySettingList[i])) as TextBlock;
                 TextBlock t2_2 = (KeySettingList[i].Template.FindName("v2_2", this.KeySettingList[i])) as TextBlock;
 

@@ -549,7 +549,6 @@ namespace DeviceUI
                 // exist yet and FindName returns null.
                 keyList[i].ApplyTemplate();
                 TextBlock vTxt = keyList[i].Template.FindName("v1", keyList[i]) as TextBlock;
-                TextBlock v1_2Txt = keyList[i].Template.FindName("v1_2", keyList[i]) as TextBlock;
                 TextBlock v2Txt = keyList[i].Template.FindName("v2", keyList[i]) as TextBlock;
                 TextBlock v2_2Txt = keyList[i].Template.FindName("v2_2", keyList[i]) as TextBlock;
                 // Only vTxt is null-checked. v2Txt and v2_2Txt are assumed to exist whenever v1

@@ -428,11 +428,9 @@ namespace DeviceUI {
 
                                 item.Tag = Math.Round(cbMakeDistance.Value, 2);
 
-                                // Only v1Txt, v2Txt and v2_2Txt get written. The as-cast returns
-                                // null when the template lacks a part, and then the Text
-                                // assignment throws.
+                                // The as-cast returns null when the template lacks a part, and
+                                // then the Text assignment throws.
                                 TextBlock v1Txt = item.Template.FindName("v1", item) as TextBlock;
-                                TextBlock v1_2Txt = item.Template.FindName("v1_2", item) as TextBlock;
                                 TextBlock v2Txt = item.Template.FindName("v2", item) as TextBlock;
                                 TextBlock v2_2Txt = item.Template.FindName("v2_2", item) as TextBlock;
 
@@ -542,7 +540,6 @@ namespace DeviceUI {
                             checkedList[i].Tag = Math.Round(cbMakeDistance.Value, 2);
 
                             TextBlock v1Txt = checkedList[i].Template.FindName("v1", checkedList[i]) as TextBlock;
-                            TextBlock v1_2Txt = checkedList[i].Template.FindName("v1_2", checkedList[i]) as TextBlock;
                             TextBlock v2Txt = checkedList[i].Template.FindName("v2", checkedList[i]) as TextBlock;
                             TextBlock v2_2Txt = checkedList[i].Template.FindName("v2_2", checkedList[i]) as TextBlock;
 

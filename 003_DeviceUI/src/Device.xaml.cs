@@ -356,7 +356,6 @@ namespace DeviceUI
                                             // matching what its face shows in v1.
                                             KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
                                             TextBlock Text1 = KeySettingList[index].Template.FindName("v1", KeySettingList[index]) as TextBlock;
-                                            TextBlock Text1_2 = KeySettingList[index].Template.FindName("v1_2", KeySettingList[index]) as TextBlock;
                                             TextBlock Text2 = KeySettingList[index].Template.FindName("v2", KeySettingList[index]) as TextBlock;
                                             TextBlock Text2_2 = KeySettingList[index].Template.FindName("v2_2", KeySettingList[index]) as TextBlock;
                                             Text1.Text = cbMakeDistance.Value.ToString();
@@ -416,7 +415,6 @@ namespace DeviceUI
                                             }
                                             KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
                                             TextBlock Text1 = KeySettingList[index].Template.FindName("v1", KeySettingList[index]) as TextBlock;
-                                            TextBlock Text1_2 = KeySettingList[index].Template.FindName("v1_2", KeySettingList[index]) as TextBlock;
 
                                             TextBlock Text2 = KeySettingList[index].Template.FindName("v2", KeySettingList[index]) as TextBlock;
                                             TextBlock Text2_2 = KeySettingList[index].Template.FindName("v2_2", KeySettingList[index]) as TextBlock;
@@ -466,7 +464,6 @@ namespace DeviceUI
                                             }
                                             KeySettingList[index].Tag = cbMakeDistance.Value.ToString();
                                             TextBlock Text1 = KeySettingList[index].Template.FindName("v1", KeySettingList[index]) as TextBlock;
-                                            TextBlock Text1_2 = KeySettingList[index].Template.FindName("v1_2", KeySettingList[index]) as TextBlock;
                                             TextBlock Text2 = KeySettingList[index].Template.FindName("v2", KeySettingList[index]) as TextBlock;
                                             TextBlock Text2_2 = KeySettingList[index].Template.FindName("v2_2", KeySettingList[index]) as TextBlock;
                                             Text1.Text = cbMakeDistance.Value.ToString();
